@@ -7,6 +7,8 @@ namespace FenlaRo.SDK
     {
         CurrentDay,
         CurrentWeek,
-        CurrentMonth
+        CurrentMonth,
+        Last24Hour,
+        Last30Days
     }
 }

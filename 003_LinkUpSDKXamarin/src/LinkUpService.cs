@@ -21,8 +21,8 @@ namespace LinkUp.SDK.Xamarin
 		public LinkUpSSLType GetSSLTypeFromCurrentWifiNetworkSSID(string deviceSSID)
 		{
 			return deviceSSID.ToLowerInvariant().Contains(UnsecureFenlaRoSSIDPrefix)
-				? LinkUpSSLType.Unsecure
-				: LinkUpSSLType.Secure;
+				? LinkUpSSLType.Disabled
+				: LinkUpSSLType.Enabled;
 		}
 
 		public Task<string>

@@ -1,5 +1,4 @@
 using FenlaRo.SDK.Contracts;
-using FenlaRo.SDK.Dto;
 
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;

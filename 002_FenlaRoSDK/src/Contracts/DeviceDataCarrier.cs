@@ -1,5 +1,4 @@
 using System.Runtime.Serialization;
-using FenlaRo.SDK.Other;
 
 namespace FenlaRo.SDK.Contracts
 {

@@ -1,4 +1,3 @@
-using FenlaRo.SDK.Dto;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 

@@ -1,5 +1,4 @@
 using FenlaRo.SDK.Contracts;
-using FenlaRo.SDK.Dto;
 
 using System;
 using System.Collections.Generic;

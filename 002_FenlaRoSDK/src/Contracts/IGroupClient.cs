@@ -1,5 +1,4 @@
 using FenlaRo.SDK.Contracts;
-using FenlaRo.SDK.Dto;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 
@@ -14,7 +13,7 @@ namespace FenlaRo.SDK.Contracts
         /// <summary>
         /// parentGroupId is nullable; null means no parent group.
         /// </summary>
-        Task<GroupCarrier> NewGroupAsync(string name, int? parentGroupId);
+        Task<GroupCarrier> NewGroupAsync(string name, int? parentGroupId = null);
         Task DeleteGroup(int groupId);
         Task UpdateGroupAsync(int groupId, string groupName, int? parentGroupId);
         Task AddDeviceToGroup(int groupId, int deviceId);
