@@ -78,6 +78,10 @@ namespace FenlaRo.SDK.Services {
                 return new SmartLinkUpResultCarrier(SmartLinkUpResult.InstanceIsRunning, "", "");
             }
 
+            if (timeZone < -11 || timeZone > 13) {
+                throw new ArgumentOutOfRangeException("timeZone", timeZone, "Must be a valid time zone");
+            }
+
             IsRunning = true;
 
             _ssid = Ssid;
@@ -85,10 +89,6 @@ namespace FenlaRo.SDK.Services {
             _password = string.IsNullOrEmpty(Password) ? "" : Password;
             _isSsidHidde = IsSSidHidden;
             _token = deviceToken;
-
-            if (timeZone < -11 || timeZone > 13) {
-                throw new ArgumentOutOfRangeException("timeZone", timeZone, "Must be a valid time zone");
-            }
 
             _timeZone = timeZone;
             _dstZone = dstZone;

@@ -6,6 +6,7 @@ using System.Net.Http.Headers;
 using System.Text;
 using System.Threading.Tasks;
 using System.Globalization;
+using FenlaRo.SDK.Clients;
 using FenlaRo.SDK.Contracts;
 
 namespace FenlaRo.SDK.Services
@@ -39,11 +40,11 @@ namespace FenlaRo.SDK.Services
             var applicationId = FenlaRoManager.Current.AppInfoProvider.ApplicationId;
             // The test-environment flag picks the host, so switching it affects every later
             // request.
-            var modeOfUsage = FenlaRoManager.Current.Preferences.TestEnvironmentActivated ? "testservice" : "service";
+            var serviceUrl = FenlaRoManager.Current.Preferences.TestEnvironmentActivated ? Constants.BaseTestServiceUrl : Constants.BaseProdServiceUrl;
             // Agreement calls add "agreement/" before the application id; an empty suffix yields
             // the bare terms path.
             return new Uri(
-                "https://" + modeOfUsage + ".deviceplatform.example/api/v1/terms/" + (authorized ? "agreement/" : "") +
+                serviceUrl + Constants.ServiceAPIRUrlPostfix + "terms/" + (authorized ? "agreement/" : "") +
                 applicationId + suffix);
         }
 

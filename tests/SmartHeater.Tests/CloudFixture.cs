@@ -1,0 +1,131 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net.Http;
+using System.Net.Http.Headers;
+using System.Text;
+using System.Threading.Tasks;
+using FenlaRo.Cloud;
+using FenlaRo.SDK;
+using FenlaRo.SDK.Clients;
+using FenlaRo.SDK.Contracts;
+using FenlaRo.SignIn;
+using Microsoft.AspNetCore.Builder;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace SmartHeater.Tests
+{
+    /// <summary>
+    /// The SDK's caller: starts the cloud stand-in on a free loopback port, points the SDK's
+    /// addresses and the sign-in stand-in at it, and initializes FenlaRoManager with a test platform.
+    /// </summary>
+    public class CloudFixture : IAsyncLifetime
+    {
+        public WebApplication Cloud { get; private set; }
+        public string Url { get; private set; }
+        public readonly HttpClient Http = new HttpClient();
+
+        public async Task InitializeAsync()
+        {
+            Cloud = await CloudStandIn.StartAsync();
+            Url = Cloud.Urls.First().TrimEnd('/') + "/";
+            Constants.ProdAPIUrl = Url + "api/";
+            Constants.BaseProdServiceUrl = Url;
+            SignInStandIn.CloudUrl = Url;
+
+            await FenlaRoManager.Current.InitializeAsync("test-app", "test-secret", new TestPlatform());
+            await FenlaRoManager.Current.Authentication.AuthenticateAsync(AuthenticationPolicy.SignIn);
+        }
+
+        public async Task DisposeAsync()
+        {
+            await Cloud.StopAsync();
+        }
+
+        /// <summary>
+        /// What a heater does once it has its token: registers with its introspect and values.
+        /// </summary>
+        public async Task RegisterHeaterAsync(string token, string mac, JObject introspect, JObject data)
+        {
+            var body = new JObject { ["token"] = token, ["mac"] = mac, ["introspect"] = introspect, ["data"] = data };
+            var response = await Http.PostAsync(Url + "api/heaters/register", new StringContent(body.ToString(), Encoding.UTF8, "application/json"));
+            response.EnsureSuccessStatusCode();
+        }
+
+        public async Task PostHeaterDataAsync(string token, JObject data)
+        {
+            var response = await Http.PostAsync(Url + "api/heaters/" + token + "/data", new StringContent(data.ToString(), Encoding.UTF8, "application/json"));
+            response.EnsureSuccessStatusCode();
+        }
+
+        /// <summary>
+        /// Waits for the first event that matches, or fails after the timeout.
+        /// </summary>
+        public static async Task<T> WaitForAsync<T>(Action<EventHandler<T>> subscribe, Action<EventHandler<T>> unsubscribe,
+            Func<T, bool> match, Func<Task> action, int timeoutMs = 15000)
+        {
+            var tcs = new TaskCompletionSource<T>(TaskCreationOptions.RunContinuationsAsynchronously);
+            EventHandler<T> handler = (s, e) => { if (match(e)) tcs.TrySetResult(e); };
+            subscribe(handler);
+            try
+            {
+                await action();
+                var done = await Task.WhenAny(tcs.Task, Task.Delay(timeoutMs));
+                Assert.True(done == tcs.Task, "the event did not come");
+                return await tcs.Task;
+            }
+            finally
+            {
+                unsubscribe(handler);
+            }
+        }
+    }
+
+    [CollectionDefinition("Cloud")]
+    public class CloudCollection : ICollectionFixture<CloudFixture>
+    {
+    }
+
+    /// <summary>
+    /// The platform's providers: sign-in stand-in, loopback network facts, memory storage, and
+    /// main-thread calls run in place.
+    /// </summary>
+    public class TestPlatform : IFenlaRoPlatform, IReachabilityProvider, INetworkProvider, ITaskProvider
+    {
+        public static bool InternetAvailable = true;
+
+        public Task InitializeAsync()
+        {
+            var container = FenlaRoManager.Current.Container;
+            container.RegisterInstance<IAuthenticationProvider>(new SignInStandIn());
+            container.RegisterInstance<IReachabilityProvider>(this);
+            container.RegisterInstance<INetworkProvider>(this);
+            container.RegisterInstance<ITaskProvider>(this);
+            container.RegisterInstance<IRepositoryDictionaryProvider>(new MemoryDictionaryProvider());
+            return Task.CompletedTask;
+        }
+
+        public bool GetIsInternetAvailable() => InternetAvailable;
+
+        public bool GetIsOnCellularNetwork() => false;
+
+        public bool SupportsReadingNetworkList() => false;
+
+        public Task<WifiNetworkCarrier> GetCurrentWifiNetwork() => Task.FromResult(new WifiNetworkCarrier
+        {
+            NetworkSSID = "HomeWifi",
+            NetworkBSSID = "02:00:00:00:00:01",
+            HostAddress = "127.0.0.1"
+        });
+
+        public async Task ExecuteOnMainThreadAsync(Func<Task> action) => await action();
+
+        public Task ExecuteOnMainThreadAsync(Action action)
+        {
+            action();
+            return Task.CompletedTask;
+        }
+    }
+}
+

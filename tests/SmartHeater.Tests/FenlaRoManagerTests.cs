@@ -1,0 +1,180 @@
+using System;
+using System.Linq;
+using System.Threading.Tasks;
+using FenlaRo.SDK;
+using FenlaRo.SDK.Clients;
+using FenlaRo.SDK.Contracts;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace SmartHeater.Tests
+{
+    [Collection("Cloud")]
+    public class FenlaRoManagerTests
+    {
+        private const string Interface = "com.example.thermostat";
+        private readonly CloudFixture _cloud;
+        private static FenlaRoManager Sdk => FenlaRoManager.Current;
+
+        public FenlaRoManagerTests(CloudFixture cloud)
+        {
+            _cloud = cloud;
+        }
+
+        private static JObject Introspect() => JObject.Parse(@"{""interfaces"":[{""name"":""" + Interface + @""",""secure"":false,
+            ""properties"":[{""name"":""target"",""access"":""readwrite"",""type"":""d""},{""name"":""current"",""access"":""read"",""type"":""d""}],
+            ""methods"":[{""name"":""enable_notify""}]}]}");
+
+        private static JObject Data(string target, string current) => JObject.Parse(@"{""interfaces"":[{""name"":""" + Interface + @""",
+            ""properties"":[{""name"":""target"",""value"":""" + target + @"""},{""name"":""current"",""value"":""" + current + @"""}]}]}");
+
+        private async Task<DeviceModel> LinkedDeviceAsync(string name)
+        {
+            var device = await Sdk.CreateNewDevice(name);
+            await _cloud.RegisterHeaterAsync(device.Token, "0a1b2c3d4e5f", Introspect(), Data("21", "19.5"));
+            // Push updates reach a device once it is subscribed, which follows the reload.
+            await CloudFixture.WaitForAsync<DeviceDataSubscribedEventArgs>(h => Sdk.DeviceDataSubscribed += h, h => Sdk.DeviceDataSubscribed -= h,
+                e => e.DeviceId == device.Id, () => Sdk.GetDevicesAsync());
+            return (await Sdk.GetCachedDevicesAsync()).Single(d => d.UserDeviceId == device.UserDeviceId);
+        }
+
+        [Fact]
+        public async Task SignIn_StoresTokenAndEmail_AndSignedOutCallsAreRefused()
+        {
+            Assert.False(string.IsNullOrEmpty(Sdk.Preferences.AuthenticationToken));
+            Assert.Equal("alice@example.com", Sdk.Preferences.EMail);
+            Assert.Equal(0, (await Sdk.Authentication.TryGetIsAuthenticatedAsync()).ErrorCode);
+
+            var changes = new System.Collections.Generic.List<bool>();
+            EventHandler<AuthenticationChangedEventArgs> record = (s, e) => changes.Add(e.IsAuthenticated);
+            Sdk.AuthenticatedChanged += record;
+            try
+            {
+                await Sdk.Authentication.LogoutAsync();
+                Assert.Null(Sdk.Preferences.AuthenticationToken);
+                Assert.NotEqual(0, (await Sdk.Authentication.TryGetIsAuthenticatedAsync()).ErrorCode);
+                await Assert.ThrowsAsync<NotAuthorizedException>(() => Sdk.CreateNewDevice("refused"));
+            }
+            finally
+            {
+                await Sdk.Authentication.AuthenticateAsync(AuthenticationPolicy.SignIn);
+                Sdk.AuthenticatedChanged -= record;
+            }
+            Assert.Equal(new[] { false, true }, changes);
+        }
+
+        [Fact]
+        public async Task Devices_AreCreatedRenamedAndDeletedInTheCloud()
+        {
+            var device = await Sdk.CreateNewDevice("Hall");
+            Assert.False(string.IsNullOrEmpty(device.Token));
+            Assert.Equal(DeviceState.WaitingForDevice, device.State);
+
+            device.Name = "Hallway";
+            await Sdk.UpdateDeviceNameAsync(device);
+            Assert.Equal("Hallway", (await Sdk.GetDevicesAsync()).Single(d => d.UserDeviceId == device.UserDeviceId).Name);
+
+            var deleted = await CloudFixture.WaitForAsync<DeviceDeletedEventArgs>(h => Sdk.DeviceDeleted += h, h => Sdk.DeviceDeleted -= h,
+                e => e.Device.UserDeviceId == device.UserDeviceId, () => Sdk.DeleteDeviceAsync(device));
+            Assert.DoesNotContain(await Sdk.GetDevicesAsync(), d => d.UserDeviceId == device.UserDeviceId);
+            Assert.DoesNotContain(await Sdk.GetCachedDevicesAsync(), d => d.UserDeviceId == device.UserDeviceId);
+        }
+
+        [Fact]
+        public async Task Groups_AreCreatedWithParentsRenamedFilledAndDeleted()
+        {
+            var home = await Sdk.AddNewGroup("Home", null);
+            var kitchen = await Sdk.AddNewGroup("Kitchen", home);
+            Assert.Equal(home.GroupId, kitchen.ParentId);
+
+            kitchen.GroupName = "Kitchen 1";
+            await Sdk.UpdateGroupNameAsync(kitchen);
+            var device = await Sdk.CreateNewDevice("Oven side");
+            await Sdk.AddDeviceToGroupAsync(kitchen, device);
+
+            var updated = await CloudFixture.WaitForAsync<GroupsUpdatedEventArgs>(h => Sdk.GroupsUpdated += h, h => Sdk.GroupsUpdated -= h,
+                e => true, () => Sdk.GetGroupsAsync());
+            var cloudKitchen = updated.UpdatedGroups.Single(g => g.GroupId == kitchen.GroupId);
+            Assert.Equal("Kitchen 1", cloudKitchen.GroupName);
+            Assert.Equal(home.GroupId, cloudKitchen.ParentId);
+            Assert.Equal(new[] { device.UserDeviceId }, cloudKitchen.DeviceIds);
+            Assert.Equal("Kitchen 1", (await Sdk.GetCachedGroupAsync(kitchen.GroupId)).GroupName);
+
+            await CloudFixture.WaitForAsync<GroupDeletedEventArgs>(h => Sdk.GroupDeleted += h, h => Sdk.GroupDeleted -= h,
+                e => e.Group.GroupId == kitchen.GroupId, () => Sdk.DeleteGroupAsync(kitchen));
+            updated = await CloudFixture.WaitForAsync<GroupsUpdatedEventArgs>(h => Sdk.GroupsUpdated += h, h => Sdk.GroupsUpdated -= h,
+                e => true, () => Sdk.GetGroupsAsync());
+            Assert.DoesNotContain(updated.UpdatedGroups, g => g.GroupId == kitchen.GroupId);
+            Assert.Null((await Sdk.GetCachedDevicesAsync()).Single(d => d.UserDeviceId == device.UserDeviceId).GroupId);
+        }
+
+        [Fact]
+        public async Task DeviceData_IsReadFromTheIntrospectAndPushedUpdatesReachDeviceUpdated()
+        {
+            var device = await LinkedDeviceAsync("Bedroom");
+            Assert.Equal(DeviceState.OK, device.State);
+            Assert.Equal("0a1b2c3d4e5f", device.DeviceUID);
+
+            var properties = (await Sdk.GetDevicePropertiesAsync(device)).ToList();
+            Assert.Equal("21", properties.Single(p => p.Name == "target").Value);
+            Assert.True(properties.Single(p => p.Name == "target").CanWrite);
+            Assert.False(properties.Single(p => p.Name == "current").CanWrite);
+            Assert.Equal("target", (await Sdk.GetDefaultPropertyAsync(device)).Name);
+
+            var pushed = await CloudFixture.WaitForAsync<DeviceUpdatedEventArgs>(h => Sdk.DeviceUpdated += h, h => Sdk.DeviceUpdated -= h,
+                e => e.Device.UserDeviceId == device.UserDeviceId && e.Properties.Any(p => p.Name == "current" && p.Value == "20.5"),
+                () => _cloud.PostHeaterDataAsync(device.Token, Data("21", "20.5")));
+            Assert.Equal("20.5", (await Sdk.GetDevicePropertiesAsync(pushed.Device)).Single(p => p.Name == "current").Value);
+        }
+
+        [Fact]
+        public async Task WritesAndMethodCalls_ReachTheCloudAndComeBackPushed()
+        {
+            var device = await LinkedDeviceAsync("Study");
+
+            Assert.True(await Sdk.UpdateDevicePropertyValueAsync(device, "target", "23.5"));
+            Assert.False(await Sdk.UpdateDevicePropertyValueAsync(device, "target", "23.5"));
+            await Assert.ThrowsAsync<InvalidOperationException>(() => Sdk.UpdateDevicePropertyValueAsync(device, "current", "30"));
+            await Assert.ThrowsAsync<ArgumentException>(() => Sdk.UpdateDevicePropertyValueAsync(device, "missing", "1"));
+
+            var pushed = await CloudFixture.WaitForAsync<DeviceUpdatedEventArgs>(h => Sdk.DeviceUpdated += h, h => Sdk.DeviceUpdated -= h,
+                e => e.Device.UserDeviceId == device.UserDeviceId,
+                () => Sdk.CallDeviceMethodAsync(device, Interface, "enable_notify", 300));
+            Assert.Equal("23.5", pushed.Properties.Single(p => p.Name == "target").Value);
+
+            var series = (await Sdk.GetTimeSeriesAsync(device, Interface, "target", DateTimePeriod.Last24Hour)).Select(p => p.Value).ToList();
+            Assert.Equal(new[] { "21", "23.5" }, series);
+        }
+
+        [Fact]
+        public async Task Terms_AreFetchedDecodedCheckedAcceptedAndRejected()
+        {
+            var terms = Sdk.Container.GetInstance<ITermsService>();
+
+            Assert.Contains("terms and conditions", await terms.GetDecodedTermsConditions());
+            Assert.Contains("privacy policy", await terms.GetDecodedPrivacyPolicy());
+            Assert.False(await terms.Check());
+            Assert.True(await terms.Accept());
+            Assert.True(await terms.Check());
+            Assert.True(await terms.Reject());
+            Assert.False(await terms.Check());
+        }
+
+        [Fact]
+        public async Task WithoutInternet_CloudCallsFailAndTheCacheIsServed()
+        {
+            var cached = (await Sdk.GetCachedDevicesAsync()).Count();
+            TestPlatform.InternetAvailable = false;
+            try
+            {
+                Assert.False(Sdk.IsInternetAvailable);
+                await Assert.ThrowsAsync<InternetNotAvailableException>(() => Sdk.CreateNewDevice("offline"));
+                Assert.Equal(cached, (await Sdk.GetDevicesAsync()).Count());
+            }
+            finally
+            {
+                TestPlatform.InternetAvailable = true;
+            }
+        }
+    }
+}

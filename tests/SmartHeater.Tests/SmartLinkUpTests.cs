@@ -1,0 +1,133 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading.Tasks;
+using FenlaRo.Heater;
+using FenlaRo.SDK;
+using FenlaRo.SDK.Clients;
+using FenlaRo.SDK.Contracts;
+using FenlaRo.SmartLinkUp;
+using Xunit;
+
+namespace SmartHeater.Tests
+{
+    [Collection("Cloud")]
+    public class SmartLinkUpTests
+    {
+        private readonly CloudFixture _cloud;
+        private static FenlaRoManager Sdk => FenlaRoManager.Current;
+
+        public SmartLinkUpTests(CloudFixture cloud)
+        {
+            _cloud = cloud;
+            SmartLinkUpParameters.TargetHostName = "127.0.0.1";
+            SmartLinkUpParameters.DefaultListeningPort = FreeUdpPort();
+            SmartLinkUpParameters.DefaultTargetPort = FreeUdpPort();
+        }
+
+        private static int FreeUdpPort()
+        {
+            using (var socket = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0)))
+                return ((IPEndPoint)socket.Client.LocalEndPoint).Port;
+        }
+
+        private async Task<HeaterHandle> StartHeaterAsync()
+        {
+            var heater = await HeaterStandIn.StartAsync(new HeaterSettings
+            {
+                UdpPort = 0, HttpPort = 0, AnswerPort = SmartLinkUpParameters.DefaultListeningPort, CloudUrl = _cloud.Url, Log = null
+            });
+            SmartLinkUpParameters.DefaultTargetPort = heater.UdpPort;
+            WrfHttpProvider.Port = heater.HttpPort;
+            return heater;
+        }
+
+        private static Task<SmartLinkUpResultCarrier> LinkUpAsync(string token, int timeoutSeconds = 30) =>
+            Sdk.SmartLinkUpDeviceAsync(token, "HomeWifi", "02:00:00:00:00:01", "secret", "127.0.0.1", timeoutSeconds, 1, DayLightSavingTimeZone.Europe);
+
+        [Fact]
+        public async Task LinkUp_HandsTheTokenToTheHeaterWhichRegistersWithTheCloud()
+        {
+            await using var heater = await StartHeaterAsync();
+            var device = await Sdk.CreateNewDevice("Living room");
+            var states = new List<SmartLinkUpState>();
+            EventHandler<SmartLinkUpStateChangedEventArgs> record = (s, e) => states.Add(e.State);
+            Sdk.SmartLinkUpStateChanged += record;
+            try
+            {
+                var result = await LinkUpAsync(device.Token);
+
+                Assert.Equal(SmartLinkUpResult.Success, result.Result);
+                Assert.Equal(heater.Mac, result.DeviceMac);
+                Assert.Equal("127.0.0.1", result.DeviceAddress);
+            }
+            finally
+            {
+                Sdk.SmartLinkUpStateChanged -= record;
+            }
+            Assert.Equal(new[] { SmartLinkUpState.Broadcasting, SmartLinkUpState.PassingToken, SmartLinkUpState.Idle }, states);
+            Assert.Equal(device.Token, heater.Token);
+            Assert.Equal(1, heater.TimeZone);
+
+            var linked = (await Sdk.GetDevicesAsync()).Single(d => d.UserDeviceId == device.UserDeviceId);
+            Assert.Equal(DeviceState.OK, linked.State);
+            Assert.Equal(heater.Mac, linked.DeviceUID);
+            Assert.Equal("21", (await Sdk.GetDevicePropertiesAsync(linked)).Single(p => p.Name == "TargetTemperature").Value);
+        }
+
+        [Fact]
+        public async Task LinkUp_WithoutAHeaterTimesOut()
+        {
+            var result = await LinkUpAsync("unused", timeoutSeconds: 3);
+
+            Assert.Equal(SmartLinkUpResult.Timeout, result.Result);
+        }
+
+        [Fact]
+        public async Task LinkUp_CancelledWhileBroadcastingReportsCancelled_AndASecondStartIsRefused()
+        {
+            var broadcasting = new TaskCompletionSource<bool>();
+            EventHandler<SmartLinkUpStateChangedEventArgs> onState = (s, e) => { if (e.State == SmartLinkUpState.Broadcasting) broadcasting.TrySetResult(true); };
+            Sdk.SmartLinkUpStateChanged += onState;
+            try
+            {
+                var run = LinkUpAsync("unused");
+                await broadcasting.Task;
+
+                Assert.Equal(SmartLinkUpResult.InstanceIsRunning, (await LinkUpAsync("other")).Result);
+
+                await Task.Delay(500);
+                await Sdk.CancelSmartLinkupAsync();
+                Assert.Equal(SmartLinkUpResult.Cancelled, (await run).Result);
+            }
+            finally
+            {
+                Sdk.SmartLinkUpStateChanged -= onState;
+            }
+        }
+
+        [Fact]
+        public async Task LinkUp_FailsWhenTheHeaterRefusesTheToken()
+        {
+            await using var heater = await StartHeaterAsync();
+
+            var result = await LinkUpAsync("no-such-token");
+
+            Assert.Equal(SmartLinkUpResult.Failed, result.Result);
+            Assert.Null(heater.Token);
+        }
+
+        [Fact]
+        public async Task LinkUp_RefusesAnInvalidTimeZoneAndStaysUsable()
+        {
+            await Assert.ThrowsAsync<ArgumentOutOfRangeException>(() =>
+                Sdk.SmartLinkUpDeviceAsync("t", "HomeWifi", "02:00:00:00:00:01", "", "127.0.0.1", 30, 14, DayLightSavingTimeZone.NONE));
+            await Assert.ThrowsAsync<ArgumentOutOfRangeException>(() =>
+                Sdk.SmartLinkUpDeviceAsync("t", "HomeWifi", "02:00:00:00:00:01", "", "127.0.0.1", 30, -12, DayLightSavingTimeZone.NONE));
+
+            Assert.Equal(SmartLinkUpResult.Timeout, (await LinkUpAsync("unused", timeoutSeconds: 1)).Result);
+        }
+    }
+}
