@@ -3,6 +3,8 @@ using Xamarin.Forms;
 using NControl.Abstractions;
 using NGraphics;
 using SmartHeater.Localization;
+using Rect = NGraphics.Rect;
+using Point = NGraphics.Point;
 
 namespace SmartHeater
 {

@@ -3,7 +3,6 @@ using System.Threading.Tasks;
 using NControl.Mvvm;
 using FenlaRo.SDK;
 using FenlaRo.SDK.Contracts;
-using SmartHeater.Managers;
 
 namespace SmartHeater
 {

@@ -39,7 +39,7 @@ namespace SmartHeater
                             new HeaderControl
                             {
                                 HasMenu = false
-                            }.BindTo(HeaderControl.TitleProperty,vm => vm.Program.Name,new WeekProgramNameConverter()),
+                            }.BindTo(HeaderControl.TitleProperty,NameOf(vm => vm.Program.Name),new WeekProgramNameConverter()),
                             new ListViewEx
                             {
                                 HeightRequest = 500,

@@ -352,15 +352,15 @@ namespace SmartHeater
         {
             switch (e.State)
             {
-                case SmartLinkUpState.Started:
+                case SmartLinkUpState.Broadcasting:
                     RegistrationProgress = Strings.ProgressBroadcasting;
                     break;
 
-                case SmartLinkUpState.AllTokensTransfered:
+                case SmartLinkUpState.PassingToken:
                     RegistrationProgress = String.Format(Strings.ProgressPassingToken, HeaterName);
                     break;
 
-                case SmartLinkUpState.Canceled:
+                case SmartLinkUpState.Cancelling:
                     RegistrationProgress = Strings.ProgressCanceling;
                     break;
             }
@@ -447,7 +447,7 @@ namespace SmartHeater
                     CurrentWifiBSSID,
                     Password,
                     CurrentWifiHostAddress,
-                   60, System.TimeZoneInfo.Local.BaseUtcOffset.Hours, DayLightSavingTimeZone.None);
+                   60, System.TimeZoneInfo.Local.BaseUtcOffset.Hours, DayLightSavingTimeZone.NONE);
 
                 // Cleared before the result is handled, so every outcome below leaves the
                 // configuring state off.
@@ -459,7 +459,7 @@ namespace SmartHeater
                         ActivatePageRegistrationDone();
                         break;
 
-                    case SmartLinkUpResult.CanceledByUser:
+                    case SmartLinkUpResult.Cancelled:
                         ActivatePageReadyForSmartLinkUp();
                         break;
 

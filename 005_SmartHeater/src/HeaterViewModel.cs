@@ -211,12 +211,12 @@ namespace SmartHeater
         {
             switch (e.NewState)
             {
-                case SDKState.ContactingCloud:
+                case SDKState.LoadingDevices:
                     IsNotificationVisible = true;
                     NotificationText = Strings.ProgressLoadingHeaters;
                     break;
 
-                case SDKState.CheckingForUpdates:
+                case SDKState.UpdatingDevicesFromCloud:
                     IsNotificationVisible = true;
                     NotificationText = Strings.ProgressCheckingForUpdatedHeaters;
                     break;

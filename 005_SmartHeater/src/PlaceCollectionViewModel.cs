@@ -8,11 +8,7 @@ using FenlaRo.SDK;
 using FenlaRo.SDK.Contracts;
 using FenlaRo.SDK.Clients;
 using System.Runtime.CompilerServices;
-using FenlaRo.SDK.PlatformContracts;
-using SmartHeater.Managers;
-using SmartHeater.Rest;
 using SmartHeater.Localization;
-using SmartHeater.Validation;
 
 namespace SmartHeater
 {
@@ -258,7 +254,7 @@ namespace SmartHeater
 
         void NotificationStatusChanged(object sender, NotificationStatusChangedEventArgs e)
         {
-            FenlaRoManager.Current.Logging.Log(LogLevel.Debug, this, () => string.Format("SetDeviceConnectionStatus: {0}", e.Status));
+            FenlaRoManager.Current.Logging.Log(LogLevel.Verbose, this, () => string.Format("SetDeviceConnectionStatus: {0}", e.Status));
             MvvmApp.Current.MessageHub.Publish(new NotificationStatusChangedMessage(e.Status));
         }
 
@@ -340,7 +336,7 @@ namespace SmartHeater
 		{
 		    // A reload requested while another is running, or while the SDK is loading, is
 		    // silently dropped.
-		    if (IsLoadingDevices || FenlaRoManager.Current.State == SDKState.Loading) return;
+		    if (IsLoadingDevices || FenlaRoManager.Current.State == SDKState.LoadingDevices) return;
         
 		    try
 		    {
@@ -395,11 +391,11 @@ namespace SmartHeater
             // clears its text.
             switch (state)
             {
-                case SDKState.Loading:
+                case SDKState.LoadingDevices:
                     IsNotificationVisible = true;
                     NotificationText = Strings.ProgressLoadingHeaters;
                     break;
-                case SDKState.LoadingFresh:
+                case SDKState.UpdatingDevicesFromCloud:
                     IsNotificationVisible = true;
                     NotificationText = Strings.ProgressCheckingForUpdatedHeaters;
                     break;

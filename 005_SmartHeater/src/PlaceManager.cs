@@ -1,25 +1,23 @@
 using System;
-using FenlaRo.SDK.Mobile;
 using Newtonsoft.Json;
+using FenlaRo.SDK;
+using FenlaRo.SDK.Clients;
 using FenlaRo.SDK.Contracts;
-using FenlaRo.SDK.Models;
+using FenlaRo.SDK.Services;
 using System.Diagnostics;
-using SmartHeater.Helpers;
 using System.Linq;
 using Xamarin.Forms;
 using System.Threading.Tasks;
+using NControl.Mvvm;
+using SmartHeater.Localization;
 using SmartHeater.Models.WeekPrograms;
 using SmartHeater.Services;
-using SmartHeater.WeekProgram.ViewModels;
 using SimpleInjector;
-using FenlaRo.Contracts.Extensions;
-using SmartHeater.Constants;
+using Container = SimpleInjector.Container;
 using System.Linq.Expressions;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Threading;
-using SmartHeater.SolrerexDevice;
-using SmartHeater.Commands;
 using Humanizer;
 
 namespace SmartHeater
@@ -84,56 +82,76 @@ namespace SmartHeater
         }
 
 
-        /// <summary>
-        /// Container must be assigned before this call, because every dependency below comes from
-        /// it. After a successful run, later calls return at once. A failure leaves _isInitialized
-        /// false, so a later call repeats the whole setup, including the event subscriptions.
-        /// </summary>
         public async Task InitializeAsync(IRepositoryPlatform repositoryPlatform)
         {
-            if (_isInitialized)
+            // Only the first call does any work. Later calls return at once, even while the first
+            // is still running.
+            if (!_isInitialized)
+                _isInitialized = true;
+            else
                 return;
-            try
+            // The check runs after the flag is set, so the caller learns of a missing
+            // FenlaRoManager only on the first call.
+            if (!FenlaRoManager.Current.IsInitialized)
+                throw new InvalidOperationException("Please initialize FenlaRoManager before initializing the HouseManager");
+
+            Container = new Container();
+            // The repositories below are also initialized through their concrete types.
+            Container.Options.ResolveUnregisteredConcreteTypes = true;
+            await Task.Run(async () =>
             {
-                // Created before anything below can fail, so the dictionary exists even when
-                // initialization stops part way.
+
+                Container.RegisterSingleton<ILoggingService, LoggingService>();
+                Container.RegisterSingleton<IHeaterService, HeaterService>();
+                Container.RegisterSingleton<IRepository<HeaterModel>, Repository<HeaterModel>>();
+                Container.RegisterSingleton<IAsyncRepository<HeaterModel>, AsyncRepository<HeaterModel>>();
+                Container.RegisterSingleton<IRepository<BrasaviaGroupModel>, Repository<BrasaviaGroupModel>>();
+                Container.RegisterSingleton<IAsyncRepository<BrasaviaGroupModel>, AsyncRepository<BrasaviaGroupModel>>();
+                Container.RegisterSingleton<IRepository<PlaceWeekProgram>, Repository<PlaceWeekProgram>>();
+                Container.RegisterSingleton<IAsyncRepository<PlaceWeekProgram>, AsyncRepository<PlaceWeekProgram>>();
+                Container.RegisterSingleton<IRepository<ZoneWeekProgram>, Repository<ZoneWeekProgram>>();
+                Container.RegisterSingleton<IAsyncRepository<ZoneWeekProgram>, AsyncRepository<ZoneWeekProgram>>();
+                Container.RegisterSingleton<IRepository<ZoneDayProgram>, Repository<ZoneDayProgram>>();
+                Container.RegisterSingleton<IAsyncRepository<ZoneDayProgram>, AsyncRepository<ZoneDayProgram>>();
+                Container.RegisterSingleton<IWeekProgramService, WeekProgramService>();
+
+                // The repository platform must be ready before any repository below initializes on
+                // top of it.
+                await repositoryPlatform.InitializeAsync();
+
+                await Container.GetInstance<AsyncRepository<BrasaviaGroupModel>>().InitializeAsync();
+                await Container.GetInstance<AsyncRepository<HeaterModel>>().InitializeAsync();
+                await Container.GetInstance<AsyncRepository<PlaceWeekProgram>>().InitializeAsync();
+                await Container.GetInstance<AsyncRepository<ZoneWeekProgram>>().InitializeAsync();
+                await Container.GetInstance<AsyncRepository<ZoneDayProgram>>().InitializeAsync();
+
+
+                _groupRepository = Container.GetInstance<IAsyncRepository<BrasaviaGroupModel>>();
+                _heaterRepository = Container.GetInstance<IAsyncRepository<HeaterModel>>();
+                Logging = Container.GetInstance<ILoggingService>();
+                // The platform's logging provider, when it registered one, receives the log.
+                foreach (var provider in Container.GetCurrentRegistrations().Where(r => r.ServiceType == typeof(ILoggingProvider)))
+                    await Logging.AddProviderAsync((ILoggingProvider)provider.GetInstance());
+                _heaterService = Container.GetInstance<IHeaterService>();
+                _weekProgramService = Container.GetInstance<IWeekProgramService>();
+
+                // Created before the handlers are attached below, so no event can arrive before it
+                // exists.
                 _localEnableTimes = new ConcurrentDictionary<string, DateTimeOffset?>();
 
-                if (this.Container == null)
-                    throw new Exception("PlaceManger uses it's own container that is provided by the initializer of the object.");
+                // Hook up to event notifications from the FenlaRoManager
+                FenlaRoManager.Current.GroupUpdated += GroupUpdated;
+                // Handlers are attached only after the repositories, logging and services are
+                // resolved, because each handler uses them.
+                FenlaRoManager.Current.GroupsUpdated += GroupsUpdated;
+                FenlaRoManager.Current.GroupDeleted += GroupDeleted;
+                FenlaRoManager.Current.DeviceUpdated += DeviceUpdated;
+                FenlaRoManager.Current.DeviceDeleted += DeviceDeleted;
+                FenlaRoManager.Current.DeviceDataSubscribed += DeviceSubscribed;
+                FenlaRoManager.Current.NotificationStatusChanged += OnNotificationStatusChanged;
 
-                Logging = Container.GetInstance<ILoggingService>();
-
-                _heaterRepository = Container.GetInstance<IAsyncRepository<HeaterModel>>();
-                _groupRepository = Container.GetInstance<IAsyncRepository<BrasaviaGroupModel>>();
-                _weekProgramService = Container.GetInstance<IWeekProgramService>();
-                _heaterService = Container.GetInstance<IHeaterService>();
-
-                // The handlers are attached before replication and the group sync start, so events
-                // raised during those calls reach them.
-                DeviceManager.Current.DeviceUpdated += DeviceUpdated;
-                DeviceManager.Current.DeviceSubscribed += DeviceSubscribed;
-                DeviceManager.Current.DeviceDeleted += DeviceDeleted;
-
-                GroupManager.Current.Updated += GroupUpdated;
-                GroupManager.Current.UpdatedGroups += GroupsUpdated;
-                GroupManager.Current.Deleted += GroupDeleted;
-
-                await _weekProgramService.StartReplicationAsync();
-                await _groupRepository.RequestSyncAsync(false);
-
-                // Set only after every step above has succeeded.
-                _isInitialized = true;
-            }
-            catch (Exception exception)
-            {
-                Debugger.Break();
-
-                /// log exception
-                await Container.GetInstance<IReportingService>()
-                    .AddEvent("EXCEPTION", $"{JsonConvert.SerializeObject(exception)}"
-                    , $"PlaceManager.InitializeAsync(...)");
-            }
+                Logging.Log(LogLevel.Information, this, () => "House Manager Initialized Successfully");
+            });
         }
 
         public SimpleInjector.Container Container { get; set; }
@@ -143,501 +161,79 @@ namespace SmartHeater
         public bool IsInitialized { get { return _isInitialized; } }
         public bool CanRefresh { get; internal set; }
 
-        /// <summary>
-        /// An async void handler. The outer catch logs every exception, including a FormatException
-        /// from double.Parse on a malformed record value, so nothing escapes to the event source.
-        /// </summary>
-        async void DeviceUpdated(object sender, DeviceUpdatedEventArgs e)
+        private async void DeviceUpdated(object sender, DeviceUpdatedEventArgs e)
+        {
+            await UpdateHeaterAsync(e.Device, e.Properties);
+        }
+
+        private async void DeviceSubscribed(object sender, DeviceDataSubscribedEventArgs e)
         {
             try
             {
-                if (!e.Updated)
-                    return;
+                var heaterModel = await _heaterRepository.GetItemByIdAsync(e.DeviceId);
+                var device = heaterModel.ToDeviceModel();
 
-                bool toFire = false;
-                var deviceModel = e.Device.GetModel();
-
-                double current = 0;
-                double? target = 0;
-                bool? standby = null;
-
-                // Room groups carry a suffix from "#1" to "#3". Each suffix that resolves to a
-                // room group produces its own write of the same heater _id, with that room as
-                // ParentId.
-                for (int i = 1; i <= 3; i++)
-                {
-                    // Example: group "Living Room#2" gives z = "Living Room" (the text before the
-                    // first '#'), and a discovery group "LivingRoom" matches it once whitespace is
-                    // removed. Longer group names are tried first. roomGroup is then looked up by
-                    // the discovery spelling, "LivingRoom#2", so a match found only through
-                    // whitespace removal yields null there unless such a group exists.
-                    var groups = from z in from g in GroupManager.Current.Groups
-                                           orderby g.Name.Length descending
-                                           where g.Name.EndsWith("#" + i, StringComparison.OrdinalIgnoreCase)
-                                           select g.Name.Remove(g.Name.IndexOf("#", StringComparison.OrdinalIgnoreCase))
-
-
-                                 from subname in e.DiscoveryService.DiscoveredDevices
-                                       .GroupBy(d => d.DiscoveryGroup)
-                                       .Select(d => d.Key)
-
-                                 where subname.Equals(z, StringComparison.OrdinalIgnoreCase)
-                                    || subname.ReplaceWhitespace().Equals(z.ReplaceWhitespace(), StringComparison.OrdinalIgnoreCase)
-
-                                 select new
-                                 {
-                                     z,
-                                     subname,
-                                     roomGroup = GroupManager.Current.Groups.FirstOrDefault(g => g.Name.Equals($"{subname}#{i}", StringComparison.OrdinalIgnoreCase))
-                                 };
-
-                    // Only candidates whose roomGroup resolved count; null ones are skipped.
-                    var roomGroup = groups.FirstOrDefault(predicate: v => v.roomGroup != null)?.roomGroup;
-
-                    if (roomGroup != null)
-                    {
-                        string source = "Temperature";
-
-                        // The record is deserialized here for the log source and again below for
-                        // the values.
-                        if (e.PropertyRecord != null)
-                        {
-                            source = $"Property [{JsonConvert.DeserializeObject<DeviceProperty>(e.PropertyRecord).Name}]";
-                        }
-
-                        Logging.Log($"Received update on Device. Converting device to heater model.");
-
-                        HeaterModel model = new HeaterModel
-                        {
-                            _id = $"heater.{deviceModel._id}",
-                            DeviceId = deviceModel._id,
-                            Name = deviceModel.Name,
-                            ParentId = roomGroup._id,
-                        };
-
-                        // Becomes true for a heater not yet in the store, so the first update
-                        // always writes it.
-                        bool toInsert = false; // imply doesn't exist
-
-                        var item = await _heaterRepository.GetItemAsync(model._id);
-
-                        // Copies the stored state so the write keeps fields this event does not
-                        // carry. _rev comes from the stored document.
-                        if (item != null)
-                        {
-                            model._rev = item._rev;
-                            model.Standby = item.Standby;
-                            model.Operation = item.Operation;
-                            model.LastProgrammed = item.LastProgrammed;
-                            model.Days = item.Days;
-                            target = model.Target = item.Target;
-                            model.Current = item.Current;
-                            standby = item.Standby;
-                        }
-                        else
-                        {
-                            // insert mode
-                            model._rev = null;
-                            // Defaults for a heater seen for the first time: Standby operation and
-                            // LastProgrammed 0.
-                            target = model.Target = 7.22222222222222;
-                            model.Operation = HeaterMode.Standby;
-                            model.LastProgrammed = 0;
-                            toInsert = true;
-                        }
-
-                        if (e.PropertyRecord != null)
-                        {
-                            var details = JsonConvert.DeserializeObject<DeviceProperty>(e.PropertyRecord);
-
-                            if (details.Name.Equals("Temperature", StringComparison.OrdinalIgnoreCase)
-                                || details.Name.Equals("Current Temperature", StringComparison.OrdinalIgnoreCase)
-                                || details.Name.Equals("Current Temp", StringComparison.OrdinalIgnoreCase))
-                            {
-                                // For a new heater item is null, so item?.Current is null, the
-                                // comparison is always true and the value is written. double.Parse
-                                // uses the current culture and throws on malformed text, which
-                                // ends the whole handler.
-                                if (item?.Current != double.Parse(details.Record.Value))
-                                {
-                                    model.Current = double.Parse(details.Record.Value);
-                                    current = model.Current;
-                                    toInsert = true;
-                                }
-                            }
-                            else if (details.Name.Equals("Target", StringComparison.OrdinalIgnoreCase)
-                                     || details.Name.Equals("Target Temperature", StringComparison.OrdinalIgnoreCase))
-                            {
-                                if (item?.Target != double.Parse(details.Record.Value))
-                                {
-                                    model.Target = double.Parse(details.Record.Value);
-                                    target = model.Target.Value;
-                                    toInsert = true;
-                                }
-                            }
-                            else if (details.Name.Equals("Heater Standby", StringComparison.OrdinalIgnoreCase)
-                                || details.Name.Equals("StatusInStandby", StringComparison.OrdinalIgnoreCase)
-                                || details.Name.Equals("Status", StringComparison.OrdinalIgnoreCase)
-                                || details.Name.Equals("Standby", StringComparison.OrdinalIgnoreCase))
-                            {
-                                // An empty or whitespace value means not in standby. A value
-                                // ToBool cannot convert also becomes false here, whereas
-                                // UpdateHeaterAsync skips such a value.
-                                bool desired = false;
-
-                                if (!string.IsNullOrWhiteSpace(details.Record.Value))
-                                    desired = details.Record.Value.ToBool() ?? false;
-
-                                if (item?.Standby != desired)
-                                {
-                                    model.Standby = desired;
-                                    standby = desired;
-                                    toInsert = true;
-                                }
-                            }
-                        }
-
-                        if (toInsert)
-                        {
-                            Logging.Log($"Heater updated - Id {deviceModel._id}, " +
-                                        $"Name {deviceModel.Name}, " +
-                                        $"Source {source}");
-
-                            // The store write starts on the thread pool and is not awaited.
-                            // HeaterUpdated carries the model itself, so subscribers get the
-                            // values without reading the store.
-                            Task.Run(() => _heaterRepository.InsertOrUpdateItemAsync(item: model));
-
-                            Logging.Log($"Inserting off thread.");
-
-                            // Subscribers are raised on the UI thread.
-                            Device.BeginInvokeOnMainThread(() =>
-                            {
-                                HeaterUpdated?.Invoke(this, new HeaterUpdatedEventArgs(model));
-                            });
-                        }
-
-                        // Set once any suffix found a room group, whether or not anything changed.
-                        toFire = true;
-                    }
-                }
-
-                if (toFire)
-                {
-                    // Zone lookup: the device name must start with the group name, or with the
-                    // group name after every "1" or "2" is removed. Example: group "Hall2" with
-                    // num "2" gives "Hall", which matches a device named "Hall heater". Each match
-                    // refreshes the zone's parent, so the same parent can be refreshed up to three
-                    // times.
-                    foreach (var num in new[] { "", "1", "2" })
-                    {
-                        var zone = GroupManager.Current.Groups.FirstOrDefault(g => e.DeviceGreen.Name.StartsWith(string.IsNullOrEmpty(num) ? g.Name : g.Name.Replace(num, "")));
-
-                        if (zone != null && zone.ParentId != null)
-                        {
-                            // A failed refresh is reported but does not stop the remaining
-                            // lookups.
-                            try
-                            {
-                                await RequestUpdateCalculations(zone.ParentId);
-                            }
-                            catch (Exception exception)
-                            {
-                                Logging.Log($"{exception}");
-                                await Container.GetInstance<IReportingService>()
-                                  .AddEvent("EXCEPTION", $"{JsonConvert.SerializeObject(exception)}", $"FormsMainApp._placeManager_DeviceUpdated(...)");
-                            }
-                        }
-                    }
-                }
+                // Minutes are converted to seconds; a value of 10 would give 600.
+                await EnableStatusNotificationsAsync(device, RESUME_NOTIFICATION_MINUTES * 60, false);
             }
-            catch (Exception exception)
+            catch (Exception ex)
             {
-                Logging.LogError("PlaceManger._placeManager_DeviceUpdated(...) : EXCEPTION :\n" + exception);
+                // Failures are logged and not rethrown. An exception leaving an async void handler
+                // would go to the synchronization context instead of to a caller.
+                Logging.Log(LogLevel.Error, this, () => ex.Message);
+            }
+        }
+
+        private async void DeviceDeleted(object sender, DeviceDeletedEventArgs e)
+        {
+            // Recalculation is requested for the device's group before its local record is
+            // deleted.
+            await RequestUpdateCalculations(e.Device.GroupId);
+            await DeleteHeaterAsync(e.Device);
+        }
+
+        private async void GroupUpdated(object sender, GroupUpdatedEventArgs e)
+        {
+            await RequestUpdateCalculations(e.UpdatedGroup.GroupId);
+            await UpdateGroupAsync(e.UpdatedGroup);
+        }
+
+        private async void GroupsUpdated(object sender, GroupsUpdatedEventArgs e)
+        {
+            // Groups are updated one at a time, each awaited in turn. Unlike a single group
+            // update, no recalculation is requested here.
+            foreach (var group in e.UpdatedGroups)
+            {
+                await UpdateGroupAsync(group);
+            }
+        }
+
+        private async void GroupDeleted(object sender, GroupDeletedEventArgs e)
+        {
+            await DeleteGroupAsync(e.Group);
+        }
+
+        private async void OnNotificationStatusChanged(object sender, NotificationStatusChangedEventArgs e)
+        {
+            Logging.Log(LogLevel.Information, this, () => "Notification status: " + e.Status);
+            // After the push connection comes back, status notifications that ran out are renewed.
+            if (e.Status != NotificationStatus.Connected && e.Status != NotificationStatus.Reconnected)
+                return;
+
+            try
+            {
+                foreach (var heater in await _heaterRepository.GetItemsAsync())
+                    await EnableStatusNotificationsAsync(heater.ToDeviceModel(), RESUME_NOTIFICATION_MINUTES * 60, false);
+            }
+            catch (Exception ex)
+            {
+                Logging.Log(LogLevel.Error, this, () => ex.Message);
             }
         }
 
         public void AddToLastUpdated(int userDeviceId)
         {
         }
-
-        /// <summary>
-        /// Ignored until at least one group is known. On every match the heater is written, even
-        /// when nothing changed, and no event is raised. A heater that is not yet stored gets no
-        /// Target or Operation defaults here.
-        /// </summary>
-        async void DeviceSubscribed(object sender, DeviceDataSubscribedEventArgs e)
-        {
-            if (!GroupManager.Current.Groups.Any())
-            {
-                return;
-            }
-
-            var deviceModel = e.GreenDevice.GetModel();
-
-            for (int i = 1; i <= 3; i++)
-            {
-                var groups = from z in from g in GroupManager.Current.Groups
-                                       orderby g.Name.Length descending
-                                       where g.Name.EndsWith("#" + i, StringComparison.OrdinalIgnoreCase)
-                                       select g.Name.Remove(g.Name.IndexOf("#", StringComparison.OrdinalIgnoreCase))
-
-
-                             from subname in e.Service.DiscoveredDevices
-                                   .GroupBy(d => d.DiscoveryGroup)
-                                   .Select(d => d.Key)
-
-                             where subname.Equals(z, StringComparison.OrdinalIgnoreCase)
-                                   || subname.ReplaceWhitespace().Equals(z.ReplaceWhitespace(), StringComparison.OrdinalIgnoreCase)
-
-                             select new
-                             {
-                                 z,
-                                 subname,
-                                 roomGroup = GroupManager.Current.Groups.FirstOrDefault(g => g.Name.Equals($"{subname}#{i}", StringComparison.OrdinalIgnoreCase))
-                             };
-
-                var roomGroup = groups.FirstOrDefault(v => v.roomGroup != null)?.roomGroup;
-
-                if (roomGroup != null)
-                {
-                    Logging.Log($"Received subscription. Converting device to heater model.");
-
-                    HeaterModel model = new HeaterModel
-                    {
-                        _id = $"heater.{deviceModel._id}",
-                        DeviceId = deviceModel._id,
-                        Name = deviceModel.Name,
-                        ParentId = roomGroup._id,
-                    };
-
-                    // Copies the stored state and _rev, as in DeviceUpdated.
-                    var item = await _heaterRepository.GetItemAsync(model._id);
-                    if (item != null)
-                    {
-                        model._rev = item._rev;
-                        model.Standby = item.Standby;
-                        model.LastProgrammed = item.LastProgrammed;
-                        model.Operation = item.Operation;
-                        model.Target = item.Target;
-                        model.Current = item.Current;
-                        model.Days = item.Days;
-                    }
-
-                    Logging.Log($"Heater updated - Id {deviceModel._id}, Name {deviceModel.Name}");
-
-                    // Awaited here, unlike in DeviceUpdated, so the writes for successive suffixes
-                    // of the same heater run one after another.
-                    await Task.Run(() => _heaterRepository.InsertOrUpdateItemAsync(item: model));
-
-                    Logging.Log($"Inserting off thread.");
-                }
-            }
-        }
-
-        /// <summary>
-        /// When a group with _id "house.solrerex" exists, only POSTToggle devices are removed.
-        /// Without that group every device type is handled. The heater id is built from Guid, not
-        /// from the device model _id.
-        /// </summary>
-        async void DeviceDeleted(object sender, DeviceDeletedEventArgs e)
-        {
-            if (e.Device.GetType() != typeof(POSTToggle) && GroupManager.Current.Groups.Any(g => g._id == "house.solrerex"))
-                return;
-
-            HeaterModel model = new HeaterModel
-            {
-                _id = $"heater.{e.Device.Guid}",
-                DeviceId = e.Device.Guid
-            };
-
-            try
-            {
-                Logging.Log($"Device being removed from Id {e.Device.Guid}, Name {e.Device.DiscoveryDeviceInfo.Name}.");
-
-                /// get group instance of the heater
-                var heater = await _heaterRepository.GetItemAsync(model._id);
-                // Deleting a heater that is not stored is a no-op, not an error.
-                if (heater == null)
-                {
-                    Logging.Log($"Heater not present in the database, ignoring.");
-                    return;
-                }
-
-                /// update local database
-                if (await _heaterRepository.DeleteItemAsync(heater))
-                {
-                    // HeaterDeleted fires only after the store reports the delete, and it carries
-                    // the id-only model, not the stored one.
-                    Logging.Log($"Heater deleted locally.");
-
-                    /// fire the event for subscribers of the service
-                    Device.BeginInvokeOnMainThread(() => HeaterDeleted?.Invoke(this, new HeaterDeletedEventArgs(model)));
-                }
-                else
-                {
-                    Logging.LogWarning($"Heater can't be deleted.");
-                }
-            }
-            catch (Exception exception)
-            {
-                Logging.LogError($"EXCEPTION : " + exception);
-            }
-        }
-
-        /// <summary>
-        /// Two cases. When the _id changed, the group moves: the new id is inserted as a fresh
-        /// document and the old one deleted. Otherwise the group is written in place under its
-        /// stored revision. A non-null ParentId raises ZoneUpdated and a null one HouseUpdated.
-        /// Every exception is dropped.
-        /// </summary>
-        async void GroupUpdated(object sender, GroupUpdatedEventArgs e)
-        {
-            try
-            {
-                if (e.OldGroup != null && e.NewGroup._id != e.OldGroup._id)
-                {
-                    // A change whose new id is the old group's parent is ignored.
-                    if (e.OldGroup.ParentId == e.NewGroup._id)
-                        return;
-
-                    // _rev is cleared so that the new id is stored as a new document.
-                    e.NewGroup._rev = null;
-                    await _groupRepository.InsertOrUpdateItemAsync(e.NewGroup);
-                    e.OldGroup._rev = null;
-                    await _groupRepository.DeleteItemAsync(e.OldGroup);
-
-                    if (e.NewGroup.ParentId != null) // zone
-                    {
-                        Device.BeginInvokeOnMainThread(() =>
-                        {
-                            ZoneUpdated?.Invoke(this, new ZoneUpdatedEventArgs(e.NewGroup));
-                        });
-                    }
-                    else
-                    {
-                        Device.BeginInvokeOnMainThread(() =>
-                        {
-                            HouseUpdated?.Invoke(this, new HouseUpdatedEventArgs(e.NewGroup));
-                        });
-                    }
-                    e.OldGroup = e.NewGroup;
-                    return;
-                }
-
-                // Reusing the stored _rev makes the write update the existing document.
-                var item = await _groupRepository.GetItemAsync(e.NewGroup._id);
-                if (item != null)
-                {
-                    e.NewGroup._rev = item._rev;
-                }
-
-                if (e.NewGroup.ParentId != null)
-                {
-                    await _groupRepository.InsertOrUpdateItemAsync(e.NewGroup);
-
-                    Device.BeginInvokeOnMainThread(() =>
-                    {
-                        ZoneUpdated?.Invoke(this, new ZoneUpdatedEventArgs(e.NewGroup));
-                    });
-
-                    return;
-                }
-
-                await _groupRepository.InsertOrUpdateItemAsync(e.NewGroup);
-
-                Device.BeginInvokeOnMainThread(() =>
-                {
-                    HouseUpdated?.Invoke(this, new HouseUpdatedEventArgs(e.NewGroup));
-                });
-            }
-            catch (Exception)
-            {
-                /// not important
-            }
-        }
-
-        async void GroupsUpdated(object sender, GroupsUpdatedEventArgs e)
-        {
-            // Each group has its own try, so one failure does not stop the rest of the batch.
-            foreach (var item in e.NewGroups)
-            {
-                try
-                {
-                    var group = await _groupRepository.GetItemAsync(item._id);
-                    if (group != null)
-                    {
-                        item._rev = group._rev;
-                    }
-                    await _groupRepository.InsertOrUpdateItemAsync(item);
-                    if (item.ParentId != null) // zone
-                    {
-                        Device.BeginInvokeOnMainThread(() =>
-                        {
-                            ZoneUpdated?.Invoke(this, new ZoneUpdatedEventArgs(item));
-                        });
-                    }
-                    else
-                    {
-                        Device.BeginInvokeOnMainThread(() =>
-                        {
-                            HouseUpdated?.Invoke(this, new HouseUpdatedEventArgs(item));
-                        });
-                    }
-                }
-                catch (Exception)
-                {
-                    /// not important
-                    Debugger.Break();
-                }
-            }
-        }
-
-        /// <summary>
-        /// An unknown group id throws into the catch and is dropped silently. Only stored documents
-        /// that have a _rev are deleted and announced.
-        /// </summary>
-        async void GroupDeleted(object sender, GroupDeletedEventArgs e)
-        {
-            BrasaviaGroupModel model = new BrasaviaGroupModel
-            {
-                _id = e.GroupId
-            };
-
-            try
-            {
-                var item = await _groupRepository.GetItemAsync(model._id);
-                if (item == null)
-                    throw new Exception("GroupDeletedEventArgs.GroupId not in local repository");
-
-                if (item._rev != null)
-                {
-                    if (item.ParentId != null)
-                    {
-                        await _groupRepository.DeleteItemAsync(item);
-
-                        Device.BeginInvokeOnMainThread(() =>
-                        {
-                            ZoneDeleted?.Invoke(this, new ZoneDeletedEventArgs(item));
-                        });
-                    }
-                    else
-                    {
-                        await _groupRepository.DeleteItemAsync(item);
-
-                        Device.BeginInvokeOnMainThread(() =>
-                        {
-                            HouseDeleted?.Invoke(this, new HouseDeletedEventArgs(item));
-                        });
-                    }
-                }
-            }
-            catch (Exception)
-            {
-                /// not important
-            }
-        }
-
 
         #region Heaters
 
@@ -650,219 +246,57 @@ namespace SmartHeater
         }
 
         /// <summary>
-        /// Merges the given properties into the stored heater. A heater not yet stored gets Target
-        /// from a "Target" or "Target Temperature" property (0 when there is none) and Standby
-        /// operation, and its Name and ParentId stay unset. With no properties the heater is always
-        /// written and HeaterUpdated raised.
+        /// Inserts or updates the local heater keyed by UserDeviceId. A null device does nothing,
+        /// and errors are logged rather than rethrown.
         /// </summary>
         public async Task UpdateHeaterAsync(DeviceModel device, IEnumerable<DevicePropertyModel> properties)
         {
-            Logging.Log($"Converting device to heater model.");
-
-            HeaterModel model = new HeaterModel
-            {
-                _id = $"heater.{device._id}",
-                DeviceId = device._id,
-            };
-
-            var source = $"Temperature";
-
-            var item = await _heaterRepository.GetItemAsync(model._id);
-            if (item != null)
-            {
-                model._rev = item._rev;
-
-                model.Current = item.Current;
-                model.Target = item.Target;
-
-                model.Standby = item.Standby;
-                model.Operation = item.Operation;
-
-                model.LastProgrammed = item.LastProgrammed;
-                model.Days = item.Days;
-
-                model.Name = item.Name;
-                model.ParentId = item.ParentId;
-            }
-
-            else
-            {
-                /// whenever a heater is being added, the Target and Operation fields are not initialized
-                /// in order to work correctly those two fields need to be present and so we initialize them here
-
-                double defaultTarget = .0;
-
-                /// get the target temperature from the device properties
-                var targetProperty = properties.FirstOrDefault(p => p.Name.Equals("Target Temperature", StringComparison.OrdinalIgnoreCase) ||
-                                                            p.Name.Equals("Target", StringComparison.OrdinalIgnoreCase));
-                if (targetProperty != null)
-                {
-                    defaultTarget = double.Parse(targetProperty.Value);
-                }
-
-                model.Target = defaultTarget;
-                model.Operation = HeaterMode.Standby;
-            }
-
-            bool toInsert = false;
-
-            var deviceProperties = properties.ToArray();
-
-            if (deviceProperties.Length == 0)
-            {
-                // no data is updated when RECORD is null!
-
-                var log = $"Heater updated - Id {device._id}, Name {device.Name}, Source {source}";
-
-                Logging.Log(log);
-
-                Task.Run(() => _heaterRepository.InsertOrUpdateItemAsync(item: model));
-
-                Device.BeginInvokeOnMainThread(() =>
-                {
-                    HeaterUpdated?.Invoke(this, new HeaterUpdatedEventArgs(model));
-                });
-
-                return;
-            }
-
             try
             {
-                foreach (var details in deviceProperties)
+                if (device != null)
                 {
-                    // Properties are applied in order. A later one of the same kind overwrites an
-                    // earlier one, and source names the last property that changed something.
-                    if (details.Name.Equals("Temperature", StringComparison.OrdinalIgnoreCase)
-                        || details.Name.Equals("Current Temperature", StringComparison.OrdinalIgnoreCase)
-                        || details.Name.Equals("Current Temp", StringComparison.OrdinalIgnoreCase))
+                    var heaterToUpdate = await _heaterRepository.GetItemByIdAsync(device.UserDeviceId.ToString());
+                    if (heaterToUpdate != null)
                     {
-                        if (item?.Current != double.Parse(details.Value))
-                        {
-                            // The accepted range is 0 to 100 inclusive, and other values are
-                            // skipped, not clamped: "101" is ignored, "100" is kept. For the
-                            // current temperature the range check runs only when the value differs
-                            // from the stored one.
-                            if (double.Parse(details.Value) < 0 || double.Parse(details.Value) > 100)
-                            {
-                                /// not a valid room temperature
-                                continue;
-                            }
-                            model.Current = double.Parse(details.Value);
-                            source = $"Property [{details.Name}]";
-                            toInsert = true;
-                        }
+                        heaterToUpdate.UpdateFromModel(device, properties);
+                        await _heaterRepository.UpdateAsync(heaterToUpdate);
                     }
-                    else if (details.Name.Equals("Target", StringComparison.OrdinalIgnoreCase)
-                             || details.Name.Equals("Target Temperature", StringComparison.OrdinalIgnoreCase))
+                    else
                     {
-                        /// ignore values out of range
-                        if (double.Parse(details.Value) < 0 || double.Parse(details.Value) > 100)
-                        {
-                            continue;
-                        }
-
-                        if (item?.Target != double.Parse(details.Value))
-                        {
-                            model.Target = double.Parse(details.Value);
-                            source = $"Property [{details.Name}]";
-                            toInsert = true;
-                        }
+                        heaterToUpdate = new HeaterModel(device, properties);
+                        await _heaterRepository.InsertAsync(heaterToUpdate);
                     }
-                    else if (details.Name.Equals("Heater Standby", StringComparison.OrdinalIgnoreCase)
-                        || details.Name.Equals("StatusInStandby", StringComparison.OrdinalIgnoreCase)
-                        || details.Name.Equals("Status", StringComparison.OrdinalIgnoreCase)
-                        || details.Name.Equals("Standby", StringComparison.OrdinalIgnoreCase))
-                    {
-                        bool desired = false;
 
-                        // An empty or whitespace value means not in standby. A value ToBool cannot
-                        // convert is skipped, which leaves Standby unchanged.
-                        if (!string.IsNullOrWhiteSpace(details.Value))
-                        {
-                            /// values that can't be converted are skipped
-                            var converted = details.Value.ToBool();
-                            if (converted.HasValue)
-                            {
-                                desired = converted.Value;
-                            }
-                            else
-                            {
-                                continue;
-                            }
-                        }
-
-                        if (item?.Standby != desired)
-                        {
-                            model.Standby = desired;
-                            source = $"Property [{details.Name}]";
-                            toInsert = true;
-                        }
-                    }
-                }
-
-                if (toInsert)
-                {
-                    var log = $"Heater updated - Id {device._id}, Name {device.Name}, Source {source}";
-
-                    Logging.Log(log);
-
-                    Task.Run(() => _heaterRepository.InsertOrUpdateItemAsync(item: model));
-
-                    Logging.Log($"Inserting off thread.");
-
+                    // Zone calculations are refreshed before the event, so screens that handle it
+                    // read updated values.
+                    await RequestUpdateCalculations(device.GroupId);
+                    // Handlers update screens, so the event is raised on the main thread.
                     Device.BeginInvokeOnMainThread(() =>
                     {
-                        HeaterUpdated?.Invoke(this, new HeaterUpdatedEventArgs(model));
+                        HeaterUpdated?.Invoke(this, new HeaterUpdatedEventArgs(heaterToUpdate));
                     });
                 }
             }
-            catch (Exception exception)
+            catch (Exception ex)
             {
-                // A parse failure ends the loop, and nothing is written because the write comes
-                // after it.
-                Container.GetInstance<IReportingService>().LogException(exception);
+                Logging.Log(LogLevel.Error, this, () => "UpdateHeaterAsync - Could not Update Heater Async: " + ex.ToString());
             }
         }
 
-        /// <summary>
-        /// Same flow as DeviceDeleted, but keyed by the device model _id and with no device type
-        /// check.
-        /// </summary>
         public async Task DeleteHeaterAsync(DeviceModel device)
         {
-            HeaterModel model = new HeaterModel
+            var heaterToDelete = await _heaterRepository.GetItemByIdAsync(device.UserDeviceId.ToString());
+            if (heaterToDelete != null)
             {
-                _id = $"heater.{device._id}",
-            };
-
-            try
-            {
-                Logging.Log($"Device being removed from Id {device._id}, Name {device.Name}.");
-
-                /// get group instance of the heater
-                var heater = await _heaterRepository.GetItemAsync(model._id);
-                if (heater == null)
+                await _heaterRepository.DeleteAsync(heaterToDelete);
+                // The heater's own weekly program is removed along with its record.
+                await _weekProgramService.DeleteCompleteZone(heaterToDelete.Id);
+                
+                await RequestUpdateCalculations(heaterToDelete.ParentId);
+                Device.BeginInvokeOnMainThread(() =>
                 {
-                    Logging.Log($"Heater not present in the database, ignoring.");
-                    return;
-                }
-
-                /// update local database
-                if (await _heaterRepository.DeleteItemAsync(heater))
-                {
-                    Logging.Log($"Heater deleted locally.");
-
-                    /// fire the event for subscribers of the service
-                    Device.BeginInvokeOnMainThread(() => HeaterDeleted?.Invoke(this, new HeaterDeletedEventArgs(model)));
-                }
-                else
-                {
-                    Logging.LogWarning($"Heater can't be deleted.");
-                }
-            }
-            catch (Exception exception)
-            {
-                Container.GetInstance<IReportingService>().LogException(exception);
+                    HeaterDeleted?.Invoke(this, new HeaterDeletedEventArgs(heaterToDelete));
+                });
             }
         }
 
@@ -871,72 +305,64 @@ namespace SmartHeater
 
         #region Groups
 
-        /// <summary>
-        /// Reuses the stored _rev when there is one. ParentId decides between the zone event and
-        /// the house event.
-        /// </summary>
         public async Task UpdateGroupAsync(GroupModel group)
         {
-            var item = await _groupRepository.GetItemAsync(group._id);
-            if (item != null)
+            try
             {
-                group._rev = item._rev;
-            }
-
-            if (group.ParentId != null)
-            {
-                await _groupRepository.InsertOrUpdateItemAsync(group);
-
-                Logging.Log($"ZoneGroup updated - Id {group._id}, Name {group.Name}");
-
-                Device.BeginInvokeOnMainThread(() =>
+                if (group != null)
                 {
-                    ZoneUpdated?.Invoke(this, new ZoneUpdatedEventArgs(group));
-                });
+                    var groupToUpdate = await _groupRepository.GetItemByIdAsync(group.GroupId.ToString());
+                    if (groupToUpdate != null)
+                    {
+                        groupToUpdate.UpdateFromModel(group);
+                        await _groupRepository.UpdateAsync(groupToUpdate);
+                    }
+                    else
+                    {
+                        groupToUpdate = new BrasaviaGroupModel(group);
+                        await _groupRepository.InsertAsync(groupToUpdate);
+                    }
+                    
+                    SendGroupUpdate(groupToUpdate);
+                }
             }
-            else
+            catch (Exception ex)
             {
-                await _groupRepository.InsertOrUpdateItemAsync(group);
-
-                Logging.Log($"HouseGroup updated - Id {group._id}, Name {group.Name}");
-
-                Device.BeginInvokeOnMainThread(() =>
-                {
-                    HouseUpdated?.Invoke(this, new HouseUpdatedEventArgs(group));
-                });
+                Logging.Log(LogLevel.Error, this, () => "UpdateGroupAsync - Could not Update Group Async: " + ex.ToString());
             }
         }
 
-        /// <summary>
-        /// Throws when the group is not stored. Only documents with a _rev are deleted; one without
-        /// a _rev stays and raises no event.
-        /// </summary>
         public async Task DeleteGroupAsync(GroupModel group)
         {
-            var item = await _groupRepository.GetItemAsync(group._id);
-            if (item == null)
-                throw new Exception("Trying to delete group not in repository");
-
-            if (item._rev != null)
+            var groupToDelete = await _groupRepository.GetItemByIdAsync(group.GroupId.ToString());
+            if (groupToDelete != null)
             {
-                if (item.ParentId != null)
-                {
-                    await _groupRepository.DeleteItemAsync(item);
+                await _groupRepository.DeleteAsync(groupToDelete);
+                // A group without ParentId is a home, so every place program for it goes; a zone
+                // with a parent drops only its own program.
+                if (!groupToDelete.ParentId.HasValue)
+                    await _weekProgramService.DeleteAllPlaceProgramForZone(groupToDelete.ZoneId);
+                else
+                    await _weekProgramService.DeleteCompleteZone(groupToDelete.ZoneId);
 
+                // Only a zone has a parent whose calculations need refreshing; a home raises
+                // HouseDeleted instead.
+                if(groupToDelete.ParentId.HasValue)
+                {
+                    await RequestUpdateCalculations(groupToDelete.ParentId);
                     Device.BeginInvokeOnMainThread(() =>
                     {
-                        ZoneDeleted?.Invoke(this, new ZoneDeletedEventArgs(item));
+                        ZoneDeleted?.Invoke(this, new ZoneDeletedEventArgs(groupToDelete));
                     });
                 }
                 else
                 {
-                    await _groupRepository.DeleteItemAsync(item);
-
                     Device.BeginInvokeOnMainThread(() =>
                     {
-                        HouseDeleted?.Invoke(this, new HouseDeletedEventArgs(item));
+                        HouseDeleted?.Invoke(this, new HouseDeletedEventArgs(groupToDelete));
                     });
                 }
+                
             }
         }
 
@@ -954,66 +380,41 @@ namespace SmartHeater
         #region Chain
 
         /// <summary>
-        /// Cascade deletion of room from database while making sure the state of the app
-        /// in the database is corectly maintained.
+        /// Needs internet and throws InternetNotAvailableException without it. Heaters in the zone
+        /// are deleted from the cloud before the group itself.
         /// </summary>
-        /// <param name="zone"></param>
-        /// <returns></returns>
         public async Task CascadeDeleteRoomAync(GroupModel zone)
         {
-            // The room is not deleted. Clearing ParentId detaches it from its place, and
-            // UpdateGroupAsync then raises HouseUpdated for it because ParentId is null.
-            var rooms = Current.GetBrasaviaGroupsAsync(zone.ParentId).Result;
-            var room = rooms.FirstOrDefault(r => r._id.Equals(zone._id));
+            if (!FenlaRoManager.Current.IsInternetAvailable) { throw new InternetNotAvailableException(); } ;
+            var devices = await FenlaRoManager.Current.GetCachedDevicesAsync();
 
-            if (null != room)
-            {
-                room.ParentId = null;
-                await Current.UpdateGroupAsync(group: room);
-            }
+            foreach (var heater in devices.Where(heater => heater.GroupId == zone.GroupId))
+                await FenlaRoManager.Current.DeleteDeviceAsync(heater);
+
+            await FenlaRoManager.Current.DeleteGroupAsync(zone);
         }
 
         /// <summary>
-        /// Order: the heater list is taken first, the rooms are detached (not deleted, each raising
-        /// HouseUpdated), the heaters are bulk-deleted, the place is deleted through its own
-        /// DeleteAsync, and last the API listener on radio 1 is paused. The heaters are those whose
-        /// ParentId equals the place id.
+        /// Deletes child zones with their heaters first, then heaters placed directly in the home,
+        /// and the home group last.
         /// </summary>
         public async Task CascadeDeletePlaceAsync(PlaceInfoModel placeToDelete)
         {
-            /// all heaters for this place
-            var heaters = await _heaterRepository.GetItemsAsync(h => h.ParentId == placeToDelete.Id);
+            if (!FenlaRoManager.Current.IsInternetAvailable) { throw new InternetNotAvailableException(); };
+            var zones = await FenlaRoManager.Current.GetCachedGroupsAsync();
 
-            /// remove all the rooms from the place
-            var rooms = await _groupRepository.GetItemsAsync(z => z.ParentId == placeToDelete.Id);
-            foreach (var room in rooms)
-            {
-                room.ParentId = null;
-                await Current.UpdateGroupAsync(group: room);
-            }
+            foreach (var place in zones.Where(place => place.ParentId == placeToDelete.GroupId))
+                await CascadeDeleteRoomAync(place);
 
-            /// trigger bulk delete of heaters!
-            await _heaterRepository.BulkInsertOrDeleteAsync(new HeaterBulkAction
-            {
-                Inserts = new HeaterModel[] { },
-                Deletes = heaters
-            });
+            var devices = await FenlaRoManager.Current.GetCachedDevicesAsync();
+            foreach (var heater in devices.Where(heater => heater.GroupId == placeToDelete.GroupId))
+                await FenlaRoManager.Current.DeleteDeviceAsync(heater);
 
-            /// delete place
-            if (placeToDelete.DeleteAsync != null)
-            {
-                await placeToDelete.DeleteAsync().ConfigureAwait(false);
-            }
-
-            /// stop the device repository listener!
-            var radio = DeviceManagerSDK.Current.GetRadios();
-            var deviceManager = DeviceManagerSDK.Repository;
-            var placeRepository = deviceManager.Get<HeaterModel>();
-            if (placeRepository.SynchronizationContext.APIListener.IsPaused == false)
-            {
-                // First throws InvalidOperationException when no radio has Id 1.
-                deviceManager.PauseRadioAPIListener(radio.First(r => r.Id == 1));
-            }
+            // The home is found in the same group list read at the start; if it is absent, nothing
+            // more is deleted.
+            var zone = zones.FirstOrDefault(place => place.GroupId == placeToDelete.GroupId);
+            if (zone != null)
+                await FenlaRoManager.Current.DeleteGroupAsync(zone);
         }
 
         #endregion
@@ -1021,148 +422,154 @@ namespace SmartHeater
 
         #region Places
 
-        /// <summary>
-        /// Start is called on every place creation; the assert checks it is running afterwards, in
-        /// debug builds only.
-        /// </summary>
         public async Task<BrasaviaGroupModel> CreatePlace(string name)
-        {
-            BrasaviaGroupModel group = new BrasaviaGroupModel
-            {
-                ParentId = null,
-                Name = name
-            };
+		{
+			// If no group comes back, nothing is stored and null is returned.
+			var newGroup = await FenlaRoManager.Current.AddNewGroup(name, null);
+			if (newGroup != null)
+			{
+				var createdPlace = new BrasaviaGroupModel(newGroup);
 
-            /// set in order to start listening for changes
-            group = await _groupRepository.AddOrUpdateItemAsync(group);
+				await _groupRepository.InsertAsync(createdPlace);
+				SendGroupUpdate(createdPlace);
+				return createdPlace;
+			}
 
-            /// start the listening for device updates from the API after the first place is being created
-            DeviceManager.Current.Start(); // initializes device listener if not already started
-            Debug.Assert(DeviceManager.Current.IsStarted);
-
-            return group;
-        }
+			return null;
+		}
 
         #endregion
 
 
         #region Rooms
 
-        /// <summary>
-        /// The room's ParentId is the place's ZoneId.
-        /// </summary>
         public async Task<BrasaviaGroupModel> CreateRoom(string name, PlaceInfoModel place)
-        {
-            BrasaviaGroupModel group = new BrasaviaGroupModel
-            {
-                ParentId = place.ZoneId,
-                Name = name
-            };
+		{
+			var newGroup = await FenlaRoManager.Current.AddNewGroup(name, place.ToModel());
+			if (newGroup != null)
+			{
+				var createdPlace = new BrasaviaGroupModel(newGroup);
 
-            await _groupRepository.AddOrUpdateItemAsync(group);
+				await _groupRepository.InsertAsync(createdPlace);
+				SendGroupUpdate(createdPlace);
+				// A sub-place also makes its parent ask for recalculation.
+				await RequestUpdateCalculations(createdPlace.ParentId);
 
-            /// notify all of us
-            GroupManager.Current.RaiseUpdate(group);
+				return createdPlace;
+			}
 
-            return group;
-        }
+			return null;
+		}
 
         #endregion
 
 
         #region Pause / Resume
 
-        /// <summary>
-        /// IsPaused is checked first, so repeated calls pause and log only once.
-        /// </summary>
         public async Task OnPausedAsync()
-        {
-            var radio = DeviceManagerSDK.Current.GetRadios();
-            var deviceManager = DeviceManagerSDK.Repository;
-            var placeRepository = deviceManager.Get<HeaterModel>();
-            if (placeRepository.SynchronizationContext.APIListener.IsPaused == false)
-            {
-                deviceManager.PauseRadioAPIListener(radio.First(r => r.Id == 1));
-                await Container.GetInstance<ILoggingService>().LogAsync("Paused device API listening.");
-            }
-        }
+		{
+			if (_isInitialized)
+			{
+				// Only acts once initialized: pauses the SDK, then detaches every handler so cloud
+				// updates stop reaching this manager.
+				await FenlaRoManager.Current.OnPausedAsync();
 
-        /// <summary>
-        /// Mirror of OnPausedAsync: resumes and logs only when the listener is paused.
-        /// </summary>
+				FenlaRoManager.Current.GroupUpdated -= GroupUpdated;
+				FenlaRoManager.Current.GroupsUpdated -= GroupsUpdated;
+				FenlaRoManager.Current.GroupDeleted -= GroupDeleted;
+				FenlaRoManager.Current.DeviceUpdated -= DeviceUpdated;
+				FenlaRoManager.Current.DeviceDeleted -= DeviceDeleted;
+				FenlaRoManager.Current.DeviceDataSubscribed -= DeviceSubscribed;
+				FenlaRoManager.Current.NotificationStatusChanged -= OnNotificationStatusChanged;
+			}
+		}
+
         public async Task OnResumeAsync()
-        {
-            var radio = DeviceManagerSDK.Current.GetRadios();
-            var deviceManager = DeviceManagerSDK.Repository;
-            var placeRepository = deviceManager.Get<HeaterModel>();
-            if (placeRepository.SynchronizationContext.APIListener.IsPaused == true)
-            {
-                deviceManager.ResumeRadioAPIListener(radio.First(r => r.Id == 1));
-                await Container.GetInstance<ILoggingService>().LogAsync("Resumed device API listening.");
-            }
-        }
+		{
+			if (_isInitialized)
+			{
+				// Handlers are attached before resuming, so updates raised by the resume are not
+				// missed.
+				FenlaRoManager.Current.GroupUpdated += GroupUpdated;
+				FenlaRoManager.Current.GroupsUpdated += GroupsUpdated;
+				FenlaRoManager.Current.GroupDeleted += GroupDeleted;
+				FenlaRoManager.Current.DeviceUpdated += DeviceUpdated;
+				FenlaRoManager.Current.DeviceDeleted += DeviceDeleted;
+				FenlaRoManager.Current.DeviceDataSubscribed += DeviceSubscribed;
+				FenlaRoManager.Current.NotificationStatusChanged += OnNotificationStatusChanged;
+
+				await FenlaRoManager.Current.OnResumedAsync();
+			}
+		}
 
         #endregion
 
 
         #region Action
 
-        /// <summary>
-        /// This can interrupt any heater operation so it has to be used as a last
-        /// resource and be well aware of it's implications.
-        /// </summary>
-        /// <param name="heater"></param>
-        /// <returns></returns>
         public async Task SendProgramToHeaterAsync(HeaterInfoModel heater)
-        {
-            // LastProgrammed is stamped with the current Unix time in seconds at send time.
-            await _heaterService.AddAsync(model: new HeaterModel
-            {
-                _id = $"{CollectionConstants.HEATER_DOCID}.{heater.DeviceId}",
-                DeviceId = heater.DeviceId,
-                Name = heater.Name,
-                ParentId = heater.Group.RoomId,
-                Target = heater.Target,
-                Operation = heater.CurrentOperation,
-                LastProgrammed = GetCurrentTime().ToUnixTimeSeconds()
-            });
-        }
+		{
+			var program = await _weekProgramService.GetZoneWeekProgramAsync(heater.CurrentWeekProgramId);
+			// Without a stored program or its format nothing is sent to the heater, only a warning
+			// is logged.
+			if (program == null)
+			{
+				Logging.Log(LogLevel.Warning,this,() =>$"Could not send program to {heater.Name}, no program exists");
+				return;
+			}
 
-        /// <summary>
-        /// This is the most full heater model
-        /// </summary>
-        /// <param name="model"></param>
-        /// <returns></returns>
+			var programFormat = await _weekProgramService.GetWeekProgramFormatAsync(program);
+			if (programFormat == null)
+			{
+				Logging.Log(LogLevel.Warning,this,() =>$"Could not format porgram {program.Id} for {heater.Name}");
+				return;
+			}
+
+			// Placeholder program "1": all seven days share one DayProgram with a single 00:01
+			// entry at 0 degrees, tagged "Work".
+			double progrmaTemperature = 0;
+			string programTag = "Work";
+			var progrmaEntries = new List<DayProgramEntry>();
+			progrmaEntries.Add(new DayProgramEntry("00:01", progrmaTemperature));
+
+			var programDay = new DayProgram(programTag, progrmaEntries);
+
+			var workProgram = new WeekProgram("1", heater.CurrentWeekProgramName,
+				new DayProgram[]
+				{
+					programDay,
+					programDay,
+					programDay,
+					programDay,
+					programDay,
+					programDay,
+					programDay
+				});
+			await _heaterService.SetWeekProgramAsync(heater.ToModel(), workProgram);
+			// The real program is always sent second, so it replaces the placeholder and is what
+			// the heater keeps.
+			await _heaterService.SetWeekProgramAsync(heater.ToModel(), programFormat);
+		}
+
         public async Task<WeekProgramInfoModel> PopulateDays(WeekProgramInfoModel model)
-        {
-            // The seven day programs are fetched one after another. Missing ones (null) are
-            // dropped before the info models of model are appended.
-            var days = new[] { await _weekProgramService.GetZoneDayProgramAsync(model.Day1.ProgramId) }
-                        .Concat(new[] { await _weekProgramService.GetZoneDayProgramAsync(model.Day2.ProgramId) })
-                        .Concat(new[] { await _weekProgramService.GetZoneDayProgramAsync(model.Day3.ProgramId) })
-                        .Concat(new[] { await _weekProgramService.GetZoneDayProgramAsync(model.Day4.ProgramId) })
-                        .Concat(new[] { await _weekProgramService.GetZoneDayProgramAsync(model.Day5.ProgramId) })
-                        .Concat(new[] { await _weekProgramService.GetZoneDayProgramAsync(model.Day6.ProgramId) })
-                        .Concat(new[] { await _weekProgramService.GetZoneDayProgramAsync(model.Day7.ProgramId) })
-                        .Where(item => item != null)
-                        .Cast<BaseInfoModel>()
-                        .Concat(model.ToInfoModels().SelectMany(item => item.ToInfoModels()))
-                        .ToArray();
+		{
+			var dayEntries = new List<ZoneDayProgram> ();
+			var program = await _weekProgramService.GetZoneWeekProgramAsync (model.Id);
 
-            /// assign default names for all of the entries
-            for (int dayIndex = 0; dayIndex < Days.WEEKDAY_NAMES.Count(); dayIndex++)
-            {
-                // The counter restarts at 1 for each day and is the format argument of that day's
-                // name template.
-                int intervalItemIndex = 1;
-                foreach (var dayMember in model.GetProperty("Day" + (dayIndex + 1)))
-                {
-                    dayMember.Name = string.Format(Days.WEEKDAY_NAMES[dayIndex], intervalItemIndex++);
-                }
-            }
+			// Days are fetched one at a time in DayPrograms order, so DayEntries keeps the stored
+			// weekday order.
+			foreach (var day in program.DayPrograms) {
 
-            return new WeekProgramInfoModel(days);
-        }
+				var dayEntry = await _weekProgramService.GetZoneDayProgramAsync (day);
+
+				dayEntries.Add (dayEntry);
+			}
+
+			// The passed model is filled in and returned, not copied.
+			model.DayEntries = dayEntries;
+						
+			return model;
+		}
 
         /// <summary>
         /// Returns the week programs of a place, a room or a heater.
@@ -1183,10 +590,11 @@ namespace SmartHeater
         }
 
         public async Task<DayModel> GetWeekDay(string id)
-        {
-            return await _weekProgramService.GetZoneDayProgramAsync(id: id)
-                                    .ConfigureAwait(continueOnCapturedContext: false);
-        }
+		{
+			ZoneDayProgram model = await _weekProgramService.GetZoneDayProgramAsync(id);
+
+			return new DayModel(model, 0);
+		}
 
         public Task<IEnumerable<ZoneDayProgram>> GetAvailableDayPrograms(WeekProgramInfoModel model)
         {
@@ -1230,473 +638,333 @@ namespace SmartHeater
 
 
         public async Task HardReload()
-        {
-            /// this is the first time they feed data into the dB in a nice and easy way
-            /// build programs (this has to run from the first start)
-            Stopwatch stop = Stopwatch.StartNew();
-            // All loads run concurrently, and await surfaces the first failure only after every
-            // task has finished.
-            await Task.WhenAll(
-                _heaterRepository.LoadAsync(), _groupRepository.LoadAsync(),
-                Current.GetBrasaviaGroupsAsync(null),
-                Container.GetInstance<IWeekProgramService>().LoadAsync(DataRepositoryLoadType.OnlyBroken),
-                _weekProgramService.GetWeekProgramsAsync(),
-                _weekProgramService.GetZoneDaysProgramsAsync()
-                );
+		{
+			CanRefresh = false;
+			// Blocks refreshing until refreshTimeDelay passes; returning false runs the timer
+			// callback once.
+			Device.StartTimer(
+				TimeSpan.FromMilliseconds(refreshTimeDelay),
+				() =>
+				{
+					CanRefresh = true;
+					return false; //only once event
+				});
 
-            Logging.Log($"Duration of resuming to latest state took { stop.ElapsedMilliseconds } ms");
-        }
+			// Remote groups and devices are requested before the local groups are read and
+			// recalculated.
+			await FenlaRoManager.Current.GetGroupsAsync();
+			await FenlaRoManager.Current.GetDevicesAsync();
 
-        /// <summary>
-        /// Sends target to the heaters on one shared clock and watches the schedule heater's Target
-        /// property. The clock is cancelled once that value is reported, and each send checks
-        /// IsCancelled first.
-        /// </summary>
+			IEnumerable<BrasaviaGroupModel> groups = await _groupRepository.GetItemsAsync();
+			foreach (BrasaviaGroupModel group in groups)
+			{
+				await RequestUpdateCalculations(group.GroupId);
+			}
+		}
+
         public async Task SetTargetTemperatureOnRoom(RoomInfoModel room, IEnumerable<HeaterInfoModel> heaters, double target)
+		{
+			room.TargetTemperature = target;
+			BrasaviaGroupModel group = await _groupRepository.GetItemByIdAsync(room.GroupId.ToString());
+			group.TargetTemperature = target;
+			await _groupRepository.UpdateAsync(group);
+			// Two passes: every applicable heater is marked Waiting and saved before any target is
+			// sent to a device.
+			foreach (HeaterInfoModel heater in heaters)
+			{
+				if (heater.HeaterMode == HeaterMode.Inapliable)
+					continue;
+				heater.HeaterMode = HeaterMode.Waiting;
+				HeaterModel model = await _heaterRepository.GetItemByIdAsync(heater.Id);
+				model.Mode = HeaterMode.Waiting;
+				await _heaterRepository.UpdateAsync(model);
+			}
+			Extensions.getNextMessageId();
+			foreach (HeaterInfoModel heater in heaters)
+			{
+				if (heater.HeaterMode == HeaterMode.Inapliable)
+					continue;
+				await _heaterService.SetTargetTemperatureAsync(heater.ToModel(), target);
+			}
+		}
+
+        public async Task EnableStatusNotificationsAsync(DeviceModel heaterDevice, int seconds, bool ignoreTimestamps = true)
+		{
+			if (FenlaRoManager.Current.IsInitialized && FenlaRoManager.Current.IsInternetAvailable)
+			{
+				HeaterModel model = await _heaterRepository.GetItemByIdAsync(heaterDevice.UserDeviceId.ToString());
+
+				DateTimeOffset now = GetCurrentTime();
+				DateTimeOffset? lastEnableReguest = null;
+				_localEnableTimes.TryGetValue(heaterDevice.UserDeviceId.ToString(), out lastEnableReguest);
+
+				if (model != null && (ignoreTimestamps || model.NotificationsEnabledUntil < now) && model.State == DeviceState.OK)
+				{
+					if (!ignoreTimestamps && lastEnableReguest.HasValue && lastEnableReguest > now)
+						return;
+					Logging.Log(LogLevel.Verbose, this, () => $"Enable Status for device {model.Name} : {model.Id}");
+					await FenlaRoManager.Current.CallDeviceMethodAsync(heaterDevice, "com.beha.heater", "enable_notify", seconds);
+					// TryAdd keeps the first time recorded for a heater; later enables do not
+					// replace it.
+					_localEnableTimes.TryAdd(model.Id, now);
+
+					model.NotificationsEnabledUntil = now + TimeSpan.FromSeconds(seconds);
+
+					// Renews 30 seconds before expiry; with seconds = 300 it re-enables after 270
+					// s while notifications last until now + 300 s.
+					Device.StartTimer(
+						TimeSpan.FromSeconds(seconds - 30),
+						() => {
+							Logging.Log(LogLevel.Verbose, this, () => $"30 seconds left. Enable Status for device {model.Name} again");
+							// The timer callback must return a bool synchronously, so the renewal
+							// runs on its own task with ignoreTimestamps left true.
+							Task.Factory.StartNew(async () => { await EnableStatusNotificationsAsync(heaterDevice, seconds); });
+							return false; // do not repeat
+						});
+					await _heaterRepository.UpdateAsync(model);
+					await HardReload();
+				}
+			}
+		}
+
+        public async Task SetProgrameOnPlace(PlaceInfoModel place, string placeWeekProgramId)
         {
-            // When room.SexyTemp has been updated (LastUpdate > 0), target is an offset added to
-            // its Value: Value 20 with target 1.5 gives 21.5. Otherwise target is absolute.
-            if (room.SexyTemp.LastUpdate > 0)
+            var result = await _weekProgramService.GetPlaceWeekProgramAsync(placeWeekProgramId);
+            if (result == null)
             {
-                target = room.SexyTemp.Value + target;
-            }
-
-            // Timeline for a call at 12:00:00: sends are due from 12:00:05 with a 15 s period,
-            // listening starts at 12:00:20, and cancelListenerAt is 12:05:20.
-            var start = GetCurrentTime().AddMilliseconds(5000); // we need this to initiate a little later to override the database
-
-            var startListeningAt = start.AddSeconds(15);
-
-            var cancelListenerAt = startListeningAt.AddMinutes(5);
-            var cancelNotificationAt = cancelListenerAt.AddMinutes(-1);
-
-            var listenerMessageAt = startListeningAt.Add(TimeSpan.FromSeconds(5)).AddMinutes(-1);
-
-            var clock = new Clock(mustNotify: false)
-            {
-                DueTime = start,
-                Period = TimeSpan.FromSeconds(15)
-            };
-
-            /// listen to changes on the temperature, 
-            /// display an error message on time and cancel timeout
-            await _heaterService.OnPropertyChanged<double>(
-                model: new DevicePropertyModel<double>(_name: "Target")
-                {
-                    DeviceId = room.Schedule.HeaterDeviceId,
-                },
-                /// observer
-                observer: async (sender, e) =>
-                {
-                    // The comparison uses the captured target, already offset above. Equality is
-                    // exact, so 21.49 does not match 21.5.
-                    if (clock.IsCancelled ||
-                        !Notification.Current.IsEnabled)
-                        return;
-
-                    /// 1. Don't wait results from the heater, or if we do assume that a value
-                    ///    that is not target it's an error (inc. hysteresis, or +- if immediate value).
-                    /// 2. Ignore the changes.
-                    if (e.Value == target)
-                        clock.Cancel(true);
-
-                }, startListeningAt,
-                timeout: TimeSpan.FromMinutes(15),
-                onTimeout: (observer) =>
-                {
-                    // After 15 minutes without a match the pending notification is cancelled.
-                    Notification.Current.Cancel();
-                },
-                onCancelled: (observer) =>
-                {
-                    /// ignore the events of the cancelled listener
-                    observer.Ignore = true;
-
-                    // A new window is computed from the moment of cancellation, and a second
-                    // listener is started without awaiting it. It receives clock.Token as its
-                    // timeout cancellation token.
-                    start = GetCurrentTime().AddMilliseconds(5000); // mitigate delaying
-
-                    clock.DueTime = start;
-                    clock.Period = TimeSpan.FromSeconds(15);
-                    // StopSignalAt takes cancelListenerAt before it is recomputed below, so it
-                    // marks the end of the previous window.
-                    clock.StopSignalAt = cancelListenerAt;
-
-                    startListeningAt = start.AddSeconds(15);
-
-                    cancelListenerAt = startListeningAt.AddMinutes(5);
-                    cancelNotificationAt = cancelListenerAt.AddMinutes(-1);
-
-                    listenerMessageAt = startListeningAt.Add(TimeSpan.FromSeconds(5)).AddMinutes(-1);
-
-                    /// and we start listening again!
-                    /// but we cancel the timeout call now
-                    _heaterService.OnPropertyChanged<double>(
-                        model: new DevicePropertyModel<double>(_name: "Target")
-                        {
-                            DeviceId = room.Schedule.HeaterDeviceId,
-                        },
-                        /// observer
-                        observer: async (sender, e) =>
-                        {
-                            if (clock.IsCancelled ||
-                                !Notification.Current.IsEnabled)
-                                return;
-
-                            /// 1. Don't wait results from the heater, or if we do assume that a value
-                            ///    that is not target it's an error (inc. hysteresis, or +- if immediate value).
-                            /// 2. On timeout, notify the user about it.
-                            /// 3. Ignore the changes.
-                            if (e.Value == target)
-                                clock.Cancel(true);
-
-                        }, startListeningAt,
-                        timeout: TimeSpan.FromMinutes(15),
-                        timeoutCancellationToken: clock.Token,
-                        onTimeout: (timedOutObserver) =>
-                        {
-
-                        });
-                });
-
-            /// request Target change
-            if (!heaters.Any())
-            {
-                // With no heaters the target goes to the room's schedule heater; otherwise it goes
-                // to each heater in the list. The local Target is set only after the device call
-                // returns.
-                clock.Start(async (token) =>
-                {
-                    if (clock.IsCancelled)
-                        return;
-
-                    Debug.WriteLine($"Sending new target temperature to room [{room.Schedule.HeaterDeviceId}].");
-
-                    await _heaterService.SetTargetTemperatureOnDevice(room.Schedule.Heater, target)
-                            .ConfigureAwait(false);
-
-                    room.Schedule.Heater.Target = target;
-
-                });
+                Logging.Log(LogLevel.Warning, this, () => $"Week program not found!");
                 return;
             }
 
-            // clock.Start is called once per heater on the same clock.
-            foreach (var heater in heaters)
+            var group = await _groupRepository.GetItemByIdAsync(place.GroupId.ToString());
+            group.SelectedWeekProgramId = placeWeekProgramId;
+            // The group's stored name comes from the place model, while standalone heaters get the
+            // name of the fetched program.
+            group.SelectedWeekProgramName = place.CurrentWeekProgramName;
+            group.Modes = new List<HeaterMode>
             {
-                clock.Start(async (token) =>
-                {
-                    if (clock.IsCancelled)
-                        return;
+                HeaterMode.Waiting
+            };
+            await _groupRepository.UpdateAsync(group);
 
-                    Debug.WriteLine($"Sending new target temperature to room [{heater.Device.Name}].");
+            place.CurrentWeekProgramId = placeWeekProgramId;
 
-                    await _heaterService.SetTargetTemperatureOnDevice(heater, target)
-                            .ConfigureAwait(false);
+            var groups = (await _groupRepository.GetItemsAsync(ro => ro.ParentId == place.GroupId))
+                .ToList();
 
-                    heater.Target = target;
+            var heaters = (await _heaterRepository.GetItemsAsync(d => d.ParentId == place.GroupId))
+                .ToList();
 
-                });
-            }
-        }
+            var tasks = new List<Task>();
 
-        /// <summary>
-        /// seconds is the clock period. With ignoreTimestamps the method only records now + 5 s for
-        /// this heater and starts no clock; otherwise the clock starts with Notify.
-        /// </summary>
-        public async Task EnableStatusNotificationsAsync(DeviceModel heaterDevice, int seconds, bool ignoreTimestamps)
-        {
-            const uint DELAY_IN_SECONDS = 5;
-            var toLocalKey = $"{heaterDevice._id}.status";
-
-            var clockFactory = new Func<string, Clock>(key =>
+            for (int i = 0; i < groups.Count(); i++)
             {
-                /// this is why we use the dictionary
-                /// so we can have times at various levels of time
-                _localEnableTimes.TryGetValue(key: key, value: out DateTimeOffset? result);
-
-                // Due time is now + 5 s when no time is stored, and the stored time + seconds
-                // otherwise: a stored 10:00:00 with seconds 60 gives 10:01:00.
-                DateTimeOffset dateWhenToNotify = GetCurrentTime().Add(TimeSpan.FromSeconds(DELAY_IN_SECONDS));
-                if (result != null)
-                    dateWhenToNotify = result.Value.AddSeconds(seconds);
-
-                return new Clock(mustNotify: false)
-                {
-                    DueTime = dateWhenToNotify,
-                    Period = TimeSpan.FromSeconds(seconds)
-                };
-            });
-
-            var clock = clockFactory(toLocalKey);
-
-            if (ignoreTimestamps)
-            {
-                _localEnableTimes.AddOrUpdate(key: toLocalKey, addValue: GetCurrentTime().AddSeconds(DELAY_IN_SECONDS), updateValueFactory: (key, value) => GetCurrentTime().AddSeconds(DELAY_IN_SECONDS));
-            }
-            else
-            {
-                clock.Start(Notification.Current.Notify);
+                tasks.Add(SetProgramOnRoom(new RoomInfoModel(groups[i]), placeWeekProgramId));
             }
 
-            /// observe changes from the heater
-            await _heaterService.OnPropertyChanged<long>(
-                identifier: $"observeStatus.{DateTime.Now.ToUnixTimeSeconds()}",
-                model: new DevicePropertyModel<long>(_name: "LastProgrammed")
-                {
-                    DeviceId = heaterDevice._id,
-                },
-                observer: async (sender, eSource) =>
-                {
-                    // The observer identifier holds Unix seconds, so two calls within the same
-                    // second share it.
-                    if (Notification.Current.Canceller.IsCancellationRequested)
-                        return;
+            tasks.AddRange(SetProgramOnAllIndependentHeaters(heaters, placeWeekProgramId, result.Name));
 
-                    if (clock.IsCancelled)
-                        return;
-
-                    // heater.Name is read without a null check, so the heater document must exist
-                    // under this id.
-                    var heater = await _heaterRepository.GetItemAsync($"{HeaterConstants.DOCUMENT_ID}.{heaterDevice._id}");
-
-                    /// don't block...
-                    var message = $"Your heater named { heater.Name } has sent you the status with notification.";
-                    Container.GetInstance<ILoggingService>()
-                             .LogAsync(message);
-
-                    Debug.WriteLine(message);
-
-                    /// check if we should fire the request
-                    if (ignoreTimestamps || !HeaterInfoModel.CheckDateEffective(eSource.Value))
-                    {
-                        // With ignoreTimestamps the clock stops and the stored time resets to
-                        // null, so the next clock falls back to now + 5 s. Otherwise the clock
-                        // fires once, the current time is stored for the next due time, and Notify
-                        // runs immediately.
-                        if (ignoreTimestamps)
-                        {
-                            clock.Stop();
-                            _localEnableTimes[key: toLocalKey] = null;
-                        }
-                        else
-                        {
-                            clock.FireOnce(tokenSource: Notification.Current.Canceller);
-                            _localEnableTimes[key: toLocalKey] = GetCurrentTime();
-
-                            Notification.Current.Notify(Notification.Current.Canceller.Token);
-                        }
-
-                        return;
-                    }
-                });
-        }
-
-        /// <summary>
-        /// Links the place's week program, then resends every heater under ZoneId.
-        /// SetProgramOnAllIndependentHeaters starts one thread-pool task per heater, and this
-        /// method returns without awaiting them.
-        /// </summary>
-        public async Task SetProgrameOnPlace(PlaceInfoModel place, string placeWeekProgramId)
-        {
-            await _weekProgramService.AddOrUpdateWeekProgramAsync(
-                model:
-                new WeekProgramModel
-                {
-                    _id = $"{ CollectionConstants.ZONEWEEKPROGRAM_DOCID }.{ place.DeviceId }",
-                    WeekPrograms = new[]
-                    {
-                        new WeekProgramItem
-                        {
-                            ItemId = $".{ place.ZoneId }.{ place.DeviceId }",
-                            ProgramId = placeWeekProgramId
-                        }
-                    }
-                });
-
-            var heaters = await place.ZoneId.GetHeatersAsync();
-
-            SetProgramOnAllIndependentHeaters(heaters, placeWeekProgramId, place.PlaceWeekProgram.Name);
+            // Every room and heater update must finish before recalculation so it sees the new
+            // schedules.
+            await Task.WhenAll(tasks.ToArray());
+            await RequestUpdateCalculations(group.GroupId);
+            SendGroupUpdate(group);
         }
 
         private List<Task> SetProgramOnAllIndependentHeaters(IEnumerable<HeaterModel> heaters, string placeWeekProgramId, string programName)
         {
+            // Heaters placed directly in the place follow the place program through a zone week
+            // program of their own, as rooms do.
             var tasks = new List<Task>();
-
             foreach (var heater in heaters)
             {
-                // Each heater is resent with its stored fields and a fresh LastProgrammed.
                 tasks.Add(Task.Run(async () =>
                 {
-                    await _heaterService.AddAsync(model: new HeaterModel
-                    {
-                        _id = $"{HeaterConstants.DOCUMENT_ID}.{heater.DeviceId}",
-                        DeviceId = heater.DeviceId,
-                        Name = heater.Name,
-                        ParentId = heater.ParentId,
-                        Target = heater.Target,
-                        Operation = heater.Operation,
-                        Days = heater.Days,
-                        LastProgrammed = GetCurrentTime().ToUnixTimeSeconds()
-                    });
+                    var zoneWeek = await _weekProgramService.GetZoneWeekProgramAsync(heater.Id, placeWeekProgramId)
+                        ?? (await _weekProgramService.CreateInitialZoneWeeksAsync(heater.Id, heater.ParentId.ToString()))
+                            .FirstOrDefault(p => p.PlaceWeekProgramId == placeWeekProgramId);
+                    if (zoneWeek == null)
+                        return;
+
+                    heater.CurrentWeekProgramName = programName;
+                    heater.CurrentWeekProgramId = zoneWeek.Id;
+                    heater.Mode = HeaterMode.Waiting;
+                    await _heaterRepository.UpdateAsync(heater);
+                    await SendProgramToHeaterAsync(new HeaterInfoModel(heater));
                 }));
             }
 
             return tasks;
         }
 
-        /// <summary>
-        /// The week program id comes from room.Schedule.WeekProgramAsync.
-        /// </summary>
         public async Task SetProgramOnRoom(RoomInfoModel room)
         {
-            await SetProgramOnRoom(room, await room.Schedule.WeekProgramAsync);
+            var zoneWeek = await _weekProgramService.GetZoneWeekProgramAsync(room.CurrentWeekProgramId);
+            await SetProgramOnRoom(room, zoneWeek);
         }
 
-        /// <summary>
-        /// Writes the room's link document. Then, when the schedule heater is among the room's
-        /// heaters, its Days are rebuilt from the program, it is restored, and a clone is sent
-        /// without awaiting the send.
-        /// </summary>
         public async Task SetProgramOnRoom(RoomInfoModel room, string placeWeekProgramId)
         {
-            await _weekProgramService.AddOrUpdateWeekProgramAsync(
-                model: new WeekProgramModel
-                {
-                    _id = $"{ CollectionConstants.ZONEWEEKPROGRAM_DOCID }.{ room.Schedule.HeaterDeviceId }",
-                    WeekPrograms = new[]
-                    {
-                        new WeekProgramItem
-                        {
-                            ItemId = room.SchedulePath,
-                            ProgramId = placeWeekProgramId
-                        }
-                    }
-                }
-            );
+            var zoneWeek = await _weekProgramService.GetZoneWeekProgramAsync(room.Id, placeWeekProgramId);
 
-            var heaters = await room.ZoneId.GetHeatersAsync();
-            var targetHeater = heaters.FirstOrDefault(h => h.DeviceId.Equals(room.Schedule.HeaterDeviceId));
-            if (targetHeater != null)
+            if (zoneWeek == null)
             {
-                var placeWeekProgram = await _weekProgramService.GetWeekProgramFormatAsync(placeWeekProgramId);
-                if (placeWeekProgram != null)
-                {
-                    // A missing program format is logged and Days left as they are; the heater is
-                    // still restored and sent.
-                    targetHeater.Days = Days.CreateDays(placeWeekProgram);
-                }
-                else
-                {
-                    Logging.LogError($"{placeWeekProgramId} didn't seem to restore from database, something might be wrong with it!!..ish");
-                }
-
-                await _weekProgramService.RestoreWeekProgramAsync(targetHeater);
-                _ = PlaceManager.Current.SendProgramToHeaterAsync(targetHeater.Clone());
+                // With no zone week for this program, the room's initial set is created and the
+                // one linked to this program is picked. Requires room.PlaceId to have a value.
+                zoneWeek = (await _weekProgramService.CreateInitialZoneWeeksAsync(room.Id, room.PlaceId.Value.ToString()))
+                    .FirstOrDefault(p => p.PlaceWeekProgramId == placeWeekProgramId);
             }
+
+            await SetProgramOnRoom(room, zoneWeek);
         }
 
-        /// <summary>
-        /// place must be a RoomInfoModel, since the cast gives null for any other type.
-        /// </summary>
         public async Task<PlaceWeekProgram> AddWeekProgram(string name, BaseInfoModel place)
         {
-            var weekProgramSerial = await _weekProgramService.AddWeekProgramAsync(new PlaceWeekProgram(name: name));
+            var placeWeekProgram = PlaceWeekProgram.Create(name, place.Id);
 
-            await SetProgramOnRoom(place as RoomInfoModel, weekProgramSerial.Id);
+            // The place program is saved before any zone week refers to its Id.
+            await _weekProgramService.AddOrUpdatePlaceWeekProgramAsync(placeWeekProgram);
 
-            return weekProgramSerial;
+            var groups = await GetBrasaviaGroupsAsync(place.GroupId);
+            foreach (var item in groups)
+            {
+                var dayPrograms = await _weekProgramService.GetZoneDaysProgramsAsync(item.Id);
+
+                // A missing or empty day list ends the whole loop, so later rooms get no zone
+                // week.
+                if (dayPrograms == null || dayPrograms.Count() == 0)
+                    break;
+
+                var evening = dayPrograms.FirstOrDefault(p => p.Name == "DefaultDayNameWork");
+                var morning = dayPrograms.FirstOrDefault(p => p.Name == "DefaultDayNameHome");
+
+                // When a named day program is missing, the first one stands in.
+                if (evening == null && dayPrograms.Count() > 0)
+                {
+                    evening = dayPrograms.First();
+                }
+
+                if (morning == null && dayPrograms.Count() > 0)
+                {
+                    morning = dayPrograms.First();
+                }
+
+                // The first five day slots get the work program and the last two the home program;
+                // evening holds "DefaultDayNameWork", morning "DefaultDayNameHome".
+                var zone = ZoneWeekProgram.Create(
+                    name,
+                    item.Id,
+                    placeWeekProgram.Id,
+                    evening.Id, evening.Id, evening.Id, evening.Id,
+                    evening.Id, morning.Id, morning.Id);
+
+                await _weekProgramService.AddOrUpdateZoneWeekProgramAsync(zone);
+            }
+
+            return placeWeekProgram;
         }
 
         public async Task<ZoneDayProgram> AddDayProgram(string name, string zoneId)
         {
-            return await _weekProgramService.AddZoneDayProgramAsync(new DayModel(name: name,
-                                           transitions: new Transition[] { }, zoneId: zoneId));
+            var program = ZoneDayProgram.Create(zoneId, name, new DayProgram(name,
+                new List<DayProgramEntry>
+                {
+                    new DayProgramEntry("00:00", 18.0),
+                    new DayProgramEntry("08:00", 22.0)
+                }));
+
+
+            await _weekProgramService.AddOrUpdateZoneDayProgramAsync(program);
+            return program;
         }
 
-        /// <summary>
-        /// When the delete throws, the result is whether the program is gone afterwards.
-        /// </summary>
         public async Task<bool> DeleteWeekProgram(string programId)
         {
-            bool result;
-
-            try
+            foreach (var group in await _groupRepository.GetItemsAsync())
             {
-                result = await _weekProgramService.DeletePlaceWeekProgramAsync(programId);
-                return result;
-            }
-            catch (Exception exception)
-            {
-                Debugger.Break();
+                // Any group whose selected week program id contains programId blocks the delete;
+                // only the first such group is named, and nothing is deleted.
+                if (group.SelectedWeekProgramId.Contains(programId))
+                {
+                    await MvvmApp.Current.Presenter.ShowMessageAsync(Strings.AppName,
+                        string.Format(Strings.ErrorCouldNotDeleteWeekProgramUsed, group.Name), Strings.ButtonOk, null);
+                    return false;
+                }
             }
 
-            return await _weekProgramService.GetWeekProgramAsync(programId) == null;
+            await _weekProgramService.DeletePlaceWeekProgramAsync(programId);
+            return true;
         }
 
         /// <summary>
-        /// When the delete throws, the result is whether the day program is gone afterwards.
+        /// Deletes the zone day program only if no zone week program lists it; otherwise the
+        /// message names the first place program found that uses it.
         /// </summary>
         public async Task<bool> DeleteDayProgram(string dayProgramIdToDelete)
         {
-            bool result;
-
-            try
+            foreach (var program in await _weekProgramService.GetAllZoneWeekPrograms())
             {
-                result = await _weekProgramService.DeleteZoneDayProgramAsync(dayProgramIdToDelete);
-                return result;
-            }
-            catch (Exception exception)
-            {
-                Debugger.Break();
+                foreach (var dayProgramId in program.DayPrograms)
+                {
+                    if (!dayProgramId.Equals(dayProgramIdToDelete))
+                        continue;
+
+                    var placeProgram = await _weekProgramService.GetPlaceWeekProgramAsync(program.PlaceWeekProgramId);
+
+                    await MvvmApp.Current.Presenter.ShowMessageAsync(Strings.AppName,
+                        string.Format(Strings.ErrorCouldNotDeleteDayProgramPartOf, placeProgram.Name), Strings.ButtonOk, null);
+                    return false;
+                }
             }
 
-            return await _weekProgramService.GetZoneDayProgramAsync(id: dayProgramIdToDelete) == null;
+            await _weekProgramService.DeleteZoneDayProgramAsync(dayProgramIdToDelete);
+
+            return true;
         }
 
-        /// <summary>
-        /// Same flow as the public overload, but the link document comes from program.ToModel, the
-        /// format is looked up by program.ParentId, and the send is awaited.
-        /// </summary>
         private async Task SetProgramOnRoom(RoomInfoModel room, ZoneWeekProgram program)
         {
-            Debug.Assert(room is RoomInfoModel);
+            var applyName = await _weekProgramService.GetProgramNameAsync(program.PlaceWeekProgramId);
 
-            /// bind the object to room model (in the database only)
-            var model = program.ToModel(new WeekProgramModel[] { });
-            model._id = $"{CollectionConstants.ZONEWEEKPROGRAM_DOCID}.{room.Schedule.HeaterDeviceId}";
-            model.WeekPrograms = new[]
+            var group = await _groupRepository.GetItemByIdAsync(room.GroupId.ToString());
+            group.SelectedWeekProgramId = program.Id;
+            group.SelectedWeekProgramName = applyName;
+            await _groupRepository.UpdateAsync(group);
+            room.CurrentWeekProgramId = program.Id;
+
+            var heaters = (await _heaterRepository.GetItemsAsync(d => d.ParentId == room.GroupId)).ToList();
+            var sendTasks = new List<Task>();
+            foreach (var heater in heaters.ToList())
             {
-                new WeekProgramItem
-                {
-                    ItemId = room.SchedulePath,
-                    ProgramId = program.Id,
-                }
-            };
+                // Only heaters in Active, Overridden or Waiting mode get the new program; the rest
+                // keep their old one.
+                if (heater.Mode != HeaterMode.Active && heater.Mode != HeaterMode.Overridden &&
+                    heater.Mode != HeaterMode.Waiting)
+                    continue;
 
-            /// insert to database
-            await _weekProgramService.AddOrUpdateWeekProgramAsync(model: model);
-
-            /// now send the program to the heater
-
-            var heater = await _heaterService.GetByDeviceIdAsync(deviceId: room.Schedule.HeaterDeviceId);
-            if (heater != null)
-            {
-                var placeWeekProgram = await _weekProgramService.GetWeekProgramFormatAsync(id: program.ParentId);
-                if (placeWeekProgram != null)
-                {
-                    heater.Days = Days.CreateDays(programFormat: placeWeekProgram);
-                }
-                else
-                {
-                    /// should never happen!
-                    Debugger.Break();
-                }
-
-                await _weekProgramService.RestoreWeekProgramAsync(heater: heater);
-                await PlaceManager.Current.SendProgramToHeaterAsync(heater: heater);
+                heater.CurrentWeekProgramName = applyName;
+                heater.CurrentWeekProgramId = program.Id;
+                // Each heater is marked Waiting and saved before its send starts.
+                heater.Mode = HeaterMode.Waiting;
+                await _heaterRepository.UpdateAsync(heater);
+                sendTasks.Add(SendProgramToHeaterAsync(new HeaterInfoModel(heater)));
             }
+
+            // Group modes are replaced only when something was sent; with no eligible heaters they
+            // stay as they were.
+            if (sendTasks.Count > 0)
+            {
+                group.Modes = new List<HeaterMode>();
+                ((List<HeaterMode>)group.Modes).Add(HeaterMode.Waiting);
+
+                await _groupRepository.UpdateAsync(group);
+            }
+
+            // If any send fails, this rethrows and the recalculation and group update are skipped.
+            await Task.WhenAll(sendTasks.ToArray());
+
+            await RequestUpdateCalculations(room.GroupId);
+            SendGroupUpdate(group);
         }
 
         private bool EnableRefresh()
@@ -1707,71 +975,33 @@ namespace SmartHeater
 
         #region Get week program
 
-        /// <summary>
-        /// Return the week program for the place.
-        /// </summary>
-        /// <param name="model"></param>
-        /// <returns></returns>
         private async Task<IEnumerable<WeekProgramInfoModel>> GetOrCreateWeekPrograms(PlaceInfoModel model)
         {
-            // Place programs are looked up by the place DeviceId. When none exists, a program
-            // named "Projekt" is built from the first transition of each of the seven days and
-            // linked under ZONE_DOCID.ZoneId.DeviceId.
-            var program = await _weekProgramService
-                    .GetWeekProgramByPath(model.DeviceId);
+            // GroupId.Value throws when GroupId is null.
+            var weekPrograms = await _weekProgramService.GetPlaceWeekProgramsAsync(model.GroupId.Value.ToString());
 
-            /// if not found, create the week program
-            /// send it to database
-            if (program == null)
+            if (weekPrograms.Count() == 0)
             {
-                var transitions = new[] { Day1.Program,
-                                          Day2.Program,
-                                          Day3.Program,
-                                          Day4.Program,
-                                          Day5.Program,
-                                          Day6.Program,
-                                          Day7.Program }
-                                .Select(programTransitions => new Transition
-                                {
-                                    Name = programTransitions.First().Name,
-                                    Operation = programTransitions.First().Operation,
-                                    Time = programTransitions.First().Time,
-                                    Target = programTransitions.First().Target
-                                });
+                weekPrograms = await _weekProgramService.CreateDefaultPlaceWeekProgramsAsync(model.GroupId.Value.ToString());
+            }
 
-                var placeWeekProgram = new ZoneWeekProgram(name: "Projekt", transitions: transitions.ToArray());
-                await _weekProgramService.AddWeekProgramAsync(placeWeekProgram);
-
-                var programModel = placeWeekProgram.ToModel(new WeekProgramModel[] { });
-                programModel._id = $"{CollectionConstants.ZONEWEEKPROGRAM_DOCID}.{model.DeviceId}";
-                programModel.WeekPrograms = new[]{new WeekProgramItem
+            // Only makes sure each group has zone programs. Those are not part of the result,
+            // which lists the place programs with the flag false.
+            var list = await GetBrasaviaGroupsAsync(model.GroupId);
+            foreach (var item in list)
+            {
+                var zones = await _weekProgramService.GetZoneWeekProgramsAsync(item.Id);
+                if (zones.Count() == 0)
                 {
-                    ItemId = $"{CollectionConstants.ZONE_DOCID}.{model.ZoneId}.{model.DeviceId}",
-                    ProgramId = placeWeekProgram.Id
-                }};
-
-                await _weekProgramService.AddOrUpdateWeekProgramAsync(model: programModel);
+                    await _weekProgramService.CreateInitialZoneWeeksAsync(item.Id, model.Id);
+                }
             }
 
-            // Measures is 1 for imperial and 0 otherwise.
-            int measures = 0;
-            if (model.MeasureSystem == MeasureType.Imperial)
-            {
-                measures = 1;
-            }
+            var weekProgramsInfo = new List<WeekProgramInfoModel>();
+            foreach (var p in weekPrograms)
+                weekProgramsInfo.Add(new WeekProgramInfoModel(p.Id, p.Name, false, p.Id, p.ZoneId));
 
-            return new WeekProgramInfoModel[] { new WeekProgramInfoModel {
-                        // WeekPrograms is indexed by the WeekDays value, so its order must follow
-                        // that enum.
-                        Day1 = (await _weekProgramService.GetZoneDayProgramAsync(id: program.WeekPrograms.ElementAt((int)WeekDays.Monday).ProgramId)).ToInfoModel(),
-                        Day2 = (await _weekProgramService.GetZoneDayProgramAsync(id: program.WeekPrograms.ElementAt((int)WeekDays.Tuesday).ProgramId)).ToInfoModel(),
-                        Day3 = (await _weekProgramService.GetZoneDayProgramAsync(id: program.WeekPrograms.ElementAt((int)WeekDays.Wednesday).ProgramId)).ToInfoModel(),
-                        Day4 = (await _weekProgramService.GetZoneDayProgramAsync(id: program.WeekPrograms.ElementAt((int)WeekDays.Thursday).ProgramId)).ToInfoModel(),
-                        Day5 = (await _weekProgramService.GetZoneDayProgramAsync(id: program.WeekPrograms.ElementAt((int)WeekDays.Friday).ProgramId)).ToInfoModel(),
-                        Day6 = (await _weekProgramService.GetZoneDayProgramAsync(id: program.WeekPrograms.ElementAt((int)WeekDays.Saturday).ProgramId)).ToInfoModel(),
-                        Day7 = (await _weekProgramService.GetZoneDayProgramAsync(id: program.WeekPrograms.ElementAt((int)WeekDays.Sunday).ProgramId)).ToInfoModel(),
-                        Measures = measures
-                        }};
+            return weekProgramsInfo;
         }
 
         private async Task<IEnumerable<WeekProgramInfoModel>> GetWeekPrograms(RoomInfoModel model)
@@ -1783,94 +1013,81 @@ namespace SmartHeater
         private async Task<IEnumerable<WeekProgramInfoModel>> GetWeekPrograms(HeaterInfoModel model)
         {
             var parent = await GetParent(model);
-            return await GetWeekPrograms(model: model, place: parent as PlaceInfoModel);
+            // Heaters inside a room get no programs.
+            if (parent is RoomInfoModel) // schedule not supported
+                return new List<WeekProgramInfoModel>();
+
+            var parentPlace = parent as PlaceInfoModel;
+            return await GetWeekPrograms(model, parentPlace);
         }
 
         private async Task<IEnumerable<WeekProgramInfoModel>> GetWeekPrograms(BaseInfoModel model, PlaceInfoModel place)
         {
-            /// get the schedule now next for place (under place device id)
-            var program = await _weekProgramService.GetWeekProgramByPath(model.DeviceId);
-            // A missing program is recreated in the background and an empty list returned at once.
-            // ScheduleIdentifier is then set to the current Unix time, and a property change for
-            // it is requested with a 1500 ms timeout.
-            if (program == null)
+            var weekPrograms = await _weekProgramService.GetPlaceWeekProgramsAsync(place.Id);
+            if (weekPrograms.Count() == 0)
             {
-                /// the program has been deleted, so recreate the week program
-                _ = Task.Run(async () =>
-                {
-                    await _weekProgramService.CreateProgramForPathAsync(model.DeviceId, place: place);
-
-                    /// we use this mechanism to update the days
-                    model.ScheduleIdentifier = DateTimeOffset.Now.ToUnixTimeSeconds();
-
-                    AppViewModel.Current.PropertyChangedTimeout(nameof(model.ScheduleIdentifier),
-                        new PropertyTimeout { Milliseconds = 1500 });
-                });
-
-                return new List<WeekProgramInfoModel>();
+                weekPrograms = await _weekProgramService.CreateDefaultPlaceWeekProgramsAsync(place.Id);
             }
-            else
+
+            var zonePrograms = await _weekProgramService.GetZoneWeekProgramsAsync(model.Id);
+            if (zonePrograms.Count() == 0)
             {
-                var weekProgram = (await _weekProgramService.GetWeekProgramByPath(model.WeekProgramPath));
-                var newProgram = (await _weekProgramService.GetWeekProgramFormatAsync(id: weekProgram.WeekPrograms.First().ProgramId));
-                // Days are filled only for imperial programs; the model is returned either way.
-                if (newProgram != null && newProgram.Measure == MeasureType.Imperial)
+                zonePrograms = await _weekProgramService.CreateInitialZoneWeeksAsync(model.Id, place.Id);
+            }
+
+            var weekProgramsInfo = new List<WeekProgramInfoModel>();
+            foreach (var program in weekPrograms)
+            {
+                try
                 {
-                    model.Measures = 1;
-                    model.Day1 = newProgram.ToZoneDayProgram(day: WeekDays.Monday).ToInfoModel();
-                    model.Day2 = newProgram.ToZoneDayProgram(day: WeekDays.Tuesday).ToInfoModel();
-                    model.Day3 = newProgram.ToZoneDayProgram(day: WeekDays.Wednesday).ToInfoModel();
-                    model.Day4 = newProgram.ToZoneDayProgram(day: WeekDays.Thursday).ToInfoModel();
-                    model.Day5 = newProgram.ToZoneDayProgram(day: WeekDays.Friday).ToInfoModel();
-                    model.Day6 = newProgram.ToZoneDayProgram(day: WeekDays.Saturday).ToInfoModel();
-                    model.Day7 = newProgram.ToZoneDayProgram(day: WeekDays.Sunday).ToInfoModel();
+                    // FirstOrDefault yields null when no zone program points at this place
+                    // program. Then zone.Id throws, the catch logs it and the program is left out,
+                    // so the result can be shorter than the place list.
+                    var zone = zonePrograms.FirstOrDefault(p => p.PlaceWeekProgramId == program.Id);
+                    weekProgramsInfo.Add(new WeekProgramInfoModel(program.Id, program.Name, true, zone.Id, zone.ZoneId));
+                }
+                catch (Exception)
+                {
+                    Logging.Log(LogLevel.Verbose, this,
+                        () => $"Error getting Zone Program for  {program.Name} : {program.Id}");
+                }
+            }
+
+            return weekProgramsInfo;
+        }
+
+        private async Task<BaseInfoModel> GetParent(BaseInfoModel child)
+        {
+            // A place has no parent. For a heater, a group without ParentId is a place and any
+            // other group is a room; other types give null.
+            if (child is PlaceInfoModel)
+                return null;
+
+            BrasaviaGroupModel g = null;
+            if (child is RoomInfoModel)
+            {
+                var roomModel = child as RoomInfoModel;
+                g = await _groupRepository.GetItemByIdAsync(roomModel.PlaceId.Value.ToString());
+                return new PlaceInfoModel(g);
+            }
+
+            if (child is HeaterInfoModel)
+            {
+                var heaterModel = child as HeaterInfoModel;
+                g = await _groupRepository.GetItemByIdAsync(heaterModel.GroupId.Value.ToString());
+                if (g.ParentId == null)
+                {
+                    return new PlaceInfoModel(g);
                 }
                 else
                 {
-                    Debugger.Break();
+                    return new RoomInfoModel(g);
                 }
-
-                return new[] { model };
             }
-        }
-
-        /// <summary>
-        /// Forcefully returns the parent. Don't use if you don't need the week program.
-        /// </summary>
-        /// <param name="child"></param>
-        /// <returns></returns>
-        private async Task<BaseInfoModel> GetParent(BaseInfoModel child)
-        {
-            // Anything that is neither a room nor a heater is returned as its own parent.
-            if (!(child is RoomInfoModel) && !(child is HeaterInfoModel))
-                return await Task.FromResult(result: child);
-
-            if (child is HeaterInfoModel heaterInfoModel)
-            {
-                // For a heater, its zone group is fetched first, then that zone's parent; a zone
-                // without a parent looks up id -1.
-                var heaterGroup = await _groupRepository.GetItemAsync(id: heaterInfoModel.ZoneId);
-                var groupFromZone = await _groupRepository
-                                            .GetItemAsync(id: heaterGroup.ParentId ?? -1);
-
-                return await Task.FromResult(result: groupFromZone);
-            }
-
-            else if (child is RoomInfoModel roomInfoModel)
-            {
-                // For a room, the cached Place is used when set, otherwise the group stored under
-                // ZoneId.
-                var groupFromZone = roomInfoModel.Place ?? await _groupRepository
-                                                                .GetItemAsync(id: roomInfoModel.ZoneId);
-
-                return await Task.FromResult(result: groupFromZone);
-            }
-
-            throw new InvalidOperationException();
+            return null;
         }
 
         #endregion
-
 
         /// <summary>
         /// Same zone and house rule as the other update paths, raised on the UI thread.
@@ -1892,17 +1109,253 @@ namespace SmartHeater
             });
         }
 
-        /// <summary>
-        /// Raises an update for each direct child of groupId; null means the top-level groups.
-        /// </summary>
+		/// <summary>
+		/// Rebuilds this group's totals from its heaters and direct subgroups, saves it, then
+		/// recurses up through ParentId until a group has none. A null id does nothing, and errors
+		/// are logged, not thrown.
+		/// </summary>
         public async Task RequestUpdateCalculations(int? groupId)
-        {
-            var items = await _groupRepository.GetItemsAsync(item => item.ParentId == groupId);
-            foreach (var item in items)
-            {
-                SendGroupUpdate(item);
-            }
-        }
+		{
+			try
+			{
+				if (groupId.HasValue)
+				{
+					// Find the group to update
+					BrasaviaGroupModel groupToUpdate = await _groupRepository.GetItemByIdAsync(groupId.ToString());
+					if (groupToUpdate != null)
+					{
+						// Set it's values to 0
+						double averageRoomTemp = 0, averageRoomTempCount = 0;
+						DateTime LastUpdated = DateTime.MinValue;
+						List<string> weekPrograms = new List<string>();
+						List<double?> selectedRoomtemperatures = new List<double?>();
+
+						// Get the heaters from the specified group
+						IEnumerable<HeaterModel> heaters = await GetHeatersAsync(groupId.GetValueOrDefault());
+
+						// Get all the subgroups as well
+						IEnumerable<BrasaviaGroupModel> brasaviaGroups = await GetBrasaviaGroupsAsync(groupId.GetValueOrDefault());
+
+						int numberOfHeaters = 0;
+						int numberOfRooms = 0;
+						try
+						{
+							// Set the number of heaters to the count of heaters in the specified group...
+							numberOfHeaters = heaters.Count();
+
+							// Set the number of Rooms to the count of Subgroups in specified group..
+							numberOfRooms = brasaviaGroups.Count();
+						}
+						catch (Exception ex)
+						{
+							// If counting fails, both counts stay 0 but the update still runs.
+							Logging.Log(LogLevel.Error, this, () => $"RequestUpdateCalculations - Could not Update Group Async: {ex}");
+						}
+
+						// Calculate Total representative temperatures for heaters
+						groupToUpdate.Modes = new List<HeaterMode>();
+						int numberOfHeatersOff = 0;
+						List<HeaterModel> heatersL = heaters.ToList();
+						if (heatersL != null)
+						{
+							foreach (var heater in heatersL)
+							{
+								// Missing readings are skipped so they don't pull the average
+								// toward zero.
+								if (!heater.CurrentTemperature.IsMinOrNull())
+								{
+									averageRoomTemp += heater.CurrentTemperature.GetValueOrDefault();
+									averageRoomTempCount++;
+								}
+
+								if (heater.LastUpdate > LastUpdated)
+								{
+									LastUpdated = heater.LastUpdate;
+								}
+
+								if (heater.Mode == HeaterMode.Off)
+								{
+									numberOfHeatersOff++;
+								}
+
+								// Heater modes are added once each, and only if they are in
+								// EvaluatedStates.
+								if (!groupToUpdate.Modes.Contains(heater.Mode))
+								{
+									if (EvaluatedStates.Contains(heater.Mode))
+										((groupToUpdate.Modes as List<HeaterMode>)).Add(heater.Mode);
+								}
+
+								if (!string.IsNullOrEmpty(heater.CurrentWeekProgramName))
+								{
+									if (!weekPrograms.Contains(heater.CurrentWeekProgramName))
+										weekPrograms.Add(heater.CurrentWeekProgramName);
+								}
+
+								if (!selectedRoomtemperatures.Contains(heater.TargetTemperature))
+								{
+									if (EvaluatedStates.Contains(heater.Mode))
+										selectedRoomtemperatures.Add(heater.TargetTemperature);
+								}
+							}
+						}
+
+						// If all heaters in the group are off, use for state-indicator
+						if ((heatersL != null) && (heatersL.Count > 0))
+						{
+							// When every heater is off, Modes becomes just [Off], even though
+							// subgroup modes may be added below.
+							if (heatersL.Count == numberOfHeatersOff)
+							{
+								((groupToUpdate.Modes as List<HeaterMode>)).Clear();
+								((groupToUpdate.Modes as List<HeaterMode>)).Add(HeaterMode.Off);
+							}
+						}
+
+						// Calculate Total representative temperatures for groups
+						foreach (var group in brasaviaGroups.ToList())
+						{
+							// Heater totals add up through nested subgroups, while NumberOfRooms
+							// counts only direct subgroups.
+							numberOfHeaters += group.NumberOfHeaters;
+							if (!group.AverageTemperature.IsMinOrNull())
+							{
+								// Each subgroup counts as one reading whatever its size. Heaters
+								// 20 and 22 plus a subgroup averaging 18 give (20+22+18)/3 = 20.
+								averageRoomTempCount++;
+								averageRoomTemp += group.AverageTemperature.GetValueOrDefault();
+							}
+							
+							if (group.LastUpdated > LastUpdated) LastUpdated = group.LastUpdated.GetValueOrDefault();
+
+							if (!string.IsNullOrEmpty(group.SelectedWeekProgramName))
+							{
+								if (!weekPrograms.Contains(group.SelectedWeekProgramName))
+									weekPrograms.Add(group.SelectedWeekProgramName);
+							}
+
+							if (!selectedRoomtemperatures.Contains(group.TargetTemperature))
+							{
+								selectedRoomtemperatures.Add(group.TargetTemperature);
+							}
+
+							// Subgroup modes are copied without the EvaluatedStates filter.
+							foreach (var mode in group.Modes)
+							{
+								if (!groupToUpdate.Modes.Contains(mode))
+								{
+									((groupToUpdate.Modes as List<HeaterMode>)).Add(mode);
+								}
+							}
+						}
+
+						// With two or more distinct programs, the previous name is kept.
+						if (weekPrograms.Count == 1)
+							groupToUpdate.SelectedWeekProgramName = weekPrograms.First();
+						else if (weekPrograms.Count == 0)
+							groupToUpdate.SelectedWeekProgramName = string.Empty;
+
+						double selectedRoomTemperatureSum = 0;
+						int selectedRoomClockCount = 0;
+						double selectedRoomClockSum = 0;
+						int selectedRoomClockOffCount = 0;
+						double selectedRoomOffSum = 0;
+						int numberStandardCount = 0;
+
+						// Target priority: active heaters on the group's program, then active
+						// heaters on another program, then any heater that is neither waiting nor
+						// off. Subgroup targets never count.
+						foreach (var heater in heatersL)
+						{
+							// If heater is in state "ACTIVE"...
+							if (heater.Mode == HeaterMode.Active)
+							{
+								// If heater has the same program as the group and is in state active
+								if (groupToUpdate.SelectedWeekProgramId.StartsWith(heater.CurrentWeekProgramId))
+								{
+									// This is a prefix match; the group's program id only has to
+									// begin with the heater's.
+									Logging.Log(LogLevel.Information, this, () => $"Heater {heater.Name} is ACTIVE and has the same program ({heater.CurrentWeekProgramId}) as Parent.");
+
+									selectedRoomClockCount++;
+									selectedRoomClockSum += (double)heater.TargetTemperature;
+								}
+								// If heater does not have same program and is in state active...
+								else if ((heater.CurrentWeekProgramId != null) && (!heater.CurrentWeekProgramId.Equals("")))
+								{
+									Logging.Log(LogLevel.Information, this, () => $"Heater {heater.Name} is ACTIVE and DOES NOT have the same program ({heater.CurrentWeekProgramId}) as Parent.");
+
+									selectedRoomClockOffCount++;
+									selectedRoomOffSum += (double)heater.TargetTemperature;
+								}
+							}
+
+							// If not in state "waiting" or "off"
+							if (heater.Mode != HeaterMode.Waiting && heater.Mode != HeaterMode.Off)
+							{
+								Logging.Log(LogLevel.Information, this, () => $"Heater {heater.Name} is NOT WAITING and NOT OFF.");
+
+								selectedRoomTemperatureSum += (double)heater.TargetTemperature;
+								numberStandardCount++;
+							}
+						}
+
+						if (selectedRoomClockCount > 0)
+						{
+							groupToUpdate.TargetTemperature = selectedRoomClockSum / selectedRoomClockCount;
+						}
+						else if (selectedRoomClockOffCount > 0)
+						{
+							groupToUpdate.TargetTemperature = selectedRoomOffSum / selectedRoomClockOffCount;
+						}
+						else if (numberStandardCount > 0)
+						{
+							groupToUpdate.TargetTemperature = selectedRoomTemperatureSum / numberStandardCount;
+						}
+						else if (heatersL.Count > 0)
+						{
+							// Reached only when every heater is waiting or off, so the sum is 0
+							// and the target becomes 0. With no heaters, the target is left
+							// unchanged.
+							groupToUpdate.TargetTemperature = selectedRoomTemperatureSum / heatersL.Count;
+						}
+
+						// Update the rest of the values
+						groupToUpdate.NumberOfHeaters = numberOfHeaters;
+						groupToUpdate.NumberOfRooms = numberOfRooms;
+						// Stays DateTime.MinValue when nothing reported an update.
+						groupToUpdate.LastUpdated = LastUpdated;
+
+						// Calculate the average Temperature of all the heaters and subgroups in this group
+						if (averageRoomTempCount > 0)
+						{
+							groupToUpdate.AverageTemperature = averageRoomTemp / averageRoomTempCount;
+						}
+						else groupToUpdate.AverageTemperature = null;
+
+						// Save the Group
+						await _groupRepository.UpdateAsync(groupToUpdate);
+
+						// Recalculate the parentgroup
+						await this.RequestUpdateCalculations(groupToUpdate.ParentId);
+
+						//Now, Update the group so the Server listens
+						this.SendGroupUpdate(groupToUpdate);
+
+						groupToUpdate = null;
+						weekPrograms = null;
+						selectedRoomtemperatures = null;
+						heaters = null;
+					}
+				}
+			}
+			catch (Exception e)
+			{
+				// A failure before the save leaves the group, its parent and the server unchanged.
+				Logging.Log(LogLevel.Error, this,
+					() => $"{e.Message}{Environment.NewLine}{e.InnerException?.Message}");
+			}
+		}
 
         /// <summary>
         /// The single time source for every schedule and timestamp in this class.

@@ -164,12 +164,12 @@ namespace SmartHeater
                     var p = RoomsAndHeaters.OfType<HeaterInfoModel>().SingleOrDefault(arg => arg.UserDeviceId == device.UserDeviceId);
                     if (p != null)
                     {
-                        PlaceManager.Current.Logging.Log(LogLevel.Debug, this, () => $"Updating {device.Name} : {device.UserDeviceId}");
+                        PlaceManager.Current.Logging.Log(LogLevel.Verbose, this, () => $"Updating {device.Name} : {device.UserDeviceId}");
                         p.UpdateFromModel(device);
                     }
                     else
                     {
-                        PlaceManager.Current.Logging.Log(LogLevel.Debug, this, () => $"Inserting {device.Name} : {device.UserDeviceId}");
+                        PlaceManager.Current.Logging.Log(LogLevel.Verbose, this, () => $"Inserting {device.Name} : {device.UserDeviceId}");
                         var heater = new HeaterInfoModel(device);
                         lock (listLock)
                         {
@@ -281,7 +281,7 @@ namespace SmartHeater
                 }
                 catch (Exception IOE)
                 {
-                    _logger.Log(LogLevel.Info, this, () => $"No Modal Showing, this is okay, {IOE.Message}");
+                    _logger.Log(LogLevel.Information, this, () => $"No Modal Showing, this is okay, {IOE.Message}");
                 }
 
                 // After that, this screen itself is dismissed.
@@ -317,7 +317,7 @@ namespace SmartHeater
                     // button green during the send.
                     Place.AgreedMode = HeaterMode.Waiting;
 
-                    PlaceManager.Current.Logging.Log(LogLevel.Info, this, () => $"Place {Place.Name} = {Place.AgreedMode} -------------- (PlaceViewModel:242)");
+                    PlaceManager.Current.Logging.Log(LogLevel.Information, this, () => $"Place {Place.Name} = {Place.AgreedMode} -------------- (PlaceViewModel:242)");
                     
                     await PlaceManager.Current.SetProgrameOnPlace(Place, Place.CurrentWeekProgramId);
                 }
@@ -388,7 +388,7 @@ namespace SmartHeater
             // authenticating.
             if (!IsLoadingDevices)
             {
-                if (FenlaRoManager.Current.State != SDKState.Authenticating)
+                if (FenlaRoManager.Current.State != SDKState.LoadingDevices)
                 {
                     IsLoadingDevices = true;
                     IsNotificationVisible = true;
@@ -532,11 +532,11 @@ namespace SmartHeater
         {
             switch (state)
             {
-                case SDKState.Authenticating:
+                case SDKState.LoadingDevices:
                     IsNotificationVisible = true;
                     NotificationText = Localization.Strings.ProgressLoadingHeaters;
                     break;
-                case SDKState.SyncUserData:
+                case SDKState.UpdatingDevicesFromCloud:
                     IsNotificationVisible = true;
                     NotificationText = Localization.Strings.ProgressCheckingForUpdatedHeaters;
                     break;

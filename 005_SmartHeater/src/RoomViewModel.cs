@@ -42,31 +42,31 @@ namespace SmartHeater
         public bool IsLoading
         {
             // Defaults to true until set.
-            get { return Get(() => true); }
-            set { Set(value); }
+            get { return GetValue(() => true); }
+            set { SetValue(value); }
         }
 
         public bool IsLoadingDevices
         {
-            get { return Get<bool>(); }
-            set { Set(value); }
+            get { return GetValue<bool>(); }
+            set { SetValue(value); }
         }
 
         public bool IsAuthenticated
         {
-            get { return Get<bool>(); }
-            set { Set(value); }
+            get { return GetValue<bool>(); }
+            set { SetValue(value); }
         }
 
         public bool IsNotificationVisible
         {
             get
             {
-                return Get<bool>();
+                return GetValue<bool>();
             }
             set
             {
-                Set(value);
+                SetValue(value);
             }
         }
 
@@ -74,11 +74,11 @@ namespace SmartHeater
         {
             get
             {
-                return Get<string>();
+                return GetValue<string>();
             }
             set
             {
-                Set(value);
+                SetValue(value);
             }
         }
 
@@ -86,11 +86,11 @@ namespace SmartHeater
         {
             get
             {
-                return Get<ButtonState>();
+                return GetValue<ButtonState>();
             }
             set
             {
-                Set(value);
+                SetValue(value);
             }
         }
 
@@ -98,12 +98,12 @@ namespace SmartHeater
         {
             get
             {
-                return Get<RoomInfoModel>();
+                return GetValue<RoomInfoModel>();
             }
 
             set
             {
-                Set(value);
+                SetValue(value);
             }
         }
 
@@ -113,7 +113,7 @@ namespace SmartHeater
             get
             {
                 // The factory supplies the initial empty collection for the first read.
-                return Get<ObservableCollectionWithAddRangeAndUpdate<HeaterInfoModel>>(() => new ObservableCollectionWithAddRangeAndUpdate<HeaterInfoModel>());
+                return GetValue<ObservableCollectionWithAddRangeAndUpdate<HeaterInfoModel>>(() => new ObservableCollectionWithAddRangeAndUpdate<HeaterInfoModel>());
             }
         }
 
@@ -121,20 +121,20 @@ namespace SmartHeater
 
         public bool AllChildLock
         {
-            get { return Get<bool>(); }
-            set { Set(value); }
+            get { return GetValue<bool>(); }
+            set { SetValue(value); }
         }
 
         public bool AllFrostMode
         {
-            get { return Get<bool>(); }
-            set { Set(value); }
+            get { return GetValue<bool>(); }
+            set { SetValue(value); }
         }
 
         public int ListViewHeight
         {
-            get { return Get<int>(); }
-            set { Set(value); }
+            get { return GetValue<int>(); }
+            set { SetValue(value); }
         }
 
         #endregion Bindable Properties
@@ -294,11 +294,11 @@ namespace SmartHeater
             // HardReload has just shown.
             switch (e.NewState)
             {
-                case SDKState.LoadingHeaters:
+                case SDKState.LoadingDevices:
                     IsNotificationVisible = true;
                     NotificationText = Strings.ProgressLoadingHeaters;
                     break;
-                case SDKState.SchedulerStarted:
+                case SDKState.UpdatingDevicesFromCloud:
                     IsNotificationVisible = true;
                     NotificationText = Strings.ProgressCheckingForUpdatedHeaters;
                     break;
@@ -337,7 +337,7 @@ namespace SmartHeater
             }
             catch (Exception IOE)
             {
-                _logger.Log(LogLevel.Debug, this, () => $"No Modal Showing, this is okay, {IOE.Message}");
+                _logger.Log(LogLevel.Verbose, this, () => $"No Modal Showing, this is okay, {IOE.Message}");
                 await MvvmApp.Current.Presenter.DismissViewModelAsync(this.PresentationMode);
             }
             MvvmApp.Current.MessageHub.Publish(new UpdateProgramButtonMessage());
@@ -631,7 +631,7 @@ namespace SmartHeater
             if (IsLoadingDevices == true)
                 return;
 
-            if (FenlaRoManager.Current.State == SDKState.LoadingHeaters)
+            if (FenlaRoManager.Current.State == SDKState.LoadingDevices)
                 return;
 
             IsLoadingDevices = true;

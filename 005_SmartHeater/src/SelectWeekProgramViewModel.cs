@@ -15,7 +15,7 @@ namespace SmartHeater
             // Exact type comparison, so subclasses of these models get none of these rights. Only
             // a place can add or delete programs, and only a room or heater can edit them.
             CanEditProgram = DeviceOrGroup.GetType() == typeof(RoomInfoModel) ||
-                             DeviceOrGroup.GetType() == typeof(HeaterModel);
+                             DeviceOrGroup.GetType() == typeof(HeaterInfoModel);
             CanAddProgram = DeviceOrGroup.GetType() == typeof(PlaceInfoModel);
             CanDeleteProgram = DeviceOrGroup.GetType() == typeof(PlaceInfoModel);
             await ReloadPrograms();

@@ -6,6 +6,7 @@ namespace SmartHeater
 	using NGraphics;
 	using Xamarin.Forms;
 	using Ellipse = NGraphics.Ellipse;
+	using Rect = NGraphics.Rect;
 
 	/// <summary>
 	/// This draws 17 bars that alternate narrow and wide. Their colour comes from Temperature, and

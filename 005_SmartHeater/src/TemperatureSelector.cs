@@ -8,6 +8,9 @@ namespace SmartHeater
 	using Xamarin.Forms;
 	using NControl.Controls;
 	using NControl.Abstractions;
+	using Rect = NGraphics.Rect;
+	using GradientStop = NGraphics.GradientStop;
+	using LinearGradientBrush = NGraphics.LinearGradientBrush;
 
 	/// <summary>
 	/// Dragging vertically changes the target by one degree per 10 units of travel. The target is

@@ -26,7 +26,7 @@ namespace SmartHeater
 				FontFamily = Fonts.Standard
 			}.BindTo (
 				Button.TextColorProperty,
-				vm => vm.TermsConditionsButtonColor
+				NameOf(vm => vm.TermsConditionsButtonColor)
 			);
 
 			var privacy = new AppButtonWithoutBorder {
@@ -37,7 +37,7 @@ namespace SmartHeater
 				FontFamily = Fonts.Standard
 			}.BindTo (
 				Button.TextColorProperty,
-				vm => vm.PrivacyPolicyButtonColor
+				NameOf(vm => vm.PrivacyPolicyButtonColor)
 			);
 
 			var buttonSet = new Grid {
@@ -64,7 +64,7 @@ namespace SmartHeater
 					new WebView {
 						VerticalOptions = LayoutOptions.FillAndExpand,
 						HorizontalOptions = LayoutOptions.FillAndExpand
-					}.BindTo (WebView.SourceProperty, vm => vm.CurrentContent),
+					}.BindTo (WebView.SourceProperty, NameOf(vm => vm.CurrentContent)),
 					new HorizontalStackLayout {
 						HorizontalOptions = LayoutOptions.FillAndExpand,
 						Margin = new Thickness (0),

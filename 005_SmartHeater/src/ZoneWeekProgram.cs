@@ -12,7 +12,7 @@ namespace SmartHeater
 		/// The Id is zoneId followed by placeWeekProgramId, for example "z1" + "p1" gives "z1p1",
 		/// so the same pair always yields the same Id. dayIds is stored as the same array.
 		/// </summary>
-		public static ZoneWeekProgram Create(string name, string zoneId, string placeWeekProgramId, string[] dayIds)
+		public static ZoneWeekProgram Create(string name, string zoneId, string placeWeekProgramId, params string[] dayIds)
 		{
 
 			return new ZoneWeekProgram {

@@ -11,7 +11,10 @@ using FenlaRo.SDK.Clients;
 using FenlaRo.SDK.Contracts;
 using FenlaRo.SignIn;
 using Microsoft.AspNetCore.Builder;
+using NControl.Mvvm;
 using Newtonsoft.Json.Linq;
+using SmartHeater;
+using Xamarin.Forms;
 using Xunit;
 
 namespace SmartHeater.Tests
@@ -23,6 +26,7 @@ namespace SmartHeater.Tests
     public class CloudFixture : IAsyncLifetime
     {
         public WebApplication Cloud { get; private set; }
+        public SmartHeaterApp App { get; private set; }
         public string Url { get; private set; }
         public readonly HttpClient Http = new HttpClient();
 
@@ -34,8 +38,15 @@ namespace SmartHeater.Tests
             Constants.BaseProdServiceUrl = Url;
             SignInStandIn.CloudUrl = Url;
 
-            await FenlaRoManager.Current.InitializeAsync("test-app", "test-secret", new TestPlatform());
+            // As the phone's host and the app do it: the platform, the app, then the SDK and the
+            // place store on that platform.
+            Forms.Init();
+            var platform = new TestPlatform();
+            App = new SmartHeaterApp(platform);
+            Forms.Load(App);
+            await FenlaRoManager.Current.InitializeAsync("test-app", "test-secret", platform);
             await FenlaRoManager.Current.Authentication.AuthenticateAsync(AuthenticationPolicy.SignIn);
+            await PlaceManager.Current.InitializeAsync(platform);
         }
 
         public async Task DisposeAsync()
@@ -88,14 +99,34 @@ namespace SmartHeater.Tests
     }
 
     /// <summary>
-    /// The platform's providers: sign-in stand-in, loopback network facts, memory storage, and
-    /// main-thread calls run in place.
+    /// The platform's parts: for the app its FenlaRo and repository platforms, and for those the
+    /// sign-in stand-in, loopback network facts, memory storage, a quiet log and main-thread calls
+    /// run in place.
     /// </summary>
-    public class TestPlatform : IFenlaRoPlatform, IReachabilityProvider, INetworkProvider, ITaskProvider
+    public class TestPlatform : IMvvmPlatform, IFenlaRoPlatform, IRepositoryPlatform, IReachabilityProvider, INetworkProvider, ITaskProvider, ILoggingProvider
     {
+        void IMvvmPlatform.Initialize()
+        {
+            NControl.Mvvm.Container.Register<IFenlaRoPlatform, TestPlatform>(this);
+            NControl.Mvvm.Container.Register<IRepositoryPlatform, TestPlatform>(this);
+            NControl.Mvvm.Container.Register<ILoggingProvider, TestPlatform>(this);
+            NControl.Mvvm.Container.Register<ITaskProvider, TestPlatform>(this);
+        }
+
+        Task IRepositoryPlatform.InitializeAsync()
+        {
+            PlaceManager.Current.Container.RegisterInstance<IRepositoryDictionaryProvider>(new MemoryDictionaryProvider());
+            return Task.CompletedTask;
+        }
+
+        public void Log(LogLevel level, string message) { }
+        public void LogRaw(LogLevel level, object sender, string message) { }
+        public bool ShouldAlwaysLog => false;
+        Task ILoggingProvider.InitializeAsync() => Task.CompletedTask;
+
         public static bool InternetAvailable = true;
 
-        public Task InitializeAsync()
+        Task IFenlaRoPlatform.InitializeAsync()
         {
             var container = FenlaRoManager.Current.Container;
             container.RegisterInstance<IAuthenticationProvider>(new SignInStandIn());

@@ -244,7 +244,7 @@ namespace FenlaRo.SDK.Services
                     // above.
                     if (cacheDevice != null)
                     {
-                        await _deviceRepository.UpdateAsync(cacheDevice);
+                        await _deviceRepository.UpdateAsync(device);
                     }
                     else
                     {

@@ -4,6 +4,8 @@ using NGraphics;
 using System.Runtime.CompilerServices;
 using Xamarin.Forms;
 using Color = NGraphics.Color;
+using Rect = NGraphics.Rect;
+using Brush = NGraphics.Brush;
 
 namespace SmartHeater.Controls
 {

@@ -54,7 +54,7 @@ namespace SmartHeater.Services
 			foreach (var d in defaults)
 				await AddOrUpdatePlaceWeekProgramAsync(d);
 			
-			_logger.Log(LogLevel.Debug, this, () => $"Crated PlaceProgramWeks for Group:{zoneId}");
+			_logger.Log(LogLevel.Verbose, this, () => $"Crated PlaceProgramWeks for Group:{zoneId}");
 			
 			return defaults;
 		}
@@ -191,12 +191,12 @@ namespace SmartHeater.Services
 			if (existing == null)
 			{
 				await _placePrograms.InsertAsync(program);
-				_logger.Log(LogLevel.Debug, this, () => $"Inserted PlaceWeekProgram {program.Name} {program.Id}");
+				_logger.Log(LogLevel.Verbose, this, () => $"Inserted PlaceWeekProgram {program.Name} {program.Id}");
 			}
 			else 
 			{
 				await _placePrograms.UpdateAsync(program);
-				_logger.Log(LogLevel.Debug, this, () => $"Updated PlaceWeekProgram {program.Id}");
+				_logger.Log(LogLevel.Verbose, this, () => $"Updated PlaceWeekProgram {program.Id}");
 			}
 		}
 
@@ -224,11 +224,11 @@ namespace SmartHeater.Services
 				foreach (var i in ids)
 					await DeleteZoneWeekProgramAsync(i);
 
-				_logger.Log(LogLevel.Debug, this, () => $"Deleting PlaceWeekProgram {existing.Id}...");
+				_logger.Log(LogLevel.Verbose, this, () => $"Deleting PlaceWeekProgram {existing.Id}...");
 
 				await _placePrograms.DeleteAsync(existing);
 
-				_logger.Log(LogLevel.Debug, this, () => $"Deleted PlaceWeekProgram {existing.Id}");
+				_logger.Log(LogLevel.Verbose, this, () => $"Deleted PlaceWeekProgram {existing.Id}");
 			}
 			else
 			{
@@ -290,12 +290,12 @@ namespace SmartHeater.Services
 			if (existing == null)
 			{
 				await _zonePrograms.InsertAsync(program);
-				_logger.Log(LogLevel.Debug, this, () => $"Inserted ZoneWeekProgram {program.Id}");
+				_logger.Log(LogLevel.Verbose, this, () => $"Inserted ZoneWeekProgram {program.Id}");
 			}
 			else
 			{
 				await _zonePrograms.UpdateAsync(program);
-				_logger.Log(LogLevel.Debug, this, () => $"Updated ZoneWeekProgram {program.Id}");
+				_logger.Log(LogLevel.Verbose, this, () => $"Updated ZoneWeekProgram {program.Id}");
 			} 
 		}
 
@@ -306,7 +306,7 @@ namespace SmartHeater.Services
 			if (existing != null)
 			{
 				await _zonePrograms.DeleteAsync(existing);
-				_logger.Log(LogLevel.Debug, this, () => $"Deleted ZoneWeekProgram {existing.Id}");
+				_logger.Log(LogLevel.Verbose, this, () => $"Deleted ZoneWeekProgram {existing.Id}");
 			}
 			else
 			{
@@ -356,12 +356,12 @@ namespace SmartHeater.Services
 			if (existing == null)
 			{
 				await _zoneDayPrograms.InsertAsync(program);
-				_logger.Log(LogLevel.Debug, this, () => $"Inserted ZoneDayProgram {program.Id}");
+				_logger.Log(LogLevel.Verbose, this, () => $"Inserted ZoneDayProgram {program.Id}");
 			}
 			else
 			{
 				await _zoneDayPrograms.UpdateAsync(program);
-				_logger.Log(LogLevel.Debug, this, () => $"Updated ZoneDayProgram {program.Id}");
+				_logger.Log(LogLevel.Verbose, this, () => $"Updated ZoneDayProgram {program.Id}");
 			}
 		}
 
@@ -372,7 +372,7 @@ namespace SmartHeater.Services
 			if (existing != null)
 			{
 				await _zoneDayPrograms.DeleteAsync(existing);
-				_logger.Log(LogLevel.Debug, this, () => $"Deleted ZoneDayProgram {existing.Id}");
+				_logger.Log(LogLevel.Verbose, this, () => $"Deleted ZoneDayProgram {existing.Id}");
 			}
 			else
 			{
@@ -427,7 +427,7 @@ namespace SmartHeater.Services
 			foreach (var w in weekPrograms)
 				await _zonePrograms.DeleteAsync(w);
 
-			_logger.Log(LogLevel.Debug, this, () => $"All Week and day programs for Zone: {zoneId} was deleted");
+			_logger.Log(LogLevel.Verbose, this, () => $"All Week and day programs for Zone: {zoneId} was deleted");
 		}
 
 		public async Task DeleteAllPlaceProgramForZone(string zoneId)
@@ -439,7 +439,7 @@ namespace SmartHeater.Services
 			foreach (var p in places)
 				await _placePrograms.DeleteAsync(p);
 			
-			_logger.Log(LogLevel.Debug, this, () => $"All PlaceWeeks for Zone : {zoneId} was deleted");
+			_logger.Log(LogLevel.Verbose, this, () => $"All PlaceWeeks for Zone : {zoneId} was deleted");
 		}
 
 		#endregion

@@ -1,0 +1,142 @@
+// Stand-in of the Xamarin.Forms Android platform (no rendering): Forms.Init installs platform services
+// whose main-thread calls run in place and whose timers run on the thread pool.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using System.Threading;
+using System.Threading.Tasks;
+using Xamarin.Forms;
+using Xamarin.Forms.Internals;
+
+namespace Xamarin.Forms
+{
+    public static class Forms
+    {
+        /// <summary>Setting: the answer given to every alert (accept when true).</summary>
+        public static bool AlertAnswer = true;
+
+        public static void Init()
+        {
+            Device.PlatformServices = new Platform.Android.PlatformServices();
+            DependencyService.Register<ISystemResourcesProvider, Platform.Android.SystemResourcesProvider>();
+            ExpressionSearch.Default = new Platform.Android.ExpressionSearch();
+
+            MessagingCenter.Subscribe<Page, AlertArguments>(typeof(Forms), Page.AlertSignalName, (page, alert) =>
+            {
+                Console.WriteLine($"alert: {alert.Title}: {alert.Message} [{alert.Accept}|{alert.Cancel}] -> {(AlertAnswer || alert.Cancel == null ? alert.Accept : alert.Cancel)}");
+                alert.SetResult(AlertAnswer || alert.Cancel == null);
+            });
+            MessagingCenter.Subscribe<Page, ActionSheetArguments>(typeof(Forms), Page.ActionSheetSignalName, (page, sheet) =>
+            {
+                Console.WriteLine($"action sheet: {sheet.Title} -> {sheet.Cancel}");
+                sheet.SetResult(sheet.Cancel);
+            });
+        }
+
+        /// <summary>
+        /// Shows the application's pages: every page in it, now and later, is enabled as a shown
+        /// page, and each page pushed is written to the console with its title.
+        /// </summary>
+        public static void Load(Application application)
+        {
+            application.DescendantAdded += (s, e) => Enable(e.Element);
+            application.ModalPushed += (s, e) => Console.WriteLine("page: " + e.Modal.Title);
+            Enable(application.MainPage);
+        }
+
+        static void Enable(Element element)
+        {
+            if (element is VisualElement visual)
+                visual.IsPlatformEnabled = true;
+            if (element is NavigationPage navigation)
+                navigation.Pushed += (s, e) => Console.WriteLine("page: " + e.Page.Title);
+            if (element is IElementController controller)
+                foreach (var child in controller.LogicalChildren)
+                    Enable(child);
+        }
+    }
+}
+
+namespace Xamarin.Forms.Platform.Android
+{
+    /// <summary>
+    /// Finds the objects of type T that a layout constraint's lambda reads (its captured values).
+    /// </summary>
+    public class ExpressionSearch : System.Linq.Expressions.ExpressionVisitor, IExpressionSearch
+    {
+        private readonly List<object> _found = new List<object>();
+
+        public List<T> FindObjects<T>(System.Linq.Expressions.Expression expression) where T : class
+        {
+            _found.Clear();
+            Visit(expression);
+            var result = new List<T>();
+            foreach (var item in _found)
+                if (item is T match)
+                    result.Add(match);
+            return result;
+        }
+
+        protected override System.Linq.Expressions.Expression VisitMember(System.Linq.Expressions.MemberExpression node)
+        {
+            if (node.Expression is System.Linq.Expressions.ConstantExpression constant && constant.Value != null)
+            {
+                var value = node.Member is FieldInfo field ? field.GetValue(constant.Value)
+                    : node.Member is PropertyInfo property ? property.GetValue(constant.Value) : null;
+                if (value != null)
+                    _found.Add(value);
+            }
+            return base.VisitMember(node);
+        }
+    }
+
+    public class SystemResourcesProvider : ISystemResourcesProvider
+    {
+        public IResourceDictionary GetSystemResources() => new ResourceDictionary();
+    }
+
+    public class PlatformServices : IPlatformServices
+    {
+        public bool IsInvokeRequired => false;
+
+        public string RuntimePlatform => Device.Android;
+
+        public OSAppTheme RequestedTheme => OSAppTheme.Light;
+
+        public void BeginInvokeOnMainThread(Action action) => action();
+
+        public Ticker CreateTicker() => null;
+
+        public Assembly[] GetAssemblies() => AppDomain.CurrentDomain.GetAssemblies();
+
+        public string GetHash(string input) => input.GetHashCode().ToString("x8");
+
+        public string GetMD5Hash(string input) => GetHash(input);
+
+        public double GetNamedSize(NamedSize size, Type targetElementType, bool useOldSizes) => 14;
+
+        public Color GetNamedColor(string name) => Color.Default;
+
+        public SizeRequest GetNativeSize(VisualElement view, double widthConstraint, double heightConstraint) => new SizeRequest(new Size(100, 40));
+
+        public Task<Stream> GetStreamAsync(Uri uri, CancellationToken cancellationToken) => Task.FromResult<Stream>(new MemoryStream());
+
+        public IIsolatedStorageFile GetUserStoreForApplication() => throw new NotSupportedException();
+
+        public void OpenUriAction(Uri uri) => Console.WriteLine("open " + uri);
+
+        public void QuitApplication() { }
+
+        public void StartTimer(TimeSpan interval, Func<bool> callback)
+        {
+            Task.Run(async () =>
+            {
+                do
+                {
+                    await Task.Delay(interval);
+                } while (callback());
+            });
+        }
+    }
+}
