@@ -24,6 +24,7 @@ namespace FenlaRo.SDK
         private INetworkService _networkService;
         private ISmartLinkUpService _smartLinkUpService;
         private ITaskProvider _taskProvider;
+        private List<int> _notifiedDeviceIds;
 
         public static FenlaRoManager Current { get; } = new FenlaRoManager();
 
@@ -184,8 +185,8 @@ namespace FenlaRo.SDK
         }
 
         /// <summary>
-        /// Refreshes the devices and their data from the service, raising DeviceUpdated for each,
-        /// and (re)starts push updates for them.
+        /// Refreshes the devices from the service and, where needed, their data, raising
+        /// DeviceUpdated for each, and (re)starts push updates for them.
         /// </summary>
         public async Task<IEnumerable<DeviceModel>> GetDevicesAsync()
         {
@@ -197,8 +198,14 @@ namespace FenlaRo.SDK
                 SetState(SDKState.UpdatingDataFromCloud);
                 foreach (var device in devices)
                 {
-                    await _deviceDataService.UpdateDataValuesAsync(device);
+                    // Data are read when none are cached; from then on push updates keep them, and
+                    // reading them again would rebuild the cache under a push.
                     var properties = await _deviceDataService.GetPropertiesAsync(device);
+                    if (!properties.Any())
+                    {
+                        await _deviceDataService.UpdateDataValuesAsync(device);
+                        properties = await _deviceDataService.GetPropertiesAsync(device);
+                    }
                     var defaultProperty = await _deviceDataService.GetDefaultPropertyAsync(device, properties);
                     await _taskProvider.ExecuteOnMainThreadAsync(() =>
                         DeviceUpdated?.Invoke(this, new DeviceUpdatedEventArgs(device, defaultProperty, properties)));
@@ -327,16 +334,26 @@ namespace FenlaRo.SDK
 
         public async Task OnPausedAsync()
         {
+            _notifiedDeviceIds = null;
             await _deviceDataService.StopDeviceNotificationUpdatesAsync();
         }
 
         public async Task OnResumedAsync()
         {
-            await _deviceDataService.StartDeviceNotificationUpdatesAsync(await _deviceService.GetCachedDevicesAsync());
+            await RestartDeviceNotificationUpdatesAsync(await _deviceService.GetCachedDevicesAsync());
         }
 
+        /// <summary>
+        /// Push updates are restarted only when the set of devices changed, so updates are not
+        /// lost while the connection is rebuilt for nothing.
+        /// </summary>
         private async Task RestartDeviceNotificationUpdatesAsync(IEnumerable<DeviceModel> devices)
         {
+            var ids = devices.Select(d => d.UserDeviceId).OrderBy(id => id).ToList();
+            if (_notifiedDeviceIds != null && ids.SequenceEqual(_notifiedDeviceIds))
+                return;
+
+            _notifiedDeviceIds = ids;
             await _deviceDataService.StopDeviceNotificationUpdatesAsync();
             await _deviceDataService.StartDeviceNotificationUpdatesAsync(devices);
         }

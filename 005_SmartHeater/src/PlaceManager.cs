@@ -1333,8 +1333,9 @@ namespace SmartHeater
 						}
 						else groupToUpdate.AverageTemperature = null;
 
-						// Save the Group
-						await _groupRepository.UpdateAsync(groupToUpdate);
+						// Save the Group, unless it was deleted while its figures were worked out
+						if (await _groupRepository.GetItemByIdAsync(groupToUpdate.Id) != null)
+							await _groupRepository.UpdateAsync(groupToUpdate);
 
 						// Recalculate the parentgroup
 						await this.RequestUpdateCalculations(groupToUpdate.ParentId);

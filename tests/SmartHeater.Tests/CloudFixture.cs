@@ -47,6 +47,9 @@ namespace SmartHeater.Tests
             await FenlaRoManager.Current.InitializeAsync("test-app", "test-secret", platform);
             await FenlaRoManager.Current.Authentication.AuthenticateAsync(AuthenticationPolicy.SignIn);
             await PlaceManager.Current.InitializeAsync(platform);
+            // The app sleeps until the place store's own tests wake it, so that its reloads do not
+            // run under the SDK's tests.
+            await PlaceManager.Current.OnPausedAsync();
         }
 
         public async Task DisposeAsync()
@@ -62,6 +65,21 @@ namespace SmartHeater.Tests
             var body = new JObject { ["token"] = token, ["mac"] = mac, ["introspect"] = introspect, ["data"] = data };
             var response = await Http.PostAsync(Url + "api/heaters/register", new StringContent(body.ToString(), Encoding.UTF8, "application/json"));
             response.EnsureSuccessStatusCode();
+        }
+
+        /// <summary>
+        /// A property value as the cloud holds it.
+        /// </summary>
+        public async Task<string> CloudValueAsync(DeviceModel device, string property)
+        {
+            using (var request = new HttpRequestMessage(HttpMethod.Get, Url + "api/devices/" + device.UserDeviceId))
+            {
+                request.Headers.Authorization = new AuthenticationHeaderValue("Bearer", FenlaRoManager.Current.Preferences.AuthenticationToken);
+                var response = await Http.SendAsync(request);
+                response.EnsureSuccessStatusCode();
+                var data = JObject.Parse(await response.Content.ReadAsStringAsync())["data"];
+                return (string)data["interfaces"].SelectMany(i => i["properties"]).Single(p => (string)p["name"] == property)["value"];
+            }
         }
 
         public async Task PostHeaterDataAsync(string token, JObject data)

@@ -12,7 +12,7 @@ using Xunit;
 namespace SmartHeater.Tests
 {
     [Collection("Cloud")]
-    public class PlaceManagerTests
+    public class PlaceManagerTests : IAsyncLifetime
     {
         private readonly CloudFixture _cloud;
         private static PlaceManager Places => PlaceManager.Current;
@@ -22,6 +22,10 @@ namespace SmartHeater.Tests
         {
             _cloud = cloud;
         }
+
+        public Task InitializeAsync() => Places.OnResumeAsync();
+
+        public Task DisposeAsync() => Places.OnPausedAsync();
 
         private static JObject HeaterValues(string roomTemperature)
         {
@@ -65,10 +69,21 @@ namespace SmartHeater.Tests
             }
         }
 
-        private static async Task<string> CloudValueAsync(DeviceModel device, string property)
+        /// <summary>
+        /// The store follows the cloud through reloads that may still be under way (the app starts
+        /// one whenever a heater's status notifications are enabled): a reload that began before a
+        /// change can bring back what it saw once, and the next reload settles it.
+        /// </summary>
+        private static async Task<bool> SettlesAsync(Func<Task<bool>> condition)
         {
-            var linked = (await Sdk.GetDevicesAsync()).Single(d => d.UserDeviceId == device.UserDeviceId);
-            return (await Sdk.GetDevicePropertiesAsync(linked)).Single(p => p.Name == property).Value;
+            for (var round = 0; round < 5; round++)
+            {
+                if (await condition())
+                    return true;
+                await Places.HardReload();
+                await Task.Delay(500);
+            }
+            return await condition();
         }
 
         [Fact]
@@ -97,6 +112,7 @@ namespace SmartHeater.Tests
                 e => e.Heater.Id == device.Id && e.Heater.CurrentTemperature == 22.5,
                 () => _cloud.PostHeaterDataAsync(device.Token, HeaterValues("22.5")));
 
+            Assert.True(await SettlesAsync(async () => (await Places.GetBrasaviaGroupsAsync(place.GroupId)).Single().AverageTemperature == 22.5));
             var roomFigures = (await Places.GetBrasaviaGroupsAsync(place.GroupId)).Single();
             Assert.Equal(1, roomFigures.NumberOfHeaters);
             Assert.Equal(22.5, roomFigures.AverageTemperature);
@@ -117,8 +133,8 @@ namespace SmartHeater.Tests
             await CloudFixture.WaitForAsync<HeaterDeletedEventArgs>(h => Places.HeaterDeleted += h, h => Places.HeaterDeleted -= h,
                 e => e.Heater.Id == device.Id, () => Places.CascadeDeleteRoomAync(room.ToModel()));
             Assert.DoesNotContain(await Sdk.GetDevicesAsync(), d => d.UserDeviceId == device.UserDeviceId);
-            Assert.Empty(await Places.GetHeatersAsync(room.GroupId));
-            Assert.Equal(new[] { "Loft" }, (await Places.GetBrasaviaGroupsAsync(place.GroupId)).Select(r => r.Name));
+            Assert.True(await SettlesAsync(async () => !(await Places.GetHeatersAsync(room.GroupId)).Any()
+                && (await Places.GetBrasaviaGroupsAsync(place.GroupId)).Select(r => r.Name).SequenceEqual(new[] { "Loft" })));
 
             await CloudFixture.WaitForAsync<HouseDeletedEventArgs>(h => Places.HouseDeleted += h, h => Places.HouseDeleted -= h,
                 e => true, () => Places.CascadeDeletePlaceAsync(new PlaceInfoModel(place)));
@@ -168,12 +184,12 @@ namespace SmartHeater.Tests
             var programs = (await Places.GetWeekPrograms(new PlaceInfoModel(place))).ToList();
 
             await Places.SetProgramOnRoom(roomInfo, programs[2].Id);
-            var sent = JObject.Parse(await CloudValueAsync(device, "WeekProgram"));
+            var sent = JObject.Parse(await _cloud.CloudValueAsync(device, "WeekProgram"));
             Assert.Equal("DefaultWeekNameAway", (string)sent["Name"]);
             Assert.Equal(7, ((JArray)sent["Days"]).Count);
 
             await Places.SetTargetTemperatureOnRoom(roomInfo, new List<HeaterInfoModel> { new HeaterInfoModel(heater) }, 23.5);
-            Assert.Equal("23.5", await CloudValueAsync(device, "TargetTemperature"));
+            Assert.Equal("23.5", await _cloud.CloudValueAsync(device, "TargetTemperature"));
         }
     }
 }

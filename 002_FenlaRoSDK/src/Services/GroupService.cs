@@ -228,7 +228,7 @@ namespace FenlaRo.SDK.Services
                             GroupModel cachedGroup = await _groupRepository.GetItemByIdAsync(group.Id);
                             cachedGroup.GroupName = group.GroupName;
                             await _groupRepository.UpdateAsync(cachedGroup);
-                        });
+                        }).Unwrap();
                     
         }
                     
@@ -254,7 +254,7 @@ namespace FenlaRo.SDK.Services
                     // The device is recorded by UserDeviceId, the same id sent to the server.
                     cachedGroup.DeviceIds.Add(device.UserDeviceId);
                     await _groupRepository.UpdateAsync(cachedGroup);
-                });
+                }).Unwrap();
         }
 
         public Task RemoveDeviceFromGroup(GroupModel group, DeviceModel device)
@@ -269,7 +269,7 @@ namespace FenlaRo.SDK.Services
                     // Removes by UserDeviceId, matching the id sent to the server.
                     cachedGroup.DeviceIds.Remove(device.UserDeviceId);
                         await _groupRepository.UpdateAsync(cachedGroup);
-                    });
+                    }).Unwrap();
         }
     }
 }
