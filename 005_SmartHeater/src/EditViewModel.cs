@@ -56,9 +56,9 @@ namespace SmartHeater
 			set { SetValue<bool>(value); }
 		}
 
-		public ObservableCollectionWithAddRangeAndUpdate<EditModel> EditChildren
+		public ObservableCollectionWithAddRange<EditModel> EditChildren
 		{
-			get { return GetValue(() => new ObservableCollectionWithAddRangeAndUpdate<EditModel>()); }
+			get { return GetValue(() => new ObservableCollectionWithAddRange<EditModel>()); }
 		}
 
 		[OnMessage(typeof(RequestedDeleteMessage))]

@@ -2,7 +2,6 @@ using System;
 using Xamarin.Forms;
 using NControl.Controls;
 using SmartHeater.Localization;
-using NControl.Interfaces;
 using NControl.Mvvm;
 
 namespace SmartHeater

@@ -76,9 +76,9 @@ namespace SmartHeater
             set { SetValue(value, nameof(Place)); }
         }
 
-        public ObservableCollectionWithAddRangeAndUpdate<BaseInfoModel> RoomsAndHeaters
+        public ObservableCollectionWithAddRange<BaseInfoModel> RoomsAndHeaters
         {
-            get { return GetValue(() => new ObservableCollectionWithAddRangeAndUpdate<BaseInfoModel>(), nameof(RoomsAndHeaters)); }
+            get { return GetValue(() => new ObservableCollectionWithAddRange<BaseInfoModel>(), nameof(RoomsAndHeaters)); }
         }
 
         #endregion View Model Properties

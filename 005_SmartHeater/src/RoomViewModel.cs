@@ -108,12 +108,12 @@ namespace SmartHeater
         }
 
 
-        public ObservableCollectionWithAddRangeAndUpdate<HeaterInfoModel> Heaters
+        public ObservableCollectionWithAddRange<HeaterInfoModel> Heaters
         {
             get
             {
                 // The factory supplies the initial empty collection for the first read.
-                return GetValue<ObservableCollectionWithAddRangeAndUpdate<HeaterInfoModel>>(() => new ObservableCollectionWithAddRangeAndUpdate<HeaterInfoModel>());
+                return GetValue<ObservableCollectionWithAddRange<HeaterInfoModel>>(() => new ObservableCollectionWithAddRange<HeaterInfoModel>());
             }
         }
 

@@ -12,7 +12,7 @@ namespace NControl.Abstractions
     /// size, onto a RecordingCanvas kept as LastDrawing. The touch methods are what a renderer calls with
     /// the touched points; they return whether the view handled the touch.
     /// </summary>
-    public class NControlView : ContentView, NControl.Interfaces.IDrawable
+    public class NControlView : ContentView
     {
         /// <summary>What the last Invalidate drew, or null when the view had no size yet.</summary>
         public RecordingCanvas LastDrawing { get; private set; }
