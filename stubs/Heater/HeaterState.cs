@@ -15,7 +15,6 @@ public sealed class HeaterState
         ("OperatingMode", "readwrite", "i", "1"),
         ("ChildLock", "readwrite", "b", "false"),
         ("WeekProgram", "readwrite", "s", ""),
-        ("Profile", "readwrite", "s", ""),
         ("RoomTemperature", "read", "d", "19.5"),
         ("Heating", "read", "b", "true"),
         ("WindowOpen", "read", "b", "false"),
