@@ -30,12 +30,9 @@ public sealed class HeaterHandle : IAsyncDisposable
 
     private readonly CancellationTokenSource _stop = new();
     private readonly SmartLinkDecoder _decoder = new();
-    private readonly object _sync = new();
-    private TaskCompletionSource<string> _linked = new(TaskCreationOptions.RunContinuationsAsynchronously);
     private UdpClient _udp;
     private Task _udpLoop;
     private WebApplication _web;
-    private int _answers, _links;
 
     internal HeaterHandle(HeaterSettings settings)
     {
@@ -59,34 +56,8 @@ public sealed class HeaterHandle : IAsyncDisposable
     /// <summary>Time zone and DST index passed with the token.</summary>
     public int TimeZone { get; private set; }
     public int Dst { get; private set; }
-    /// <summary>What the last SmartLinkUp run carried (null until one was decoded).</summary>
-    public LinkUpData LastLinkUp { get; private set; }
-    /// <summary>Number of SmartLinkUp runs answered.</summary>
-    public int AnswerCount => Volatile.Read(ref _answers);
-    /// <summary>Number of successful registrations with the cloud.</summary>
-    public int LinkCount => Volatile.Read(ref _links);
     /// <summary>Completes when the host is asked to stop (Ctrl-C / SIGTERM in a console run, or StopAsync).</summary>
     public Task Stopping { get; private set; } = Task.CompletedTask;
-
-    /// <summary>Completes with the token at the next successful registration (or at once when already linked and <paramref name="next"/> is false).</summary>
-    public Task<string> WaitForLinkAsync(TimeSpan timeout, bool next = false)
-    {
-        Task<string> task;
-        lock (_sync)
-            task = !next && Token != null ? Task.FromResult(Token) : _linked.Task;
-        return task.WaitAsync(timeout);
-    }
-
-    /// <summary>Changes a value as the station itself would (e.g. RoomTemperature) and sends all values to the cloud when linked.</summary>
-    public async Task<bool> SetValueAsync(string name, string value)
-    {
-        if (!State.Set(name, value))
-            return false;
-        Log($"{name} = {State.Get(name)}");
-        if (Token != null)
-            await PushDataAsync(Token);
-        return true;
-    }
 
     internal async Task StartAsync()
     {
@@ -100,7 +71,6 @@ public sealed class HeaterHandle : IAsyncDisposable
         _web = builder.Build();
         _web.MapGet("/token", TokenAsync);
         _web.MapPost("/messages", MessagesAsync);
-        _web.MapGet("/", ctx => Write(ctx, State.Data()));
         var stopping = new TaskCompletionSource(TaskCreationOptions.RunContinuationsAsynchronously);
         _web.Lifetime.ApplicationStopping.Register(() => stopping.TrySetResult());
         Stopping = stopping.Task;
@@ -163,10 +133,8 @@ public sealed class HeaterHandle : IAsyncDisposable
             if (data == null)
                 continue;
             answered = true;
-            LastLinkUp = data;
             var to = IPAddress.IsLoopback(datagram.RemoteEndPoint.Address) ? datagram.RemoteEndPoint.Address : IPAddress.Loopback;
             Log($"SmartLinkUp decoded: total length {data.TotalLength}, password length {data.Password.Length}, phone {data.PhoneAddress}; answering {to}:{Settings.AnswerPort}");
-            Interlocked.Increment(ref _answers);
             _ = AnswerAsync(data.TotalLength, new IPEndPoint(to, Settings.AnswerPort));
         }
     }
@@ -204,17 +172,9 @@ public sealed class HeaterHandle : IAsyncDisposable
         var ok = !string.IsNullOrEmpty(token) && await RegisterAsync(token);
         if (ok)
         {
-            TaskCompletionSource<string> linked;
-            lock (_sync)
-            {
-                Token = token;
-                TimeZone = tz;
-                Dst = dst;
-                linked = _linked;
-                _linked = new(TaskCreationOptions.RunContinuationsAsynchronously);
-            }
-            Interlocked.Increment(ref _links);
-            linked.TrySetResult(token);
+            Token = token;
+            TimeZone = tz;
+            Dst = dst;
         }
         await Write(ctx, new JsonObject { ["result"] = ok ? "OK" : "FAILED", ["mac"] = Mac });
     }

@@ -71,12 +71,6 @@ public sealed class HeaterState
             return _values.TryGetValue(name, out var v) ? v : null;
     }
 
-    public IReadOnlyDictionary<string, string> Snapshot()
-    {
-        lock (_values)
-            return new Dictionary<string, string>(_values);
-    }
-
     /// <summary>Sets any property (read-only ones too, as the station itself may); false if unknown or not of its type.</summary>
     public bool Set(string name, string value, bool writableOnly = false)
     {
