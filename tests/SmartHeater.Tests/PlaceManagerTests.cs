@@ -108,19 +108,17 @@ namespace SmartHeater.Tests
             var (device, heater) = await HeaterInAsync(room, "Barn heater");
             Assert.Equal(HeaterMode.Active, heater.Mode);
 
-            var pushed = await CloudFixture.WaitForAsync<HeaterUpdatedEventArgs>(h => Places.HeaterUpdated += h, h => Places.HeaterUpdated -= h,
+            await CloudFixture.WaitForAsync<HeaterUpdatedEventArgs>(h => Places.HeaterUpdated += h, h => Places.HeaterUpdated -= h,
                 e => e.Heater.Id == device.Id && e.Heater.CurrentTemperature == 22.5,
                 () => _cloud.PostHeaterDataAsync(device.Token, HeaterValues("22.5")));
 
-            Assert.True(await SettlesAsync(async () => (await Places.GetBrasaviaGroupsAsync(place.GroupId)).Single().AverageTemperature == 22.5));
-            var roomFigures = (await Places.GetBrasaviaGroupsAsync(place.GroupId)).Single();
-            Assert.Equal(1, roomFigures.NumberOfHeaters);
-            Assert.Equal(22.5, roomFigures.AverageTemperature);
-            Assert.Equal(21, roomFigures.TargetTemperature);
-            var placeFigures = (await Places.GetBrasaviaGroupsAsync(null)).Single(p => p.GroupId == place.GroupId);
-            Assert.Equal(1, placeFigures.NumberOfRooms);
-            Assert.Equal(1, placeFigures.NumberOfHeaters);
-            Assert.Equal(22.5, placeFigures.AverageTemperature);
+            Assert.True(await SettlesAsync(async () =>
+            {
+                var roomFigures = (await Places.GetBrasaviaGroupsAsync(place.GroupId)).Single();
+                var placeFigures = (await Places.GetBrasaviaGroupsAsync(null)).Single(p => p.GroupId == place.GroupId);
+                return roomFigures.NumberOfHeaters == 1 && roomFigures.AverageTemperature == 22.5 && roomFigures.TargetTemperature == 21
+                    && placeFigures.NumberOfRooms == 1 && placeFigures.NumberOfHeaters == 1 && placeFigures.AverageTemperature == 22.5;
+            }));
         }
 
         [Fact]
