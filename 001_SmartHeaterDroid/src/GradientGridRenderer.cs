@@ -1,3 +1,4 @@
+[assembly: Xamarin.Forms.ExportRenderer(typeof(SmartHeater.Controls.GradientGrid), typeof(SmartHeater.Droid.GradientGridRenderer))]
 namespace SmartHeater.Droid
 {
     using System;

@@ -37,6 +37,7 @@ namespace SmartHeater.Droid
             Container.RegisterSingleton<ILoggingProvider, DroidConsoleOutLoggingProvider>();
             Container.RegisterSingleton<FenlaRo.SDK.ITaskProvider, DroidTaskProvider>();
             Container.Register<IRepositoryPlatform, DroidRepositoryPlatform>();
+            Container.Register<SmartHeater.Services.ICultureInfo, CultureInfoService>();
 
             // Registers a ready-made instance, not a type to construct.
             Container.Register<FenlaRo.SDK.IFenlaRoPlatform, FenlaRoDroidPlatform>(new FenlaRoDroidPlatform());

@@ -27,6 +27,7 @@ namespace SmartHeater
             Container.RegisterSingleton<ISmartHeaterPreferences, SmartHeaterPreferences>();
             Container.RegisterSingleton<ICacheManager, CacheManager>();
             Container.RegisterSingleton<ILinkUpManager, LinkUpManager>();
+            Strings.Culture = new System.Globalization.CultureInfo(Container.Resolve<ICultureInfo>().GetLanguage());
 
             MainPage = new MasterDetailPage
             {

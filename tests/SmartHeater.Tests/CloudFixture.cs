@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Net.Http;
 using System.Net.Http.Headers;
@@ -12,23 +13,28 @@ using FenlaRo.SDK.Contracts;
 using FenlaRo.SignIn;
 using Microsoft.AspNetCore.Builder;
 using NControl.Mvvm;
+using Android;
 using Newtonsoft.Json.Linq;
-using SmartHeater;
+using SmartHeater.Droid;
 using Xamarin.Forms;
+using Xamarin.Forms.Platform.Android;
 using Xunit;
 
 namespace SmartHeater.Tests
 {
     /// <summary>
-    /// The SDK's caller: starts the cloud stand-in on a free loopback port, points the SDK's
-    /// addresses and the sign-in stand-in at it, and initializes FenlaRoManager with a test platform.
+    /// The phone's host: starts the cloud stand-in on a free loopback port, points the SDK's
+    /// addresses and the sign-in stand-in at it, and starts the app from MainActivity.
     /// </summary>
     public class CloudFixture : IAsyncLifetime
     {
         public WebApplication Cloud { get; private set; }
-        public SmartHeaterApp App { get; private set; }
+        public MainActivity Activity { get; private set; }
+        public Screen Screen { get; private set; }
+        public string FirstScreen { get; private set; }
         public string Url { get; private set; }
         public readonly HttpClient Http = new HttpClient();
+        public readonly StringWriter Output = new StringWriter();
 
         public async Task InitializeAsync()
         {
@@ -38,15 +44,18 @@ namespace SmartHeater.Tests
             Constants.BaseProdServiceUrl = Url;
             SignInStandIn.CloudUrl = Url;
 
-            // As the phone's host and the app do it: the platform, the app, then the SDK and the
-            // place store on that platform.
-            Forms.Init();
-            var platform = new TestPlatform();
-            App = new SmartHeaterApp(platform);
-            Forms.Load(App);
-            await FenlaRoManager.Current.InitializeAsync("test-app", "test-secret", platform);
-            await FenlaRoManager.Current.Authentication.AuthenticateAsync(AuthenticationPolicy.SignIn);
-            await PlaceManager.Current.InitializeAsync(platform);
+            // As the phone's host does it: the activity is created and shows the app on the screen, and the user
+            // signs in and accepts the terms.
+            HostSettings.FilesDir = Path.Combine(Path.GetTempPath(), "smartheater-tests-" + Guid.NewGuid().ToString("N"));
+            Forms.Out = TextWriter.Synchronized(Output);
+            Console.SetOut(TextWriter.Null);
+            Activity = new MainActivity();
+            Activity.PerformCreate(null);
+            Activity.PerformResume();
+            Screen = new Screen(Activity);
+            FirstScreen = Screen.Show();
+            Screen.Command("tap Sign in");
+            Assert.StartsWith("=== PlaceCollectionViewModel", Screen.Command("tap Accept"));
             // The app sleeps until the place store's own tests wake it, so that its reloads do not
             // run under the SDK's tests.
             await PlaceManager.Current.OnPausedAsync();
@@ -115,66 +124,4 @@ namespace SmartHeater.Tests
     public class CloudCollection : ICollectionFixture<CloudFixture>
     {
     }
-
-    /// <summary>
-    /// The platform's parts: for the app its FenlaRo and repository platforms, and for those the
-    /// sign-in stand-in, loopback network facts, memory storage, a quiet log and main-thread calls
-    /// run in place.
-    /// </summary>
-    public class TestPlatform : IMvvmPlatform, IFenlaRoPlatform, IRepositoryPlatform, IReachabilityProvider, INetworkProvider, ITaskProvider, ILoggingProvider
-    {
-        void IMvvmPlatform.Initialize()
-        {
-            NControl.Mvvm.Container.Register<IFenlaRoPlatform, TestPlatform>(this);
-            NControl.Mvvm.Container.Register<IRepositoryPlatform, TestPlatform>(this);
-            NControl.Mvvm.Container.Register<ILoggingProvider, TestPlatform>(this);
-            NControl.Mvvm.Container.Register<ITaskProvider, TestPlatform>(this);
-        }
-
-        Task IRepositoryPlatform.InitializeAsync()
-        {
-            PlaceManager.Current.Container.RegisterInstance<IRepositoryDictionaryProvider>(new MemoryDictionaryProvider());
-            return Task.CompletedTask;
-        }
-
-        public void Log(LogLevel level, string message) { }
-        public void LogRaw(LogLevel level, object sender, string message) { }
-        public bool ShouldAlwaysLog => false;
-        Task ILoggingProvider.InitializeAsync() => Task.CompletedTask;
-
-        public static bool InternetAvailable = true;
-
-        Task IFenlaRoPlatform.InitializeAsync()
-        {
-            var container = FenlaRoManager.Current.Container;
-            container.RegisterInstance<IAuthenticationProvider>(new SignInStandIn());
-            container.RegisterInstance<IReachabilityProvider>(this);
-            container.RegisterInstance<INetworkProvider>(this);
-            container.RegisterInstance<ITaskProvider>(this);
-            container.RegisterInstance<IRepositoryDictionaryProvider>(new MemoryDictionaryProvider());
-            return Task.CompletedTask;
-        }
-
-        public bool GetIsInternetAvailable() => InternetAvailable;
-
-        public bool GetIsOnCellularNetwork() => false;
-
-        public bool SupportsReadingNetworkList() => false;
-
-        public Task<WifiNetworkCarrier> GetCurrentWifiNetwork() => Task.FromResult(new WifiNetworkCarrier
-        {
-            NetworkSSID = "HomeWifi",
-            NetworkBSSID = "02:00:00:00:00:01",
-            HostAddress = "127.0.0.1"
-        });
-
-        public async Task ExecuteOnMainThreadAsync(Func<Task> action) => await action();
-
-        public Task ExecuteOnMainThreadAsync(Action action)
-        {
-            action();
-            return Task.CompletedTask;
-        }
-    }
 }
-

@@ -1,3 +1,4 @@
+using Android;
 using System;
 using System.Linq;
 using System.Threading.Tasks;
@@ -153,18 +154,18 @@ namespace SmartHeater.Tests
 
             Assert.Contains("terms and conditions", await terms.GetDecodedTermsConditions());
             Assert.Contains("privacy policy", await terms.GetDecodedPrivacyPolicy());
-            Assert.False(await terms.Check());
-            Assert.True(await terms.Accept());
             Assert.True(await terms.Check());
             Assert.True(await terms.Reject());
             Assert.False(await terms.Check());
+            Assert.True(await terms.Accept());
+            Assert.True(await terms.Check());
         }
 
         [Fact]
         public async Task WithoutInternet_CloudCallsFailAndTheCacheIsServed()
         {
             var cached = (await Sdk.GetCachedDevicesAsync()).Count();
-            TestPlatform.InternetAvailable = false;
+            HostSettings.InternetAvailable = false;
             try
             {
                 Assert.False(Sdk.IsInternetAvailable);
@@ -173,7 +174,7 @@ namespace SmartHeater.Tests
             }
             finally
             {
-                TestPlatform.InternetAvailable = true;
+                HostSettings.InternetAvailable = true;
             }
         }
     }

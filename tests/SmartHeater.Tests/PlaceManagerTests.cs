@@ -167,7 +167,9 @@ namespace SmartHeater.Tests
 
             await Places.SetProgrameOnPlace(placeInfo, programs[1].Id);
 
+            var answered = Task.Run(() => _cloud.Screen.Command("accept"));
             Assert.False(await Places.DeleteWeekProgram(programs[1].Id));
+            await answered;
             var unused = await Places.AddWeekProgram("Holiday", placeInfo);
             Assert.True(await Places.DeleteWeekProgram(unused.Id));
             Assert.DoesNotContain(await Places.GetWeekPrograms(placeInfo), p => p.Id == unused.Id);

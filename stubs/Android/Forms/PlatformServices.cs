@@ -13,35 +13,50 @@ namespace Xamarin.Forms
 {
     public static class Forms
     {
-        /// <summary>Setting: the answer given to every alert (accept when true).</summary>
+        /// <summary>Setting: the answer given to every alert (accept when true) while no screen runs.</summary>
         public static bool AlertAnswer = true;
+
+        /// <summary>Where the host writes what is shown.</summary>
+        public static System.IO.TextWriter Out = Console.Out;
+
+        /// <summary>What MainActivity calls: the platform services and the renderers exported with ExportRenderer.</summary>
+        public static void Init(global::Android.Content.Context activity, global::Android.OS.Bundle bundle)
+        {
+            Init();
+            Platform.Android.Screen.RegisterRenderers();
+        }
 
         public static void Init()
         {
             Device.PlatformServices = new Platform.Android.PlatformServices();
+            Device.Info = new Platform.Android.ScreenInfo();
             DependencyService.Register<ISystemResourcesProvider, Platform.Android.SystemResourcesProvider>();
+            DependencyService.Register<IDeserializer, Platform.Android.PropertiesStore>();
             ExpressionSearch.Default = new Platform.Android.ExpressionSearch();
 
             MessagingCenter.Subscribe<Page, AlertArguments>(typeof(Forms), Page.AlertSignalName, (page, alert) =>
             {
-                Console.WriteLine($"alert: {alert.Title}: {alert.Message} [{alert.Accept}|{alert.Cancel}] -> {(AlertAnswer || alert.Cancel == null ? alert.Accept : alert.Cancel)}");
+                if (Platform.Android.Screen.Current != null)
+                {
+                    Platform.Android.Screen.Current.Raise(alert);
+                    return;
+                }
+                Out.WriteLine($"alert: {alert.Title}: {alert.Message} [{alert.Accept}|{alert.Cancel}] -> {(AlertAnswer || alert.Cancel == null ? alert.Accept : alert.Cancel)}");
                 alert.SetResult(AlertAnswer || alert.Cancel == null);
             });
             MessagingCenter.Subscribe<Page, ActionSheetArguments>(typeof(Forms), Page.ActionSheetSignalName, (page, sheet) =>
             {
-                Console.WriteLine($"action sheet: {sheet.Title} -> {sheet.Cancel}");
+                Out.WriteLine($"action sheet: {sheet.Title} -> {sheet.Cancel}");
                 sheet.SetResult(sheet.Cancel);
             });
         }
 
         /// <summary>
-        /// Shows the application's pages: every page in it, now and later, is enabled as a shown
-        /// page, and each page pushed is written to the console with its title.
+        /// Shows the application's pages: every page in it, now and later, is enabled as a shown page.
         /// </summary>
         public static void Load(Application application)
         {
             application.DescendantAdded += (s, e) => Enable(e.Element);
-            application.ModalPushed += (s, e) => Console.WriteLine("page: " + e.Modal.Title);
             Enable(application.MainPage);
         }
 
@@ -49,8 +64,6 @@ namespace Xamarin.Forms
         {
             if (element is VisualElement visual)
                 visual.IsPlatformEnabled = true;
-            if (element is NavigationPage navigation)
-                navigation.Pushed += (s, e) => Console.WriteLine("page: " + e.Page.Title);
             if (element is IElementController controller)
                 foreach (var child in controller.LogicalChildren)
                     Enable(child);
@@ -88,6 +101,30 @@ namespace Xamarin.Forms.Platform.Android
                     _found.Add(value);
             }
             return base.VisitMember(node);
+        }
+    }
+
+    /// <summary>A portrait phone screen of 360 x 640 units at 3 pixels a unit.</summary>
+    public class ScreenInfo : DeviceInfo
+    {
+        public override Size PixelScreenSize => new Size(1080, 1920);
+
+        public override Size ScaledScreenSize => new Size(360, 640);
+
+        public override double ScalingFactor => 3;
+    }
+
+    /// <summary>Keeps Application.Properties while the app runs.</summary>
+    public class PropertiesStore : IDeserializer
+    {
+        static IDictionary<string, object> _properties = new Dictionary<string, object>();
+
+        public Task<IDictionary<string, object>> DeserializePropertiesAsync() => Task.FromResult(_properties);
+
+        public Task SerializePropertiesAsync(IDictionary<string, object> properties)
+        {
+            _properties = new Dictionary<string, object>(properties);
+            return Task.CompletedTask;
         }
     }
 

@@ -1,0 +1,254 @@
+// Stand-in of the Android host's application types (Mono.Android), no Java VM and no screen behind them:
+// the activity and its lifecycle, the permission calls, the locale, the app's files folder and the Wi-Fi and
+// connectivity managers. The device facts come from HostSettings, which the start and the tests set.
+using System;
+using System.IO;
+using Android.Content;
+using Android.Content.PM;
+using Android.Content.Res;
+using Android.OS;
+
+namespace Android
+{
+    /// <summary>Settings: the facts a phone would give (language, network, Wi-Fi, files folder).</summary>
+    public static class HostSettings
+    {
+        public static string Language = "en";
+        public static bool InternetAvailable = true;
+        public static bool OnCellularNetwork = false;
+        public static string WifiSsid = "HomeWifi";
+        public static string WifiBssid = "02:00:00:00:00:01";
+        public static string IpAddress = "127.0.0.1";
+        public static string FilesDir = Path.Combine(Path.GetTempPath(), "smartheater-files");
+    }
+
+    public static class Manifest
+    {
+        public static class Permission
+        {
+            public const string AccessFineLocation = "android.permission.ACCESS_FINE_LOCATION";
+        }
+    }
+
+    public static class Resource
+    {
+        public static class Attribute
+        {
+            public const int StateEnabled = 16842910;
+        }
+    }
+}
+
+namespace Android.App
+{
+    [AttributeUsage(AttributeTargets.Class)]
+    public sealed class ActivityAttribute : System.Attribute
+    {
+        public string Label { get; set; }
+        public string Icon { get; set; }
+        public string Theme { get; set; }
+        public bool MainLauncher { get; set; }
+        public ScreenOrientation ScreenOrientation { get; set; }
+        public ConfigChanges ConfigurationChanges { get; set; }
+    }
+
+    public enum Result
+    {
+        Canceled = 0,
+        Ok = -1
+    }
+
+    public static class Application
+    {
+        /// <summary>The app's context: the activity the host created last.</summary>
+        public static Context Context { get; internal set; }
+    }
+
+    /// <summary>
+    /// The host calls the lifecycle methods; the permission calls write the request and answer granted.
+    /// </summary>
+    public class Activity : Context
+    {
+        public Activity()
+        {
+            Application.Context = this;
+        }
+
+        public Resources Resources { get; } = new Resources();
+
+        protected virtual void OnCreate(Bundle savedInstanceState) { }
+
+        protected virtual void OnPause() { }
+
+        protected virtual void OnResume() { }
+
+        protected virtual void OnActivityResult(int requestCode, Result resultCode, Intent data) { }
+
+        public virtual void OnBackPressed() { }
+
+        /// <summary>The host's part: create, start and resume the activity.</summary>
+        public void PerformCreate(Bundle savedInstanceState) => OnCreate(savedInstanceState);
+
+        public void PerformPause() => OnPause();
+
+        public void PerformResume() => OnResume();
+
+        public void PerformActivityResult(int requestCode, Result resultCode, Intent data) => OnActivityResult(requestCode, resultCode, data);
+
+        public Permission CheckSelfPermission(string permission) =>
+            _granted.Contains(permission) ? Permission.Granted : Permission.Denied;
+
+        public void RequestPermissions(string[] permissions, int requestCode)
+        {
+            Console.WriteLine($"permission request {requestCode}: {string.Join(", ", permissions)} -> granted");
+            _granted.UnionWith(permissions);
+        }
+
+        readonly System.Collections.Generic.HashSet<string> _granted = new System.Collections.Generic.HashSet<string>();
+    }
+}
+
+namespace Android.Content
+{
+    public class Context : Java.Lang.Object
+    {
+        public const string WifiService = "wifi";
+        public const string ConnectivityService = "connectivity";
+
+        public Java.IO.File FilesDir => new Java.IO.File(Directory.CreateDirectory(HostSettings.FilesDir).FullName);
+
+        public object GetSystemService(string name) =>
+            name == WifiService ? new Net.Wifi.WifiManager()
+            : name == ConnectivityService ? new Net.ConnectivityManager()
+            : (object)null;
+    }
+
+    public class Intent : Java.Lang.Object
+    {
+    }
+}
+
+namespace Android.Content.PM
+{
+    public enum Permission
+    {
+        Denied = -1,
+        Granted = 0
+    }
+
+    public enum ScreenOrientation
+    {
+        Unspecified = -1,
+        Portrait = 1
+    }
+
+    [Flags]
+    public enum ConfigChanges
+    {
+        Orientation = 128,
+        ScreenSize = 1024
+    }
+}
+
+namespace Android.Content.Res
+{
+    public class Resources
+    {
+        public Configuration Configuration { get; } = new Configuration();
+    }
+
+    public class Configuration
+    {
+        public Java.Util.Locale Locale => new Java.Util.Locale(HostSettings.Language);
+    }
+}
+
+namespace Java.Util
+{
+    public class Locale
+    {
+        public Locale(string language) { Language = language; }
+
+        public string Language { get; }
+    }
+}
+
+namespace Java.IO
+{
+    public class File
+    {
+        public File(string path) { AbsolutePath = path; }
+
+        public string AbsolutePath { get; }
+    }
+}
+
+namespace Android.OS
+{
+    public class Bundle : Java.Lang.Object
+    {
+    }
+
+    public enum BuildVersionCodes
+    {
+        M = 23,
+        O = 26
+    }
+
+    public static class Build
+    {
+        public static class VERSION
+        {
+            public static BuildVersionCodes SdkInt => BuildVersionCodes.O;
+        }
+    }
+}
+
+namespace Android.Net
+{
+    public enum ConnectivityType
+    {
+        Mobile = 0,
+        Wifi = 1
+    }
+
+    public class NetworkInfo
+    {
+        public bool IsConnected => HostSettings.InternetAvailable;
+
+        public ConnectivityType Type => HostSettings.OnCellularNetwork ? ConnectivityType.Mobile : ConnectivityType.Wifi;
+    }
+
+    public class ConnectivityManager
+    {
+        public NetworkInfo ActiveNetworkInfo => new NetworkInfo();
+    }
+}
+
+namespace Android.Net.Wifi
+{
+    public class WifiInfo
+    {
+        /// <summary>The SSID in quotes, as Android gives it.</summary>
+        public string SSID => "\"" + HostSettings.WifiSsid + "\"";
+
+        public string BSSID => HostSettings.WifiBssid;
+
+        /// <summary>The IPv4 address, first byte lowest, as Android gives it.</summary>
+        public int IpAddress => BitConverter.ToInt32(System.Net.IPAddress.Parse(HostSettings.IpAddress).GetAddressBytes(), 0);
+    }
+
+    public class WifiManager
+    {
+        public WifiInfo ConnectionInfo => new WifiInfo();
+    }
+}
+
+namespace Android.Runtime
+{
+    public static class ResourceIdManager
+    {
+        /// <summary>On a phone this rewrites the ids of library resources; here there are none.</summary>
+        public static void UpdateIdValues() { }
+    }
+}
