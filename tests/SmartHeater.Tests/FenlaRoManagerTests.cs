@@ -1,7 +1,7 @@
-using Android;
 using System;
 using System.Linq;
 using System.Threading.Tasks;
+using Android;
 using FenlaRo.SDK;
 using FenlaRo.SDK.Clients;
 using FenlaRo.SDK.Contracts;
@@ -58,7 +58,8 @@ namespace SmartHeater.Tests
             }
             finally
             {
-                await Sdk.Authentication.AuthenticateAsync(AuthenticationPolicy.SignIn);
+                // The app shows its sign-in page on the logout; the user signs in there.
+                _cloud.Screen.Command("tap Sign in");
                 Sdk.AuthenticatedChanged -= record;
             }
             Assert.Equal(new[] { false, true }, changes);

@@ -100,7 +100,7 @@ namespace Android.App
 
         public void RequestPermissions(string[] permissions, int requestCode)
         {
-            Console.WriteLine($"permission request {requestCode}: {string.Join(", ", permissions)} -> granted");
+            Xamarin.Forms.Forms.Out.WriteLine($"permission request {requestCode}: {string.Join(", ", permissions)} -> granted");
             _granted.UnionWith(permissions);
         }
 

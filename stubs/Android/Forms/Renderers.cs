@@ -171,10 +171,11 @@ namespace Xamarin.Forms
     [AttributeUsage(AttributeTargets.Assembly, AllowMultiple = true)]
     public sealed class ExportRendererAttribute : HandlerAttribute
     {
-        public ExportRendererAttribute(Type handler, Type target) : base(handler, target)
+        /// <summary>The element type first, then its renderer (as Xamarin.Forms' own HandlerAttribute takes them).</summary>
+        public ExportRendererAttribute(Type target, Type handler) : base(target, handler)
         {
-            Handler = handler;
             Target = target;
+            Handler = handler;
         }
 
         public Type Handler { get; }

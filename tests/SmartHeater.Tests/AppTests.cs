@@ -1,0 +1,113 @@
+using System.Threading.Tasks;
+using Android;
+using FenlaRo.SDK;
+using FenlaRo.SDK.Contracts;
+using SmartHeater.Localization;
+using Xamarin.Forms;
+using Xunit;
+
+namespace SmartHeater.Tests
+{
+    /// <summary>
+    /// The app as the phone's host runs it: from MainActivity, through the typed screen.
+    /// </summary>
+    [Collection("Cloud")]
+    public class AppTests : IAsyncLifetime
+    {
+        private readonly CloudFixture _app;
+
+        public AppTests(CloudFixture app)
+        {
+            _app = app;
+        }
+
+        public Task InitializeAsync() => PlaceManager.Current.OnResumeAsync();
+
+        public Task DisposeAsync() => PlaceManager.Current.OnPausedAsync();
+
+#pragma warning disable CS0618
+        private static MasterDetailPage Main => (MasterDetailPage)Application.Current.MainPage;
+#pragma warning restore CS0618
+
+        private static PlaceCollectionViewModel Places => (PlaceCollectionViewModel)((NavigationPage)Main.Detail).RootPage.BindingContext;
+
+        [Fact]
+        public void Start_ShowsSignInOverThePlaceList_AsksForLocationAndSetsTheLanguage()
+        {
+            Assert.StartsWith("=== AuthenticateViewModel", _app.FirstScreen);
+            Assert.Contains("button: SIGN IN", _app.FirstScreen);
+            Assert.IsType<PlaceCollectionView>(((NavigationPage)Main.Detail).RootPage);
+            Assert.Contains("permission request 1: android.permission.ACCESS_FINE_LOCATION -> granted", _app.Output.ToString());
+            Assert.Equal(HostSettings.Language, Strings.Culture.Name);
+        }
+
+        [Fact]
+        public async Task SignOut_ClearsThePlaces_AndSigningInBringsThemBack()
+        {
+            await PlaceManager.Current.CreatePlace("Villa");
+            Assert.Contains("item: VILLA", _app.Screen.Show());
+
+            await FenlaRoManager.Current.Authentication.LogoutAsync();
+            Assert.StartsWith("=== AuthenticateViewModel", _app.Screen.Show());
+            Assert.Empty(Places.Places);
+
+            Assert.Contains("item: VILLA", _app.Screen.Command("tap Sign in"));
+        }
+
+        [Fact]
+        public async Task Terms_AreShownWhenNotAccepted_RejectSignsOutAndAcceptReachesThePlaces()
+        {
+            var terms = FenlaRoManager.Current.Container.GetInstance<ITermsService>();
+            await terms.Reject();
+            await FenlaRoManager.Current.Authentication.LogoutAsync();
+
+            Assert.Contains("web: FenlaRo terms and conditions", _app.Screen.Command("tap Sign in"));
+            Assert.Contains("web: FenlaRo privacy policy", _app.Screen.Command("tap Privacy policy"));
+            _app.Screen.Command("tap Reject");
+            Assert.StartsWith("=== TermsViewModel", _app.Screen.Command("cancel"));
+            _app.Screen.Command("tap Reject");
+            Assert.StartsWith("=== AuthenticateViewModel", _app.Screen.Command("accept"));
+            Assert.False(await terms.Check());
+
+            _app.Screen.Command("tap Sign in");
+            Assert.StartsWith("=== PlaceCollectionViewModel", _app.Screen.Command("tap Accept"));
+            Assert.True(await terms.Check());
+        }
+
+        [Fact]
+        public async Task Back_ClosesTheMenu_OrGoesBackFromAPlace()
+        {
+            await PlaceManager.Current.CreatePlace("Chalet");
+            Assert.StartsWith("=== SmartHeater", _app.Screen.Command("menu"));
+            Assert.StartsWith("=== PlaceCollectionViewModel", _app.Screen.Command("back"));
+
+            Assert.Contains("button: ADD ROOM", _app.Screen.Command("tap Chalet"));
+            Assert.StartsWith("=== PlaceCollectionViewModel", _app.Screen.Command("back"));
+        }
+
+        [Fact]
+        public async Task SleepAndResume_PauseAndResumeTheUpdates()
+        {
+            _app.Screen.Command("sleep");
+            var group = await FenlaRoManager.Current.AddNewGroup("Bungalow", null);
+            Assert.DoesNotContain("item: BUNGALOW", _app.Screen.Show());
+
+            _app.Screen.Command("resume");
+            await FenlaRoManager.Current.UpdateGroupNameAsync(group);
+            Assert.Contains("item: BUNGALOW", _app.Screen.Show());
+        }
+
+        [Fact]
+        public async Task Renderers_RunOnShownElements_AndWriteTheirDrawingAndColours()
+        {
+            await PlaceManager.Current.CreatePlace("Lodge");
+            _app.Screen.Command("tap Lodge");
+            _app.Screen.Command("back");
+
+            var output = _app.Output.ToString();
+            Assert.Contains("render CellGradient with GradientGridRenderer", output);
+            Assert.Matches(@"draw GradientGridRenderer \d+x(\d+): paint linear gradient \(0,0\)-\(0,\1\) #119B9B9B to #FFFFFFFF Mirror, dither", output);
+            Assert.Matches(@"render Switch with CustomSwitchRenderer\n  switch thumb: colour #FF(8C8C8C|F4BF42|006600) SrcAtop\n  switch track: colour #FF646464", output);
+        }
+    }
+}
