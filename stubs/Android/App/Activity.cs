@@ -86,14 +86,14 @@ namespace Android.App
 
         public virtual void OnBackPressed() { }
 
-        /// <summary>The host's part: create, start and resume the activity.</summary>
-        public void PerformCreate(Bundle savedInstanceState) => OnCreate(savedInstanceState);
+        /// <summary>The host's calls, each run on the UI thread.</summary>
+        public void PerformCreate(Bundle savedInstanceState) => UiThread.Run(() => OnCreate(savedInstanceState));
 
-        public void PerformPause() => OnPause();
+        public void PerformPause() => UiThread.Run(OnPause);
 
-        public void PerformResume() => OnResume();
+        public void PerformResume() => UiThread.Run(OnResume);
 
-        public void PerformActivityResult(int requestCode, Result resultCode, Intent data) => OnActivityResult(requestCode, resultCode, data);
+        public void PerformBackPressed() => UiThread.Run(OnBackPressed);
 
         public Permission CheckSelfPermission(string permission) =>
             _granted.Contains(permission) ? Permission.Granted : Permission.Denied;
@@ -105,6 +105,69 @@ namespace Android.App
         }
 
         readonly System.Collections.Generic.HashSet<string> _granted = new System.Collections.Generic.HashSet<string>();
+    }
+}
+
+namespace Android.App
+{
+    /// <summary>
+    /// The phone's UI thread: main-thread calls run on it one at a time, in order, and an await on it comes
+    /// back to it. An exception that reaches it is written and the thread goes on.
+    /// </summary>
+    public sealed class UiThread : System.Threading.SynchronizationContext
+    {
+        static readonly System.Collections.Concurrent.BlockingCollection<Action> Queue = new System.Collections.Concurrent.BlockingCollection<Action>();
+        static readonly UiThread Context = new UiThread();
+        static readonly System.Threading.Thread Thread = Start();
+
+        static System.Threading.Thread Start()
+        {
+            var thread = new System.Threading.Thread(() =>
+            {
+                SetSynchronizationContext(Context);
+                foreach (var action in Queue.GetConsumingEnumerable())
+                {
+                    try
+                    {
+                        action();
+                    }
+                    catch (Exception e)
+                    {
+                        Xamarin.Forms.Forms.Out.WriteLine("! " + e.Message);
+                    }
+                }
+            }) { IsBackground = true, Name = "main" };
+            thread.Start();
+            return thread;
+        }
+
+        public static bool IsCurrent => System.Threading.Thread.CurrentThread == Thread;
+
+        public static void Post(Action action) => Queue.Add(action);
+
+        public override void Post(System.Threading.SendOrPostCallback d, object state) => Queue.Add(() => d(state));
+
+        /// <summary>Runs the function on the UI thread and waits for it; its exception is thrown here.</summary>
+        public static T Run<T>(Func<T> function)
+        {
+            if (IsCurrent)
+                return function();
+            var done = new System.Threading.Tasks.TaskCompletionSource<T>();
+            Queue.Add(() =>
+            {
+                try
+                {
+                    done.SetResult(function());
+                }
+                catch (Exception e)
+                {
+                    done.SetException(e);
+                }
+            });
+            return done.Task.GetAwaiter().GetResult();
+        }
+
+        public static void Run(Action action) => Run(() => { action(); return true; });
     }
 }
 

@@ -1,5 +1,5 @@
 // Stand-in of the Xamarin.Forms Android platform (no rendering): Forms.Init installs platform services
-// whose main-thread calls run in place and whose timers run on the thread pool.
+// whose main-thread calls and timer callbacks run on the host's UI thread.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -135,13 +135,13 @@ namespace Xamarin.Forms.Platform.Android
 
     public class PlatformServices : IPlatformServices
     {
-        public bool IsInvokeRequired => false;
+        public bool IsInvokeRequired => !global::Android.App.UiThread.IsCurrent;
 
         public string RuntimePlatform => Device.Android;
 
         public OSAppTheme RequestedTheme => OSAppTheme.Light;
 
-        public void BeginInvokeOnMainThread(Action action) => action();
+        public void BeginInvokeOnMainThread(Action action) => global::Android.App.UiThread.Post(action);
 
         public Ticker CreateTicker() => null;
 
@@ -172,7 +172,7 @@ namespace Xamarin.Forms.Platform.Android
                 do
                 {
                     await Task.Delay(interval);
-                } while (callback());
+                } while (global::Android.App.UiThread.Run(callback));
             });
         }
     }

@@ -10,6 +10,7 @@ using System.Runtime.CompilerServices;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
+using Android.App;
 using NControl.Abstractions;
 using Xamarin.Forms.Internals;
 
@@ -142,23 +143,27 @@ namespace Xamarin.Forms.Platform.Android
             switch (verb)
             {
                 case "tap":
-                    Tap(Find(rest, "button", "item", "toolbar", "icon", "label"));
+                    var tap = Find(rest, "button", "item", "toolbar", "icon", "label");
+                    UiThread.Run(() => Tap(tap));
                     break;
                 case "type":
                     var entry = (Entry)Find(name, "entry").Target;
-                    entry.Text = value;
-                    entry.SendCompleted();
+                    UiThread.Run(() =>
+                    {
+                        entry.Text = value;
+                        entry.SendCompleted();
+                    });
                     break;
                 case "toggle":
                     var toggle = (Switch)Find(rest, "switch").Target;
-                    toggle.IsToggled = !toggle.IsToggled;
+                    UiThread.Run(() => toggle.IsToggled = !toggle.IsToggled);
                     break;
                 case "pick":
                     var pick = Find(name, "picker", "time");
                     if (pick.Target is TimePicker time)
-                        time.Time = TimeSpan.Parse(value);
+                        UiThread.Run(() => time.Time = TimeSpan.Parse(value));
                     else if (((Picker)pick.Target).Items.IndexOf(value) is int index && index >= 0)
-                        ((Picker)pick.Target).SelectedIndex = index;
+                        UiThread.Run(() => ((Picker)pick.Target).SelectedIndex = index);
                     else
                         throw new InvalidOperationException($"{value} is not in {name}");
                     break;
@@ -167,23 +172,23 @@ namespace Xamarin.Forms.Platform.Android
                     var drawn = (NControlView)Find(rest.Substring(0, rest.LastIndexOf(' ') + 1).Trim(), "drawn").Target;
                     var start = new NGraphics.Point(drawn.Width / 2, drawn.Height / 2);
                     var end = new NGraphics.Point(start.X, start.Y + dy);
-                    drawn.TouchesBegan(new[] { start });
-                    drawn.TouchesMoved(new[] { end });
-                    drawn.TouchesEnded(new[] { end });
+                    UiThread.Run(() => drawn.TouchesBegan(new[] { start }));
+                    UiThread.Run(() => drawn.TouchesMoved(new[] { end }));
+                    UiThread.Run(() => drawn.TouchesEnded(new[] { end }));
                     break;
                 case "accept":
                 case "cancel":
                     var alert = Wait(() => { lock (_alerts) return _alerts.FirstOrDefault(); }, "alert");
                     lock (_alerts)
                         _alerts.Remove(alert);
-                    alert.SetResult(verb == "accept" || alert.Cancel == null);
+                    UiThread.Run(() => alert.SetResult(verb == "accept" || alert.Cancel == null));
                     break;
                 case "back":
-                    _activity.OnBackPressed();
+                    _activity.PerformBackPressed();
                     break;
                 case "menu":
 #pragma warning disable CS0618
-                    ((MasterDetailPage)Application.Current.MainPage).IsPresented = true;
+                    UiThread.Run(() => ((MasterDetailPage)Application.Current.MainPage).IsPresented = true);
 #pragma warning restore CS0618
                     break;
                 case "sleep":
@@ -267,8 +272,10 @@ namespace Xamarin.Forms.Platform.Android
                     Forms.Out.Write(_written = text);
         }
 
-        /// <summary>The shown page as text, or null while it changes under the reading.</summary>
-        string Snapshot()
+        /// <summary>The shown page as text, read on the UI thread, or null while it changes under the reading.</summary>
+        string Snapshot() => UiThread.Run(ReadPage);
+
+        string ReadPage()
         {
             try
             {
