@@ -28,8 +28,12 @@ namespace FenlaRo.SDK.Droid
 
         public void SetDictionary<TModel>(Dictionary<string, TModel> dictionary)
         {
+            // Written beside the file and moved over it, so that an app stopped while writing keeps the last store.
             lock (Gate)
-                File.WriteAllText(PathOf<TModel>(), JsonConvert.SerializeObject(dictionary));
+            {
+                File.WriteAllText(PathOf<TModel>() + ".new", JsonConvert.SerializeObject(dictionary));
+                File.Move(PathOf<TModel>() + ".new", PathOf<TModel>(), true);
+            }
         }
 
         public void ClearDictionary<TModel>()

@@ -51,8 +51,8 @@ namespace Xamarin.Forms.Platform.Android
     /// <summary>
     /// The screen: Run reads commands until its input ends or says quit, and writes the shown page once it has
     /// settled after each command, and whenever it changes in between. Commands: tap TEXT, type NAME: TEXT,
-    /// toggle NAME, pick NAME: ITEM (a time as hh:mm), drag NAME DY, accept, cancel, back, menu, sleep,
-    /// resume, quit. A command waits until what it names is shown.
+    /// toggle NAME, pick NAME: ITEM (a time as hh:mm), drag NAME DY (drag list: pull the list to refresh), accept,
+    /// cancel, back, menu, sleep, resume, wait TEXT (until it is shown), quit. A command waits until what it names is shown.
     /// </summary>
     public class Screen
     {
@@ -166,6 +166,13 @@ namespace Xamarin.Forms.Platform.Android
                         UiThread.Run(() => ((Picker)pick.Target).SelectedIndex = index);
                     else
                         throw new InvalidOperationException($"{value} is not in {name}");
+                    break;
+                case "wait":
+                    Find(rest, "label", "item", "button", "entry", "switch", "picker", "icon", "drawn", "web");
+                    break;
+                case "drag" when rest.StartsWith("list"):
+                    var pulled = (ListView)Find("list", "list").Target;
+                    UiThread.Run(pulled.BeginRefresh);
                     break;
                 case "drag":
                     var dy = double.Parse(rest.Split(' ').Last(), System.Globalization.CultureInfo.InvariantCulture);
@@ -317,7 +324,7 @@ namespace Xamarin.Forms.Platform.Android
 
         /// <summary>
         /// Writes an element and what it holds. A control without a name of its own is named by the label before
-        /// it; inside a list item (cells is not null) the labels make up the item's text.
+        /// it (a switch by a label beside it, if there is one); inside a list item (cells is not null) the labels make up the item's text.
         /// </summary>
         void Walk(Element element, List<Shown> shown, StringBuilder text, ref string label, List<string> cells)
         {
@@ -342,17 +349,18 @@ namespace Xamarin.Forms.Platform.Android
                         Add(shown, text, "label", label, "", text1);
                     break;
                 case Entry entry:
-                    Add(shown, text, "entry", entry.Placeholder ?? label, " = " + entry.Text, entry);
+                    Add(shown, text, "entry", entry.Placeholder ?? label ?? entry.Text, " = " + entry.Text, entry);
                     break;
                 case Button button:
                     var glyph = button.Text?.Length == 1 && button.Text[0] >= '\ue000' && button.Text[0] <= '\uf8ff';
                     Add(shown, text, "button", glyph ? $"U+{(int)button.Text[0]:X4}" : button.Text, button.IsEnabled ? "" : " (disabled)", button);
                     break;
                 case Switch toggle:
-                    Add(shown, text, "switch", label, toggle.IsToggled ? " = on" : " = off", toggle);
+                    var beside = ((IElementController)toggle.Parent)?.LogicalChildren.OfType<Label>().FirstOrDefault(l => l.IsVisible)?.Text;
+                    Add(shown, text, "switch", beside ?? label, toggle.IsToggled ? " = on" : " = off", toggle);
                     break;
                 case Picker picker:
-                    Add(shown, text, "picker", picker.Title ?? label, $" = {picker.SelectedItem} [{string.Join(", ", picker.Items)}]", picker);
+                    Add(shown, text, "picker", picker.Title ?? label, $" = {(picker.SelectedIndex >= 0 ? picker.Items[picker.SelectedIndex] : "")} [{string.Join(", ", picker.Items)}]", picker);
                     break;
                 case TimePicker time:
                     Add(shown, text, "time", label, " = " + time.Time.ToString(@"hh\:mm"), time);
@@ -367,11 +375,12 @@ namespace Xamarin.Forms.Platform.Android
                     Add(shown, text, "drawn", drawn.GetType().Name, "", drawn);
                     break;
                 case ListView list:
+                    shown.Add(new Shown { Kind = "list", Name = "list", Target = list });
                     var items = ((ITemplatedItemsView<Cell>)list).TemplatedItems;
                     for (var i = 0; i < items.Count; i++)
                         WalkCell(items[i], shown, text, list, i);
                     return;
-                case View view when cells == null && view.GestureRecognizers.OfType<TapGestureRecognizer>().Any()
+                case View view when view.GestureRecognizers.OfType<TapGestureRecognizer>().Any()
                                     && !((IElementController)view).LogicalChildren.OfType<Label>().Any():
                     var resource = view.GetType().GetProperty("SvgResource")?.GetValue(view) as string;
                     Add(shown, text, "icon", resource?.Split('.').Reverse().Skip(1).FirstOrDefault() ?? view.GetType().Name, "", view);
@@ -381,6 +390,10 @@ namespace Xamarin.Forms.Platform.Android
                 Walk(child, shown, text, ref label, cells);
         }
 
+        /// <summary>
+        /// Writes a list item as the text of its labels; the controls in it are named after the item's first text,
+        /// e.g. "icon: HOME DeleteIcon", and written indented below it.
+        /// </summary>
         void WalkCell(Cell cell, List<Shown> shown, StringBuilder text, ListView owner, int index)
         {
             var parts = new List<string>();
@@ -390,11 +403,17 @@ namespace Xamarin.Forms.Platform.Android
             if (cell is TextCell textCell)
                 parts.AddRange(new[] { textCell.Text, textCell.Detail }.Where(s => !string.IsNullOrEmpty(s)));
             else if (cell is ViewCell viewCell && viewCell.View != null)
-                Walk(viewCell.View, controls, inner, ref label, parts);
+            {
+                Walk(viewCell.View, new List<Shown>(), new StringBuilder(), ref label, parts);
+                Walk(viewCell.View, controls, inner, ref label, new List<string>());
+            }
             Add(shown, text, "item", string.Join(" | ", parts), "", cell, owner, index);
+            var prefix = parts.Count > 0 ? parts[0] + " " : "";
+            foreach (var control in controls)
+                control.Name = prefix + control.Name;
             shown.AddRange(controls);
             foreach (var line in inner.ToString().Split('\n').Where(l => l.Length > 0))
-                text.AppendLine("  " + line);
+                text.AppendLine("  " + Regex.Replace(line, "^(\\w+): ", "$1: " + prefix));
         }
     }
 }
