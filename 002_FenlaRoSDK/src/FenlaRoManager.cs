@@ -309,7 +309,7 @@ namespace FenlaRo.SDK
         public async Task AddDeviceToGroupAsync(GroupModel group, DeviceModel device)
         {
             await _groupService.AddDeviceToGroupAsync(group, device);
-            GroupUpdated?.Invoke(this, new GroupUpdatedEventArgs(group));
+            GroupUpdated?.Invoke(this, new GroupUpdatedEventArgs(await _groupService.GetCachedGroupAsync(group.GroupId)));
         }
 
         #endregion
