@@ -52,11 +52,12 @@ namespace Xamarin.Forms
         }
 
         /// <summary>
-        /// Shows the application's pages: every page in it, now and later, is enabled as a shown page.
+        /// Shows the application's pages: every page in it or pushed modally on it, now and later, is enabled as a shown page.
         /// </summary>
         public static void Load(Application application)
         {
             application.DescendantAdded += (s, e) => Enable(e.Element);
+            application.ModalPushed += (s, e) => Enable(e.Modal);
             Enable(application.MainPage);
         }
 
