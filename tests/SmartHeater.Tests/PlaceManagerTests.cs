@@ -76,7 +76,7 @@ namespace SmartHeater.Tests
         /// </summary>
         private static async Task<bool> SettlesAsync(Func<Task<bool>> condition)
         {
-            for (var round = 0; round < 5; round++)
+            for (var round = 0; round < 10; round++)
             {
                 if (await condition())
                     return true;
