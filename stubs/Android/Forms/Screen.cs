@@ -364,7 +364,7 @@ namespace Xamarin.Forms.Platform.Android
                     for (var i = 0; i < items.Count; i++)
                         WalkCell(items[i], shown, text, list, i);
                     return;
-                case View view when cells == null && view.GestureRecognizers.OfType<TapGestureRecognizer>().Any()
+                case View view when view.GestureRecognizers.OfType<TapGestureRecognizer>().Any()
                                     && !((IElementController)view).LogicalChildren.OfType<Label>().Any():
                     var resource = view.GetType().GetProperty("SvgResource")?.GetValue(view) as string;
                     Add(shown, text, "icon", resource?.Split('.').Reverse().Skip(1).FirstOrDefault() ?? view.GetType().Name, "", view);
@@ -385,9 +385,15 @@ namespace Xamarin.Forms.Platform.Android
             else if (cell is ViewCell viewCell && viewCell.View != null)
                 Walk(viewCell.View, controls, inner, ref label, parts);
             Add(shown, text, "item", string.Join(" | ", parts), "", cell, owner, index);
+            // A control in a row is named with the row's number (from 1), e.g. `tap Pencil 2`.
+            var lines = inner.ToString().Split('\n').Where(l => l.Length > 0).ToList();
+            for (var i = 0; i < controls.Count; i++)
+            {
+                var named = $"{controls[i].Name ?? controls[i].Kind} {index + 1}";
+                text.AppendLine($"  {controls[i].Kind}: {named}{lines[i].Substring(controls[i].Kind.Length + 2 + (controls[i].Name?.Length ?? 0))}");
+                controls[i].Name = named;
+            }
             shown.AddRange(controls);
-            foreach (var line in inner.ToString().Split('\n').Where(l => l.Length > 0))
-                text.AppendLine("  " + line);
         }
     }
 }
