@@ -912,7 +912,7 @@ namespace SmartHeater
                     var placeProgram = await _weekProgramService.GetPlaceWeekProgramAsync(program.PlaceWeekProgramId);
 
                     await MvvmApp.Current.Presenter.ShowMessageAsync(Strings.AppName,
-                        string.Format(Strings.ErrorCouldNotDeleteDayProgramPartOf, placeProgram.Name), Strings.ButtonOk, null);
+                        string.Format(Strings.ErrorCouldNotDeleteDayProgramPartOf, ProgramNameConverter.Translate(placeProgram.Name)), Strings.ButtonOk, null);
                     return false;
                 }
             }
