@@ -27,6 +27,10 @@ namespace SmartHeater.Tests
 
         private string Do(params string[] commands) => commands.Select(_app.Screen.Command).ToList().Last();
 
+        /// <summary>The number of the list row that starts with the text, as the screen counts rows.</summary>
+        private static int Row(string screen, string text) =>
+            screen.Split('\n').Where(l => l.StartsWith("item: ")).ToList().FindIndex(l => l.StartsWith("item: " + text)) + 1;
+
         /// <summary>A place with a room and a heater that has registered with the cloud, shown in the room.</summary>
         private async Task<DeviceModel> HeaterInRoomAsync(string place, string room, string heater)
         {
@@ -46,11 +50,13 @@ namespace SmartHeater.Tests
             Assert.Contains("item: MEADOW | 0 | 0 | --°", Do("tap PlussIcon", "type Place name: Meadow", "tap Save"));
             Assert.Contains("item: MEADOW", Do("drag list 100"));
 
-            var renamed = Do("tap MenuDots", "tap MEADOW Pencil", "type MEADOW: Pasture", "tap Save");
+            var row = Row(Do("tap MenuDots"), "MEADOW");
+            var renamed = Do($"tap Pencil {row}", "type MEADOW: Pasture", "tap Save");
             Assert.Contains("item: PASTURE", renamed);
             Assert.DoesNotContain("MEADOW", renamed);
 
-            Assert.DoesNotContain("PASTURE", Do("tap MenuDots", "tap PASTURE DeleteIcon", "accept", "tap Save"));
+            row = Row(Do("tap MenuDots"), "PASTURE");
+            Assert.DoesNotContain("PASTURE", Do($"tap DeleteIcon {row}", "accept", "tap Save"));
             Assert.DoesNotContain(await FenlaRoManager.Current.GetGroupsAsync(), g => g.GroupName == "Pasture" || g.GroupName == "Meadow");
         }
 

@@ -391,8 +391,8 @@ namespace Xamarin.Forms.Platform.Android
         }
 
         /// <summary>
-        /// Writes a list item as the text of its labels; the controls in it are named after the item's first text,
-        /// e.g. "icon: HOME DeleteIcon", and written indented below it.
+        /// Writes a list item as the text of its labels. A control in it is named with the row's number (from 1),
+        /// e.g. "icon: Pencil 2", and written indented below it.
         /// </summary>
         void WalkCell(Cell cell, List<Shown> shown, StringBuilder text, ListView owner, int index)
         {
@@ -403,17 +403,16 @@ namespace Xamarin.Forms.Platform.Android
             if (cell is TextCell textCell)
                 parts.AddRange(new[] { textCell.Text, textCell.Detail }.Where(s => !string.IsNullOrEmpty(s)));
             else if (cell is ViewCell viewCell && viewCell.View != null)
-            {
-                Walk(viewCell.View, new List<Shown>(), new StringBuilder(), ref label, parts);
-                Walk(viewCell.View, controls, inner, ref label, new List<string>());
-            }
+                Walk(viewCell.View, controls, inner, ref label, parts);
             Add(shown, text, "item", string.Join(" | ", parts), "", cell, owner, index);
-            var prefix = parts.Count > 0 ? parts[0] + " " : "";
-            foreach (var control in controls)
-                control.Name = prefix + control.Name;
+            var lines = inner.ToString().Split('\n').Where(l => l.Length > 0).ToList();
+            for (var i = 0; i < controls.Count; i++)
+            {
+                var named = $"{controls[i].Name ?? controls[i].Kind} {index + 1}";
+                text.AppendLine($"  {controls[i].Kind}: {named}{lines[i].Substring(controls[i].Kind.Length + 2 + (controls[i].Name?.Length ?? 0))}");
+                controls[i].Name = named;
+            }
             shown.AddRange(controls);
-            foreach (var line in inner.ToString().Split('\n').Where(l => l.Length > 0))
-                text.AppendLine("  " + Regex.Replace(line, "^(\\w+): ", "$1: " + prefix));
         }
     }
 }
