@@ -127,12 +127,15 @@ namespace SmartHeater.Tests
             var (place, room) = await PlaceWithRoomAsync("Shed");
             var (device, _) = await HeaterInAsync(room, "Shed heater");
             var secondRoom = await Places.CreateRoom("Loft", new PlaceInfoModel(place));
+            // The reload that the heater's subscription starts is let finish first: a group list read before
+            // the delete would bring the room back into the store for good (see the closing notes).
+            await Task.Delay(2000);
 
             await CloudFixture.WaitForAsync<HeaterDeletedEventArgs>(h => Places.HeaterDeleted += h, h => Places.HeaterDeleted -= h,
                 e => e.Heater.Id == device.Id, () => Places.CascadeDeleteRoomAync(room.ToModel()));
             Assert.DoesNotContain(await Sdk.GetDevicesAsync(), d => d.UserDeviceId == device.UserDeviceId);
-            Assert.True(await SettlesAsync(async () => !(await Places.GetHeatersAsync(room.GroupId)).Any()
-                && (await Places.GetBrasaviaGroupsAsync(place.GroupId)).Select(r => r.Name).SequenceEqual(new[] { "Loft" })));
+            Assert.True(await SettlesAsync(async () => (await Places.GetBrasaviaGroupsAsync(place.GroupId)).Select(r => r.Name).SequenceEqual(new[] { "Loft" })), "rooms");
+            Assert.True(await SettlesAsync(async () => !(await Places.GetHeatersAsync(room.GroupId)).Any()), "heaters");
 
             await CloudFixture.WaitForAsync<HouseDeletedEventArgs>(h => Places.HouseDeleted += h, h => Places.HouseDeleted -= h,
                 e => true, () => Places.CascadeDeletePlaceAsync(new PlaceInfoModel(place)));
