@@ -128,7 +128,7 @@ namespace SmartHeater.Tests
             var (device, _) = await HeaterInAsync(room, "Shed heater");
             var secondRoom = await Places.CreateRoom("Loft", new PlaceInfoModel(place));
             // The reload that the heater's subscription starts is let finish first: a group list read before
-            // the delete would bring the room back into the store for good (see the closing notes).
+            // the delete can bring the room back into the store for good.
             await Task.Delay(2000);
 
             await CloudFixture.WaitForAsync<HeaterDeletedEventArgs>(h => Places.HeaterDeleted += h, h => Places.HeaterDeleted -= h,
