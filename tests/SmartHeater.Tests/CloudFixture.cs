@@ -2,15 +2,19 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net;
 using System.Net.Http;
 using System.Net.Http.Headers;
+using System.Net.Sockets;
 using System.Text;
 using System.Threading.Tasks;
 using FenlaRo.Cloud;
+using FenlaRo.Heater;
 using FenlaRo.SDK;
 using FenlaRo.SDK.Clients;
 using FenlaRo.SDK.Contracts;
 using FenlaRo.SignIn;
+using FenlaRo.SmartLinkUp;
 using Microsoft.AspNetCore.Builder;
 using NControl.Mvvm;
 using Android;
@@ -89,6 +93,27 @@ namespace SmartHeater.Tests
                 var data = JObject.Parse(await response.Content.ReadAsStringAsync())["data"];
                 return (string)data["interfaces"].SelectMany(i => i["properties"]).Single(p => (string)p["name"] == property)["value"];
             }
+        }
+
+        /// <summary>
+        /// A heater stand-in on free loopback ports that answers on the SDK's listening port; the SDK's target
+        /// and HTTP ports are pointed at it.
+        /// </summary>
+        public async Task<HeaterHandle> StartHeaterAsync(Action<string> log = null)
+        {
+            var heater = await HeaterStandIn.StartAsync(new HeaterSettings
+            {
+                UdpPort = 0, HttpPort = 0, AnswerPort = SmartLinkUpParameters.DefaultListeningPort, CloudUrl = Url, Log = log
+            });
+            SmartLinkUpParameters.DefaultTargetPort = heater.UdpPort;
+            WrfHttpProvider.Port = heater.HttpPort;
+            return heater;
+        }
+
+        public static int FreeUdpPort()
+        {
+            using (var socket = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0)))
+                return ((IPEndPoint)socket.Client.LocalEndPoint).Port;
         }
 
         public async Task PostHeaterDataAsync(string token, JObject data)

@@ -1,7 +1,5 @@
 using System.Collections.Concurrent;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Threading.Tasks;
 using FenlaRo.Heater;
 using FenlaRo.SDK;
@@ -31,13 +29,8 @@ namespace SmartHeater.Tests
         public async Task InitializeAsync()
         {
             SmartLinkUpParameters.TargetHostName = "127.0.0.1";
-            SmartLinkUpParameters.DefaultListeningPort = FreePort();
-            _heater = await HeaterStandIn.StartAsync(new HeaterSettings
-            {
-                UdpPort = 0, HttpPort = 0, AnswerPort = SmartLinkUpParameters.DefaultListeningPort, CloudUrl = _app.Url, Log = _heaterLog.Enqueue
-            });
-            SmartLinkUpParameters.DefaultTargetPort = _heater.UdpPort;
-            WrfHttpProvider.Port = _heater.HttpPort;
+            SmartLinkUpParameters.DefaultListeningPort = CloudFixture.FreeUdpPort();
+            _heater = await _app.StartHeaterAsync(_heaterLog.Enqueue);
             await PlaceManager.Current.OnResumeAsync();
         }
 
@@ -45,12 +38,6 @@ namespace SmartHeater.Tests
         {
             await PlaceManager.Current.OnPausedAsync();
             await _heater.StopAsync();
-        }
-
-        private static int FreePort()
-        {
-            using (var socket = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0)))
-                return ((IPEndPoint)socket.Client.LocalEndPoint).Port;
         }
 
         /// <summary>A heater linked up through the SDK into a new room of a new place.</summary>
@@ -85,7 +72,7 @@ namespace SmartHeater.Tests
             Assert.Contains("CONNECT POWER", _app.Screen.Command("tap Next"));
 
             // The heater answers but its HTTP port is wrong: the token is not delivered, and the wizard says so.
-            WrfHttpProvider.Port = FreePort();
+            WrfHttpProvider.Port = CloudFixture.FreeUdpPort();
             Assert.Contains("PLEASE WAIT", _app.Screen.Command("tap Next"));
             Assert.Contains("CONNECT POWER", _app.Screen.Command("accept"));
 

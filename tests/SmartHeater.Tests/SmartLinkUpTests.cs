@@ -1,12 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Threading.Tasks;
-using FenlaRo.Heater;
 using FenlaRo.SDK;
-using FenlaRo.SDK.Clients;
 using FenlaRo.SDK.Contracts;
 using FenlaRo.SmartLinkUp;
 using Xunit;
@@ -23,25 +19,8 @@ namespace SmartHeater.Tests
         {
             _cloud = cloud;
             SmartLinkUpParameters.TargetHostName = "127.0.0.1";
-            SmartLinkUpParameters.DefaultListeningPort = FreeUdpPort();
-            SmartLinkUpParameters.DefaultTargetPort = FreeUdpPort();
-        }
-
-        private static int FreeUdpPort()
-        {
-            using (var socket = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0)))
-                return ((IPEndPoint)socket.Client.LocalEndPoint).Port;
-        }
-
-        private async Task<HeaterHandle> StartHeaterAsync()
-        {
-            var heater = await HeaterStandIn.StartAsync(new HeaterSettings
-            {
-                UdpPort = 0, HttpPort = 0, AnswerPort = SmartLinkUpParameters.DefaultListeningPort, CloudUrl = _cloud.Url, Log = null
-            });
-            SmartLinkUpParameters.DefaultTargetPort = heater.UdpPort;
-            WrfHttpProvider.Port = heater.HttpPort;
-            return heater;
+            SmartLinkUpParameters.DefaultListeningPort = CloudFixture.FreeUdpPort();
+            SmartLinkUpParameters.DefaultTargetPort = CloudFixture.FreeUdpPort();
         }
 
         private static Task<SmartLinkUpResultCarrier> LinkUpAsync(string token, int timeoutSeconds = 30) =>
@@ -50,7 +29,7 @@ namespace SmartHeater.Tests
         [Fact]
         public async Task LinkUp_HandsTheTokenToTheHeaterWhichRegistersWithTheCloud()
         {
-            await using var heater = await StartHeaterAsync();
+            await using var heater = await _cloud.StartHeaterAsync();
             var device = await Sdk.CreateNewDevice("Living room");
             var states = new List<SmartLinkUpState>();
             EventHandler<SmartLinkUpStateChangedEventArgs> record = (s, e) => states.Add(e.State);
@@ -111,7 +90,7 @@ namespace SmartHeater.Tests
         [Fact]
         public async Task LinkUp_FailsWhenTheHeaterRefusesTheToken()
         {
-            await using var heater = await StartHeaterAsync();
+            await using var heater = await _cloud.StartHeaterAsync();
 
             var result = await LinkUpAsync("no-such-token");
 

@@ -12,17 +12,11 @@ namespace FenlaRo.SDK.Droid
     {
         static Context Context => Android.App.Application.Context;
 
-        public bool GetIsInternetAvailable()
-        {
-            var network = ((ConnectivityManager)Context.GetSystemService(Context.ConnectivityService)).ActiveNetworkInfo;
-            return network != null && network.IsConnected;
-        }
+        static NetworkInfo ActiveNetwork => ((ConnectivityManager)Context.GetSystemService(Context.ConnectivityService)).ActiveNetworkInfo;
 
-        public bool GetIsOnCellularNetwork()
-        {
-            var network = ((ConnectivityManager)Context.GetSystemService(Context.ConnectivityService)).ActiveNetworkInfo;
-            return network != null && network.IsConnected && network.Type == ConnectivityType.Mobile;
-        }
+        public bool GetIsInternetAvailable() => ActiveNetwork?.IsConnected == true;
+
+        public bool GetIsOnCellularNetwork() => ActiveNetwork is NetworkInfo network && network.IsConnected && network.Type == ConnectivityType.Mobile;
 
         public bool SupportsReadingNetworkList() => false;
 
