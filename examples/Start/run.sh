@@ -6,7 +6,7 @@ cd "$(dirname "$0")/../.."
 dotnet build -v q -nologo SmartHeater.sln >&2
 dotnet run --no-build --project stubs/Cloud -- --urls http://127.0.0.1:5080 >/tmp/smartheater-cloud.log 2>&1 &
 cloud=$!
-dotnet run --no-build --project stubs/Heater >/tmp/smartheater-heater.log 2>&1 &
+dotnet run --no-build --project stubs/Heater -- --Heater:StopOnStdinEnd=false >/tmp/smartheater-heater.log 2>&1 &
 heater=$!
 trap 'kill $cloud $heater 2>/dev/null' EXIT
 until curl -s -o /dev/null http://127.0.0.1:5080/; do sleep 0.5; done

@@ -57,7 +57,8 @@ namespace SmartHeater.Tests
             Activity.PerformCreate(null);
             Activity.PerformResume();
             Screen = new Screen(Activity);
-            FirstScreen = Screen.Show();
+            // The sign-in page comes over the place list once the app has initialized.
+            FirstScreen = Screen.Command("wait Sign in");
             Screen.Command("tap Sign in");
             Assert.StartsWith("=== PlaceCollectionViewModel", Screen.Command("tap Accept"));
             // The app sleeps until the place store's own tests wake it, so that its reloads do not
