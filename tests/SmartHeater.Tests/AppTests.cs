@@ -23,7 +23,11 @@ namespace SmartHeater.Tests
 
         public Task InitializeAsync() => PlaceManager.Current.OnResumeAsync();
 
-        public Task DisposeAsync() => PlaceManager.Current.OnPausedAsync();
+        public Task DisposeAsync()
+        {
+            _app.Home();
+            return PlaceManager.Current.OnPausedAsync();
+        }
 
 #pragma warning disable CS0618
         private static MasterDetailPage Main => (MasterDetailPage)Application.Current.MainPage;
@@ -45,13 +49,14 @@ namespace SmartHeater.Tests
         public async Task SignOut_ClearsThePlaces_AndSigningInBringsThemBack()
         {
             await PlaceManager.Current.CreatePlace("Villa");
-            Assert.Contains("item: VILLA", _app.Screen.Show());
+            _app.Shows("item: VILLA");
+            await CloudFixture.QuietAsync();
 
             await FenlaRoManager.Current.Authentication.LogoutAsync();
-            Assert.StartsWith("=== AuthenticateViewModel", _app.Screen.Show());
+            _app.Shows("=== AuthenticateViewModel");
             Assert.Empty(Places.Places);
 
-            Assert.Contains("item: VILLA", _app.Screen.Command("tap Sign in"));
+            _app.Shows("item: VILLA", "tap Sign in");
         }
 
         [Fact]
@@ -61,16 +66,16 @@ namespace SmartHeater.Tests
             await terms.Reject();
             await FenlaRoManager.Current.Authentication.LogoutAsync();
 
-            Assert.Contains("web: FenlaRo terms and conditions", _app.Screen.Command("tap Sign in"));
-            Assert.Contains("web: FenlaRo privacy policy", _app.Screen.Command("tap Privacy policy"));
+            _app.Shows("web: FenlaRo terms and conditions", "tap Sign in");
+            _app.Shows("web: FenlaRo privacy policy", "tap Privacy policy");
             _app.Screen.Command("tap Reject");
             Assert.StartsWith("=== TermsViewModel", _app.Screen.Command("cancel"));
             _app.Screen.Command("tap Reject");
-            Assert.StartsWith("=== AuthenticateViewModel", _app.Screen.Command("accept"));
+            _app.Shows("=== AuthenticateViewModel", "accept");
             Assert.False(await terms.Check());
 
             _app.Screen.Command("tap Sign in");
-            Assert.StartsWith("=== PlaceCollectionViewModel", _app.Screen.Command("tap Accept"));
+            _app.Shows("=== PlaceCollectionViewModel", "tap Accept");
             Assert.True(await terms.Check());
         }
 
@@ -81,7 +86,7 @@ namespace SmartHeater.Tests
             Assert.StartsWith("=== SmartHeater", _app.Screen.Command("menu"));
             Assert.StartsWith("=== PlaceCollectionViewModel", _app.Screen.Command("back"));
 
-            Assert.Contains("button: ADD ROOM", _app.Screen.Command("tap Chalet"));
+            _app.Shows("button: ADD ROOM", "tap Chalet");
             Assert.StartsWith("=== PlaceCollectionViewModel", _app.Screen.Command("back"));
         }
 
@@ -94,7 +99,7 @@ namespace SmartHeater.Tests
 
             _app.Screen.Command("resume");
             await FenlaRoManager.Current.UpdateGroupNameAsync(group);
-            Assert.Contains("item: BUNGALOW", _app.Screen.Show());
+            _app.Shows("item: BUNGALOW");
         }
 
         [Fact]

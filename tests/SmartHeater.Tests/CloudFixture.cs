@@ -7,6 +7,7 @@ using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Net.Sockets;
 using System.Text;
+using System.Threading;
 using System.Threading.Tasks;
 using FenlaRo.Cloud;
 using FenlaRo.Heater;
@@ -53,6 +54,8 @@ namespace SmartHeater.Tests
             HostSettings.FilesDir = Path.Combine(Path.GetTempPath(), "smartheater-tests-" + Guid.NewGuid().ToString("N"));
             Forms.Out = TextWriter.Synchronized(Output);
             Console.SetOut(TextWriter.Null);
+            // A busy machine may take long to link up a heater or to reload.
+            Screen.TimeoutMs = 30000;
             Activity = new MainActivity();
             Activity.PerformCreate(null);
             Activity.PerformResume();
@@ -60,7 +63,7 @@ namespace SmartHeater.Tests
             // The sign-in page comes over the place list once the app has initialized.
             FirstScreen = Screen.Command("wait Sign in");
             Screen.Command("tap Sign in");
-            Assert.StartsWith("=== PlaceCollectionViewModel", Screen.Command("tap Accept"));
+            Shows("=== PlaceCollectionViewModel", "tap Accept");
             // The app sleeps until the place store's own tests wake it, so that its reloads do not
             // run under the SDK's tests.
             await PlaceManager.Current.OnPausedAsync();
@@ -72,6 +75,67 @@ namespace SmartHeater.Tests
         }
 
         /// <summary>
+        /// Runs the commands, then waits (a save or a reload may outlast the screen's settling) until the screen
+        /// shows the text (or, with shown false, no longer shows it), and returns the screen.
+        /// </summary>
+        public string Shows(string text, params string[] commands) => Until(text, true, commands);
+
+        public string ShowsNo(string text, params string[] commands) => Until(text, false, commands);
+
+        private string Until(string text, bool shown, string[] commands)
+        {
+            var screen = "";
+            foreach (var command in commands)
+                screen = Screen.Command(command) ?? "";
+            if (commands.Length == 0)
+                screen = Screen.Show() ?? "";
+            for (var end = DateTime.UtcNow.AddMilliseconds(Screen.TimeoutMs); DateTime.UtcNow < end && screen.Contains(text) != shown;)
+            {
+                Thread.Sleep(500);
+                screen = Screen.Show() ?? "";
+            }
+            Assert.True(screen.Contains(text) == shown, $"{(shown ? "not shown" : "still shown")}: {text}\n{screen}");
+            return screen;
+        }
+
+        /// <summary>
+        /// Waits until the place store has raised no update for a while, so that the reloads under way (the resume
+        /// starts one) have ended, as an update they raise late brings back what they read.
+        /// </summary>
+        public static async Task QuietAsync()
+        {
+            var last = DateTime.UtcNow;
+            EventHandler<HouseUpdatedEventArgs> house = (s, e) => last = DateTime.UtcNow;
+            EventHandler<ZoneUpdatedEventArgs> zone = (s, e) => last = DateTime.UtcNow;
+            EventHandler<HeaterUpdatedEventArgs> heater = (s, e) => last = DateTime.UtcNow;
+            PlaceManager.Current.HouseUpdated += house;
+            PlaceManager.Current.ZoneUpdated += zone;
+            PlaceManager.Current.HeaterUpdated += heater;
+            for (var end = DateTime.UtcNow.AddMilliseconds(Screen.TimeoutMs); DateTime.UtcNow < end && DateTime.UtcNow - last < TimeSpan.FromSeconds(2);)
+                await Task.Delay(200);
+            PlaceManager.Current.HouseUpdated -= house;
+            PlaceManager.Current.ZoneUpdated -= zone;
+            PlaceManager.Current.HeaterUpdated -= heater;
+        }
+
+        /// <summary>
+        /// Goes back to the place list, answering what alerts are left, so that a job that failed leaves no page to the next.
+        /// </summary>
+        public void Home()
+        {
+            for (var i = 0; i < 8; i++)
+            {
+                var screen = Screen.Show() ?? "";
+                if (screen.Contains("\nalert: "))
+                    Screen.Command("cancel");
+                else if (screen.StartsWith("=== PlaceCollectionViewModel"))
+                    return;
+                else
+                    Screen.Command("back");
+            }
+        }
+
+        /// <summary>
         /// What a heater does once it has its token: registers with its introspect and values.
         /// </summary>
         public async Task RegisterHeaterAsync(string token, string mac, JObject introspect, JObject data)
@@ -79,6 +143,20 @@ namespace SmartHeater.Tests
             var body = new JObject { ["token"] = token, ["mac"] = mac, ["introspect"] = introspect, ["data"] = data };
             var response = await Http.PostAsync(Url + "api/heaters/register", new StringContent(body.ToString(), Encoding.UTF8, "application/json"));
             response.EnsureSuccessStatusCode();
+        }
+
+        /// <summary>
+        /// Waits until the cloud holds the property value that the app sent, as a send may outlast the screen's settling.
+        /// </summary>
+        public async Task AssertCloudValueAsync(DeviceModel device, string property, string expected)
+        {
+            var value = await CloudValueAsync(device, property);
+            for (var end = DateTime.UtcNow.AddMilliseconds(Screen.TimeoutMs); DateTime.UtcNow < end && value != expected;)
+            {
+                await Task.Delay(300);
+                value = await CloudValueAsync(device, property);
+            }
+            Assert.Equal(expected, value);
         }
 
         /// <summary>

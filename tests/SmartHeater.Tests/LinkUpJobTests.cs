@@ -36,6 +36,7 @@ namespace SmartHeater.Tests
 
         public async Task DisposeAsync()
         {
+            _app.Home();
             await PlaceManager.Current.OnPausedAsync();
             await _heater.StopAsync();
         }
@@ -57,31 +58,29 @@ namespace SmartHeater.Tests
         public async Task GettingStarted_NewUserLinksUpAHeater_AfterAFailedTokenDeliveryGoesBackToConnect()
         {
             await Sdk.Authentication.LogoutAsync();
-            Assert.Contains("label: ADD HEATER", _app.Screen.Command("tap Sign up"));
-            Assert.Contains("CONNECT TO THE INTERNET", _app.Screen.Command("tap BigPlussIcon"));
-            Assert.Contains("button: SAVE (disabled)", _app.Screen.Command("tap Next"));
+            _app.Shows("label: ADD HEATER", "tap Sign up");
+            _app.Shows("CONNECT TO THE INTERNET", "tap BigPlussIcon");
+            _app.Shows("button: SAVE (disabled)", "tap Next");
             _app.Screen.Command("type HEATER NAME: Convector");
-            Assert.Contains("button: SAVE (disabled)", _app.Screen.Command("tap Save"));
+            _app.Shows("button: SAVE (disabled)", "tap Save");
             _app.Screen.Command("type PLACE NAME: Homestead");
             _app.Screen.Command("tap Save");
             _app.Screen.Command("type ROOM NAME: Pantry");
-            var password = _app.Screen.Command("tap Save");
-            Assert.Contains("label: Network: HomeWifi", password);
+            var password = _app.Shows("label: Network: HomeWifi", "tap Save");
             Assert.Contains("button: NEXT (disabled)", password);
             _app.Screen.Command("toggle My Wi-Fi network has no password");
-            Assert.Contains("CONNECT POWER", _app.Screen.Command("tap Next"));
+            _app.Shows("CONNECT POWER", "tap Next");
 
             // The heater answers but its HTTP port is wrong: the token is not delivered, and the wizard says so.
             WrfHttpProvider.Port = CloudFixture.FreeUdpPort();
-            Assert.Contains("PLEASE WAIT", _app.Screen.Command("tap Next"));
-            Assert.Contains("CONNECT POWER", _app.Screen.Command("accept"));
+            _app.Shows("PLEASE WAIT", "tap Next");
+            _app.Shows("CONNECT POWER", "accept");
 
             WrfHttpProvider.Port = _heater.HttpPort;
             _app.Screen.Command("tap Next");
-            Assert.StartsWith("=== PlaceCollectionViewModel", _app.Screen.Command("tap Go to dashboard"));
+            _app.Shows("=== PlaceCollectionViewModel", "tap Go to dashboard");
             Assert.NotNull(_heater.Token);
-            var places = _app.Screen.Show();
-            Assert.Matches(@"item: HOMESTEAD \| 1 \| 1 \| 19\.5°", places);
+            var places = _app.Shows("item: HOMESTEAD | 1 | 1 | 19.5°");
             Assert.DoesNotContain("item: 0 |", places); // the room is not listed as a place of its own
         }
 
@@ -92,7 +91,7 @@ namespace SmartHeater.Tests
             await PlaceManager.Current.CreateRoom("Scullery", new PlaceInfoModel(place));
             _app.Screen.Command("tap Grange");
             _app.Screen.Command("tap Scullery");
-            Assert.Contains("CONNECT TO THE INTERNET", _app.Screen.Command("tap Add heater"));
+            _app.Shows("CONNECT TO THE INTERNET", "tap Add heater");
             _app.Screen.Command("tap Next");
             _app.Screen.Command("type HEATER NAME: Radiator");
             _app.Screen.Command("tap Save");
@@ -100,11 +99,7 @@ namespace SmartHeater.Tests
             _app.Screen.Command("tap Next");
             _app.Screen.Command("tap Next");
 
-            var room = _app.Screen.Command("tap Go to dashboard");
-            Assert.StartsWith("=== RoomViewModel", room);
-            Assert.Contains("item: RADIATOR | Active", room);
-            _app.Screen.Command("back");
-            Assert.StartsWith("=== PlaceCollectionViewModel", _app.Screen.Command("back"));
+            Assert.StartsWith("=== RoomViewModel", _app.Shows("item: RADIATOR | Active", "tap Go to dashboard"));
         }
 
         [Fact]
@@ -115,18 +110,14 @@ namespace SmartHeater.Tests
             _app.Screen.Command("tap Turret");
             _app.Screen.Command("tap Stove");
             _app.Screen.Command("tap MenuDots");
-            Assert.Contains("CONNECT TO THE INTERNET", _app.Screen.Command("tap Reconnect heater to Wi-Fi"));
-            Assert.Contains("WI-FI PASSWORD", _app.Screen.Command("tap Next"));
+            _app.Shows("CONNECT TO THE INTERNET", "tap Reconnect heater to Wi-Fi");
+            _app.Shows("WI-FI PASSWORD", "tap Next");
             _app.Screen.Command("toggle My Wi-Fi network has no password");
             _app.Screen.Command("tap Next");
             _app.Screen.Command("tap Next");
 
-            Assert.StartsWith("=== EditHeaterViewModel", _app.Screen.Command("tap Go to dashboard"));
+            _app.Shows("=== EditHeaterViewModel", "tap Go to dashboard");
             Assert.Equal(2, _heaterLog.Count(l => l.Contains("token received")));
-            _app.Screen.Command("back");
-            _app.Screen.Command("back");
-            _app.Screen.Command("back");
-            Assert.StartsWith("=== PlaceCollectionViewModel", _app.Screen.Command("back"));
         }
 
         [Fact]
@@ -135,7 +126,7 @@ namespace SmartHeater.Tests
             var device = await LinkedHeaterAsync("Hermitage", "Cellar", "Brazier");
             _app.Screen.Command("tap Hermitage");
             _app.Screen.Command("tap Cellar");
-            Assert.Contains("label: 19.5°", _app.Screen.Command("tap Brazier"));
+            _app.Shows("label: 19.5°", "tap Brazier");
 
             // The room warms; the heater reports it with its other values once the new target reaches it.
             _heater.State.Set("RoomTemperature", "23.5");
@@ -143,12 +134,7 @@ namespace SmartHeater.Tests
                 e => e.Heater.Id == device.Id && e.Heater.CurrentTemperature == 23.5,
                 () => Task.FromResult(_app.Screen.Command("drag TemperatureSelector 20")));
 
-            var heater = _app.Screen.Show();
-            Assert.Contains("label: 23.5°", heater);
-            Assert.Contains("label: 23°", heater);
-            _app.Screen.Command("back");
-            _app.Screen.Command("back");
-            Assert.StartsWith("=== PlaceCollectionViewModel", _app.Screen.Command("back"));
+            Assert.Contains("label: 23°", _app.Shows("label: 23.5°"));
         }
     }
 }

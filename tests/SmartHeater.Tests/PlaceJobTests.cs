@@ -23,7 +23,11 @@ namespace SmartHeater.Tests
 
         public Task InitializeAsync() => PlaceManager.Current.OnResumeAsync();
 
-        public Task DisposeAsync() => PlaceManager.Current.OnPausedAsync();
+        public Task DisposeAsync()
+        {
+            _app.Home();
+            return PlaceManager.Current.OnPausedAsync();
+        }
 
         private string Do(params string[] commands) => commands.Select(_app.Screen.Command).ToList().Last();
 
@@ -47,16 +51,14 @@ namespace SmartHeater.Tests
         [Fact]
         public async Task Places_AreAddedReloadedRenamedAndDeleted()
         {
-            Assert.Contains("item: MEADOW | 0 | 0 | --°", Do("tap PlussIcon", "type Place name: Meadow", "tap Save"));
-            Assert.Contains("item: MEADOW", Do("drag list 100"));
+            _app.Shows("item: MEADOW | 0 | 0 | --°", "tap PlussIcon", "type Place name: Meadow", "tap Save");
+            _app.Shows("item: MEADOW", "drag list 100");
 
             var row = Row(Do("tap MenuDots"), "MEADOW");
-            var renamed = Do($"tap Pencil {row}", "type MEADOW: Pasture", "tap Save");
-            Assert.Contains("item: PASTURE", renamed);
-            Assert.DoesNotContain("MEADOW", renamed);
+            Assert.DoesNotContain("MEADOW", _app.Shows("item: PASTURE", $"tap Pencil {row}", "type MEADOW: Pasture", "tap Save"));
 
             row = Row(Do("tap MenuDots"), "PASTURE");
-            Assert.DoesNotContain("PASTURE", Do($"tap DeleteIcon {row}", "accept", "tap Save"));
+            _app.ShowsNo("PASTURE", $"tap DeleteIcon {row}", "accept", "tap Save");
             Assert.DoesNotContain(await FenlaRoManager.Current.GetGroupsAsync(), g => g.GroupName == "Pasture" || g.GroupName == "Meadow");
         }
 
@@ -64,12 +66,9 @@ namespace SmartHeater.Tests
         public async Task APlace_GetsARoomAndAWeekProgram()
         {
             await PlaceManager.Current.CreatePlace("Orchard");
-            Assert.Contains("item: BARN", Do("tap ORCHARD", "tap ADD ROOM", "type Room name: Barn", "tap Save"));
+            _app.Shows("item: BARN", "tap ORCHARD", "tap ADD ROOM", "type Room name: Barn", "tap Save");
 
-            var programmed = Do("tap EDIT", "tap Work week", "tap Save");
-            Assert.Contains("label: Work week", programmed);
-            Assert.Contains("item: BARN | Work week", programmed);
-            Do("back");
+            Assert.Contains("label: Work week", _app.Shows("item: BARN | Work week", "tap EDIT", "tap Work week", "tap Save"));
         }
 
         [Fact]
@@ -77,28 +76,27 @@ namespace SmartHeater.Tests
         {
             var device = await HeaterInRoomAsync("Grove", "Greenhouse", "Grove heater");
 
-            Assert.Contains("label: 23.5°", Do("drag TemperatureSelector 25"));
-            Assert.Equal("23.5", await _app.CloudValueAsync(device, "TargetTemperature"));
+            _app.Shows("label: 23.5°", "drag TemperatureSelector 25");
+            await _app.AssertCloudValueAsync(device, "TargetTemperature", "23.5");
             Do("toggle Child lock");
-            Assert.Equal("true", await _app.CloudValueAsync(device, "ChildLock"));
+            await _app.AssertCloudValueAsync(device, "ChildLock", "true");
             Do("toggle Frost protection");
-            Assert.Equal("2", await _app.CloudValueAsync(device, "OperatingMode"));
-            Do("back", "back");
+            await _app.AssertCloudValueAsync(device, "OperatingMode", "2");
         }
 
         [Fact]
         public async Task AHeater_TakesATargetAndIsRenamed()
         {
             var device = await HeaterInRoomAsync("Dale", "Den", "Den heater");
-            Do("tap Den heater", "drag TemperatureSelector 10");
-            Assert.Equal("22", await _app.CloudValueAsync(device, "TargetTemperature"));
+            _app.Shows("=== HeaterViewModel", "tap Den heater");
+            Do("drag TemperatureSelector 10");
+            await _app.AssertCloudValueAsync(device, "TargetTemperature", "22");
             Do("toggle TURN OFF HEATERS");
-            Assert.Equal("0", await _app.CloudValueAsync(device, "OperatingMode"));
+            await _app.AssertCloudValueAsync(device, "OperatingMode", "0");
 
-            Assert.Contains("label: STUDY HEATER", Do("tap MenuDots", "tap Pencil", "type Den heater: Study heater", "tap Save"));
+            _app.Shows("label: STUDY HEATER", "tap MenuDots", "tap Pencil", "type Den heater: Study heater", "tap Save");
             Assert.Contains(await FenlaRoManager.Current.GetDevicesAsync(), d => d.Name == "Study heater");
-            Assert.DoesNotContain("STUDY HEATER", Do("tap MenuDots", "tap Delete", "accept"));
-            Do("back", "back");
+            _app.ShowsNo("STUDY HEATER", "tap MenuDots", "tap Delete", "accept");
         }
     }
 }

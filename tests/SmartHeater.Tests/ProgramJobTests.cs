@@ -1,4 +1,3 @@
-using System.Threading;
 using System.Threading.Tasks;
 using Xunit;
 
@@ -19,29 +18,15 @@ namespace SmartHeater.Tests
 
         public Task InitializeAsync() => PlaceManager.Current.OnResumeAsync();
 
-        public Task DisposeAsync() => PlaceManager.Current.OnPausedAsync();
-
-        /// <summary>
-        /// Runs the commands, then waits (a save may outlast the screen's settling) until the screen
-        /// shows the text (or, with shown false, no longer shows it).
-        /// </summary>
-        private string Shows(string text, params string[] commands) => Until(text, true, commands);
-
-        private string ShowsNo(string text, params string[] commands) => Until(text, false, commands);
-
-        private string Until(string text, bool shown, string[] commands)
+        public Task DisposeAsync()
         {
-            var screen = "";
-            foreach (var command in commands)
-                screen = _app.Screen.Command(command) ?? "";
-            for (var i = 0; i < 30 && screen.Contains(text) != shown; i++)
-            {
-                Thread.Sleep(500);
-                screen = _app.Screen.Show() ?? "";
-            }
-            Assert.True(screen.Contains(text) == shown, $"{(shown ? "not shown" : "still shown")}: {text}\n{screen}");
-            return screen;
+            _app.Home();
+            return PlaceManager.Current.OnPausedAsync();
         }
+
+        private string Shows(string text, params string[] commands) => _app.Shows(text, commands);
+
+        private string ShowsNo(string text, params string[] commands) => _app.ShowsNo(text, commands);
 
         private async Task OpenNewPlaceWithRoom(string place, string room)
         {
