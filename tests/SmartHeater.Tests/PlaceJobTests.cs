@@ -68,7 +68,8 @@ namespace SmartHeater.Tests
             await PlaceManager.Current.CreatePlace("Orchard");
             _app.Shows("item: BARN", "tap ORCHARD", "tap ADD ROOM", "type Room name: Barn", "tap Save");
 
-            Assert.Contains("label: Work week", _app.Shows("item: BARN | Work week", "tap EDIT", "tap Work week", "tap Save"));
+            _app.Shows("item: BARN | Work week", "tap EDIT", "tap Work week", "tap Save");
+            _app.Shows("label: Work week");
         }
 
         [Fact]

@@ -129,7 +129,7 @@ namespace SmartHeater.Tests
             var secondRoom = await Places.CreateRoom("Loft", new PlaceInfoModel(place));
             // The reload that the heater's subscription starts is let finish first: a group list read before
             // the delete can bring the room back into the store for good.
-            await Task.Delay(2000);
+            await CloudFixture.QuietAsync();
 
             await CloudFixture.WaitForAsync<HeaterDeletedEventArgs>(h => Places.HeaterDeleted += h, h => Places.HeaterDeleted -= h,
                 e => e.Heater.Id == device.Id, () => Places.CascadeDeleteRoomAync(room.ToModel()));
