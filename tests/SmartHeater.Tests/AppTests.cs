@@ -93,6 +93,7 @@ namespace SmartHeater.Tests
         [Fact]
         public async Task SleepAndResume_PauseAndResumeTheUpdates()
         {
+            await CloudFixture.QuietAsync();
             _app.Screen.Command("sleep");
             var group = await FenlaRoManager.Current.AddNewGroup("Bungalow", null);
             Assert.DoesNotContain("item: BUNGALOW", _app.Screen.Show());
