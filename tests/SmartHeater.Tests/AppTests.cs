@@ -1,3 +1,6 @@
+using System;
+using System.Linq;
+using System.Reflection;
 using System.Threading.Tasks;
 using Android;
 using FenlaRo.SDK;
@@ -93,8 +96,11 @@ namespace SmartHeater.Tests
         [Fact]
         public async Task SleepAndResume_PauseAndResumeTheUpdates()
         {
-            await CloudFixture.QuietAsync();
             _app.Screen.Command("sleep");
+            // The app's sleep first stops the SDK's push updates, then detaches the place store; the store is let detach.
+            var groupUpdated = typeof(FenlaRoManager).GetField(nameof(FenlaRoManager.GroupUpdated), BindingFlags.NonPublic | BindingFlags.Instance);
+            for (var i = 0; i < 150 && ((Delegate)groupUpdated.GetValue(FenlaRoManager.Current))?.GetInvocationList().Any(d => d.Target == PlaceManager.Current) == true; i++)
+                await Task.Delay(100);
             var group = await FenlaRoManager.Current.AddNewGroup("Bungalow", null);
             Assert.DoesNotContain("item: BUNGALOW", _app.Screen.Show());
 
