@@ -60,6 +60,8 @@ namespace SmartHeater.Tests
             {
                 // The app shows its sign-in page on the logout; the user signs in there.
                 _cloud.Screen.Command("tap Sign in");
+                for (var i = 0; i < 150 && changes.Count < 2; i++)
+                    await Task.Delay(100);
                 Sdk.AuthenticatedChanged -= record;
             }
             Assert.Equal(new[] { false, true }, changes);
