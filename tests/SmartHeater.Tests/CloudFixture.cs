@@ -111,7 +111,7 @@ namespace SmartHeater.Tests
             PlaceManager.Current.HouseUpdated += house;
             PlaceManager.Current.ZoneUpdated += zone;
             PlaceManager.Current.HeaterUpdated += heater;
-            for (var end = DateTime.UtcNow.AddMilliseconds(Screen.TimeoutMs); DateTime.UtcNow < end && DateTime.UtcNow - last < TimeSpan.FromSeconds(2);)
+            for (var end = DateTime.UtcNow.AddMilliseconds(2 * Screen.TimeoutMs); DateTime.UtcNow < end && DateTime.UtcNow - last < TimeSpan.FromSeconds(2);)
                 await Task.Delay(200);
             PlaceManager.Current.HouseUpdated -= house;
             PlaceManager.Current.ZoneUpdated -= zone;
