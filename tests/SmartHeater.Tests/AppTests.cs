@@ -99,8 +99,7 @@ namespace SmartHeater.Tests
             _app.Screen.Command("sleep");
             // The app's sleep first stops the SDK's push updates, then detaches the place store; the store is let detach.
             var groupUpdated = typeof(FenlaRoManager).GetField(nameof(FenlaRoManager.GroupUpdated), BindingFlags.NonPublic | BindingFlags.Instance);
-            for (var i = 0; i < 150 && ((Delegate)groupUpdated.GetValue(FenlaRoManager.Current))?.GetInvocationList().Any(d => d.Target == PlaceManager.Current) == true; i++)
-                await Task.Delay(100);
+            await CloudFixture.EventuallyAsync(() => ((Delegate)groupUpdated.GetValue(FenlaRoManager.Current))?.GetInvocationList().Any(d => d.Target == PlaceManager.Current) != true);
             var group = await FenlaRoManager.Current.AddNewGroup("Bungalow", null);
             Assert.DoesNotContain("item: BUNGALOW", _app.Screen.Show());
 

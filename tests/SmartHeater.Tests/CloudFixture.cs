@@ -150,14 +150,21 @@ namespace SmartHeater.Tests
         /// </summary>
         public async Task AssertCloudValueAsync(DeviceModel device, string property, string expected)
         {
-            var value = await CloudValueAsync(device, property);
-            for (var end = DateTime.UtcNow.AddMilliseconds(Screen.TimeoutMs); DateTime.UtcNow < end && value != expected;)
-            {
-                await Task.Delay(300);
-                value = await CloudValueAsync(device, property);
-            }
+            string value = null;
+            await EventuallyAsync(async () => (value = await CloudValueAsync(device, property)) == expected);
             Assert.Equal(expected, value);
         }
+
+        /// <summary>
+        /// Waits until the condition holds, for at most the screen's timeout; the caller asserts what it waited for.
+        /// </summary>
+        public static async Task EventuallyAsync(Func<Task<bool>> done)
+        {
+            for (var end = DateTime.UtcNow.AddMilliseconds(Screen.TimeoutMs); DateTime.UtcNow < end && !await done();)
+                await Task.Delay(200);
+        }
+
+        public static Task EventuallyAsync(Func<bool> done) => EventuallyAsync(() => Task.FromResult(done()));
 
         /// <summary>
         /// A property value as the cloud holds it.

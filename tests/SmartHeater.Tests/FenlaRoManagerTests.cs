@@ -60,8 +60,7 @@ namespace SmartHeater.Tests
             {
                 // The app shows its sign-in page on the logout; the user signs in there.
                 _cloud.Screen.Command("tap Sign in");
-                for (var i = 0; i < 150 && changes.Count < 2; i++)
-                    await Task.Delay(100);
+                await CloudFixture.EventuallyAsync(() => changes.Count >= 2);
                 Sdk.AuthenticatedChanged -= record;
             }
             Assert.Equal(new[] { false, true }, changes);
