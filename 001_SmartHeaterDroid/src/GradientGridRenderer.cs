@@ -34,14 +34,14 @@ namespace SmartHeater.Droid
         protected override void DispatchDraw(Canvas canvas)
         {
             // One end coordinate is zeroed so the gradient runs along a single axis. For LeftRight
-            // it runs from (0,0) to (0,Height), otherwise from (0,0) to (Width,0). For example, a
-            // 300x600 view with LeftRight gets (0,0)-(0,600).
+            // it runs from (0,0) to (Width,0), otherwise from (0,0) to (0,Height). For example, a
+            // 300x600 view with LeftRight gets (0,0)-(300,0).
             var height = Height;
             var width = Width;
             if (Element.Orientation == GradientOrientation.LeftRight)
-                width = 0;
-            else
                 height = 0;
+            else
+                width = 0;
             // Mirror only affects points past the end of the gradient line, which here spans a
             // full side of the view.
             LinearGradient gradient = new LinearGradient(0, 0, width, height, StartColor.ToAndroid(), EndColor.ToAndroid(), Shader.TileMode.Mirror);

@@ -118,6 +118,10 @@ namespace SmartHeater.Tests
             var output = _app.Output.ToString();
             Assert.Contains("render CellGradient with GradientGridRenderer", output);
             Assert.Matches(@"draw GradientGridRenderer \d+x(\d+): paint linear gradient \(0,0\)-\(0,\1\) #119B9B9B to #FFFFFFFF Mirror, dither", output);
+            var leftRight = new SmartHeater.Controls.GradientGrid { Orientation = SmartHeater.Controls.GradientOrientation.LeftRight };
+            leftRight.Layout(new Rectangle(0, 0, 300, 40));
+            new SmartHeater.Droid.GradientGridRenderer().SetElement(leftRight);
+            Assert.Contains("draw GradientGridRenderer 300x40: paint linear gradient (0,0)-(300,0)", _app.Output.ToString());
             Assert.Matches(@"render Switch with CustomSwitchRenderer\n  switch thumb: colour #FF(8C8C8C|F4BF42|006600) SrcAtop\n  switch track: colour #FF646464", output);
         }
     }

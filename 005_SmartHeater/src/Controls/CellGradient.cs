@@ -13,7 +13,7 @@ namespace SmartHeater
         {
             StartColor = ColorConstants.MidShadow;
             EndColor = ColorConstants.BackgroundColor;
-            Orientation = GradientOrientation.LeftRight;
+            Orientation = GradientOrientation.TopBottom;
             HorizontalOptions = LayoutOptions.Fill;
             VerticalOptions = LayoutOptions.Fill;
             InputTransparent = true;
@@ -30,7 +30,7 @@ namespace SmartHeater
         {
             StartColor = ColorConstants.BackgroundColor;
             EndColor = ColorConstants.LightShadow;
-            Orientation = GradientOrientation.LeftRight;
+            Orientation = GradientOrientation.TopBottom;
             HorizontalOptions = LayoutOptions.Fill;
             VerticalOptions = LayoutOptions.Start;
             InputTransparent = true;

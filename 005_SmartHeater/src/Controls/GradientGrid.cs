@@ -4,7 +4,7 @@ namespace SmartHeater.Controls
 {
     /// <summary>
     /// Direction of a GradientGrid's gradient. The Android GradientGridRenderer runs a LeftRight
-    /// gradient along the height and a TopBottom one along the width.
+    /// gradient along the width and a TopBottom one along the height.
     /// </summary>
     public enum GradientOrientation
     {
