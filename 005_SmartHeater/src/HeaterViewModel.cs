@@ -118,6 +118,13 @@ namespace SmartHeater
             }
         }
 
+        // Closing the screen also detaches its handlers from the managers, which outlive it.
+        public override ICommand CloseCommand => GetOrCreateCommandAsync(async arg =>
+        {
+            await MvvmApp.Current.Presenter.DismissViewModelAsync(PresentationMode);
+            DetachHandlers();
+        });
+
         [OnMessage(typeof(BackButtonInvokedMessage))]
         public ICommand OnBackButtonPressed
         {
@@ -203,8 +210,16 @@ namespace SmartHeater
             // The screen closes only when its own heater is deleted.
             if (e.Heater.Id == Heater.Id)
             {
+                DetachHandlers();
                 MvvmApp.Current.Presenter.DismissViewModelAsync(PresentationMode);
             }
+        }
+
+        private void DetachHandlers()
+        {
+            FenlaRoManager.Current.StateChanged -= OnSdkStateChanged;
+            PlaceManager.Current.HeaterUpdated -= OnHeaterUpdated;
+            PlaceManager.Current.HeaterDeleted -= OnHeaterDeleted;
         }
 
         private void OnSdkStateChanged(object sender, StateChangedEventArgs e)

@@ -63,13 +63,19 @@ namespace SmartHeater
 		        }
 
                 //Subscribe for authentication changed.
+                // A second run first removes the handlers the first one added, so each is attached once.
+                FenlaRoManager.Current.AuthenticatedChanged -= AuthenticatedChangedHandeler;
                 FenlaRoManager.Current.AuthenticatedChanged += AuthenticatedChangedHandeler;
+                FenlaRoManager.Current.StateChanged -= SDKStateChanged;
                 FenlaRoManager.Current.StateChanged += SDKStateChanged;
+                PlaceManager.Current.HouseUpdated -= HouseUpdated;
                 PlaceManager.Current.HouseUpdated += HouseUpdated;
+                PlaceManager.Current.HouseDeleted -= HouseDeleted;
                 PlaceManager.Current.HouseDeleted += HouseDeleted;
                 // Clearing the cache empties the shown list. It fills again on the next reload or
                 // house update.
-                _cacheManager.CacheCleanupRequested += (sender, arg) => { Places.Clear(); } ;
+                _cacheManager.CacheCleanupRequested -= CacheCleanupRequested;
+                _cacheManager.CacheCleanupRequested += CacheCleanupRequested;
 
                 //Check if we need terms or authentication
                 if (!FenlaRoManager.Current.Preferences.WelcomeScreenDisplayed)
@@ -252,6 +258,11 @@ namespace SmartHeater
             UpdateSDKState(e.NewState);
         }
 
+        void CacheCleanupRequested(object sender, EventArgs e)
+        {
+            Places.Clear();
+        }
+
         void NotificationStatusChanged(object sender, NotificationStatusChangedEventArgs e)
         {
             FenlaRoManager.Current.Logging.Log(LogLevel.Verbose, this, () => string.Format("SetDeviceConnectionStatus: {0}", e.Status));
@@ -345,7 +356,7 @@ namespace SmartHeater
                 // banner instead. With the indicator, the banner stays hidden.
                 IsNotificationVisible = !showLoadingIndicator;
                 NotificationText = Strings.ProgressCheckingForUpdatedHeaters;
-                IsBusy = false;
+                IsBusy = showLoadingIndicator;
                 IsBusyText = Strings.ProgressLoadingHeaters;
                 IsLoading = false;
 

@@ -259,7 +259,8 @@ namespace SmartHeater
             {
                 return GetOrCreateCommandAsync<UpdateProgramButtonMessage>(async arg =>
                 {
-                    UpdateProgramButton();
+                    lock (listLock)
+                        UpdateProgramButton();
                 });
             }
         }
@@ -286,6 +287,7 @@ namespace SmartHeater
 
                 // After that, this screen itself is dismissed.
                 await MvvmApp.Current.Presenter.DismissViewModelAsync(PresentationMode);
+                DetachHandlers();
             }
         });
 
@@ -309,6 +311,8 @@ namespace SmartHeater
         [OnMessage(typeof(SendProgramToGroupInvokedMessage))]
         public AsyncCommandBase OnProgramInvoked => GetOrCreateCommandAsync<SendProgramToGroupInvokedMessage>(async (context) =>
         {
+            // A failed send gives the place back its mode, so the button no longer shows it Waiting.
+            var agreedMode = Place.AgreedMode;
             try
             {
                 if (context.Context is PlaceInfoModel)
@@ -324,10 +328,16 @@ namespace SmartHeater
             }
             catch (NotAuthorizedException notOK)
             {
+                Place.AgreedMode = agreedMode;
+                lock (listLock)
+                    UpdateProgramButton();
                 await MvvmApp.Current.Presenter.ShowMessageAsync(Localization.Strings.AppName, $"{Localization.Strings.ErrorOnAuthorizeCheck}{notOK.ErrorCode} ({notOK.ErrorMessage})", Localization.Strings.ButtonOk);
             }
             catch (Exception ex)
             {
+                Place.AgreedMode = agreedMode;
+                lock (listLock)
+                    UpdateProgramButton();
                 await MvvmApp.Current.Presenter.ShowMessageAsync(Localization.Strings.AppName, $"{ex.Message}", Localization.Strings.ButtonOk);
             }
         });
@@ -339,6 +349,7 @@ namespace SmartHeater
             if (message.Model == Place)
             {
                 await MvvmApp.Current.Presenter.DismissViewModelAsync(PresentationMode);
+                DetachHandlers();
             }
         });
 
@@ -381,6 +392,20 @@ namespace SmartHeater
         #endregion Public Commands
 
         #region Private Helpers
+
+        /// <summary>
+        /// The managers outlive this screen, so its handlers are detached when it closes.
+        /// </summary>
+        private void DetachHandlers()
+        {
+            FenlaRoManager.Current.StateChanged -= SDKStateChanged;
+            FenlaRoManager.Current.AuthenticatedChanged -= OnAuthenticationChanged;
+            PlaceManager.Current.HeaterUpdated -= OnHeaterUpdated;
+            PlaceManager.Current.HeaterDeleted -= OnHeaterDeleted;
+            PlaceManager.Current.ZoneUpdated -= OnZoneUpdated;
+            PlaceManager.Current.ZoneDeleted -= OnZoneDeleted;
+            PlaceManager.Current.HouseUpdated -= OnHouseUpdated;
+        }
 
         private async Task HardReload()
         {
@@ -455,7 +480,8 @@ namespace SmartHeater
                     RoomsAndHeaters.AddRange(ret);
                 }
 
-                UpdateProgramButton();
+                lock (listLock)
+                    UpdateProgramButton();
 
             }
             catch (System.InvalidOperationException e)

@@ -231,16 +231,15 @@ namespace SmartHeater
 
             try
             {
-                // Matches the string Id against the deleted heater's UserDeviceId. SingleOrDefault
-                // throws if two entries match, and the empty catch then removes nothing, but the
-                // button and height are still refreshed.
+                // Matches the string Id against the deleted heater's UserDeviceId. Every matching
+                // entry is removed, and the button and height are refreshed.
                 var heaterInfo = (from h in Heaters
                                   where h.Id == e.Heater.UserDeviceId.ToString()
-                                  select h).SingleOrDefault();
+                                  select h).ToList();
 
-                if (heaterInfo != null)
+                foreach (var deleted in heaterInfo)
                 {
-                    Heaters.Remove(heaterInfo);
+                    Heaters.Remove(deleted);
                 }
 
             }
@@ -339,9 +338,23 @@ namespace SmartHeater
             {
                 _logger.Log(LogLevel.Verbose, this, () => $"No Modal Showing, this is okay, {IOE.Message}");
                 await MvvmApp.Current.Presenter.DismissViewModelAsync(this.PresentationMode);
+                DetachHandlers();
             }
             MvvmApp.Current.MessageHub.Publish(new UpdateProgramButtonMessage());
 
+        }
+
+        /// <summary>
+        /// The managers outlive this screen, so its handlers are detached when it closes.
+        /// </summary>
+        void DetachHandlers()
+        {
+            FenlaRoManager.Current.StateChanged -= SDKStateChanged;
+            FenlaRoManager.Current.AuthenticatedChanged -= OnAuthenticationChanged;
+
+            PlaceManager.Current.HeaterUpdated -= OnHeaterUpdated;
+            PlaceManager.Current.HeaterDeleted -= OnHeaterDeleted;
+            PlaceManager.Current.ZoneUpdated -= OnZoneUpdated;
         }
 
         public AsyncCommandBase AddHeaterCommand
@@ -441,6 +454,7 @@ namespace SmartHeater
                     if (message.Model == CurrentRoom)
                     {
                         await MvvmApp.Current.Presenter.DismissViewModelAsync(PresentationMode);
+                        DetachHandlers();
                     }
                 });
             }
@@ -685,7 +699,8 @@ namespace SmartHeater
                 heaterInfoModels.Add(new HeaterInfoModel(model));
 
             }
-            Heaters.AddRange(heaterInfoModels);
+            // A heater that an update inserted while the fetch ran is not added twice.
+            Heaters.AddRange(heaterInfoModels.Where(h => !Heaters.Any(shown => shown.UserDeviceId == h.UserDeviceId)).ToList());
 
             AllFrostMode = CheckIfAllHeatersInFrostMode();
             AllChildLock = CheckIfAllHeatersInChildLock();

@@ -109,6 +109,17 @@ namespace SmartHeater.Tests
         }
 
         [Fact]
+        public async Task ThePlaceListInitializedAgain_AsksForSignInOnceOnSignOut()
+        {
+            await Android.App.UiThread.Run(() => Places.InitializeAsync());
+            await CloudFixture.QuietAsync();
+
+            await FenlaRoManager.Current.Authentication.LogoutAsync();
+            _app.Shows("=== AuthenticateViewModel");
+            _app.Shows("=== PlaceCollectionViewModel", "tap Sign in");
+        }
+
+        [Fact]
         public async Task Renderers_RunOnShownElements_AndWriteTheirDrawingAndColours()
         {
             await PlaceManager.Current.CreatePlace("Lodge");

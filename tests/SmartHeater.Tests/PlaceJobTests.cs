@@ -1,5 +1,8 @@
+using System;
 using System.Linq;
+using System.Reflection;
 using System.Threading.Tasks;
+using Android.App;
 using FenlaRo.Heater;
 using FenlaRo.SDK;
 using FenlaRo.SDK.Contracts;
@@ -83,6 +86,45 @@ namespace SmartHeater.Tests
             await _app.AssertCloudValueAsync(device, "ChildLock", "true");
             Do("toggle Frost protection");
             await _app.AssertCloudValueAsync(device, "OperatingMode", "2");
+        }
+
+        [Fact]
+        public async Task ClosedScreens_LetGoOfThePlaceStore_SoADeletedHeaterClosesNoOtherScreen()
+        {
+            var device = await HeaterInRoomAsync("Heath", "Hall", "Hall heater");
+            _app.Shows("=== HeaterViewModel", "tap Hall heater");
+            Assert.StartsWith("=== RoomViewModel", Do("back"));
+
+            await FenlaRoManager.Current.DeleteDeviceAsync(device);
+            Assert.StartsWith("=== RoomViewModel", _app.ShowsNo("HALL HEATER"));
+
+            Do("back", "back");
+            var heaterUpdated = (Delegate)typeof(PlaceManager).GetField(nameof(PlaceManager.HeaterUpdated), BindingFlags.NonPublic | BindingFlags.Instance).GetValue(PlaceManager.Current);
+            Assert.DoesNotContain(heaterUpdated?.GetInvocationList() ?? new Delegate[0],
+                d => d.Target is PlaceViewModel || d.Target is RoomViewModel || d.Target is HeaterViewModel);
+        }
+
+        [Fact]
+        public async Task AHeaterUpdatedWhileTheRoomReloads_IsShownOnce()
+        {
+            var device = await HeaterInRoomAsync("Fen", "Forge", "Forge heater");
+            var repository = PlaceManager.Current.Container.GetInstance<IAsyncRepository<HeaterModel>>();
+            var heater = await repository.GetItemByIdAsync(device.UserDeviceId.ToString());
+            var heaterUpdated = typeof(PlaceManager).GetField(nameof(PlaceManager.HeaterUpdated), BindingFlags.NonPublic | BindingFlags.Instance);
+
+            // The store is held, so the room's reload has emptied its list and waits for the heaters when the update comes.
+            lock (repository.GetType().GetField("_repo", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(repository))
+            {
+                Do("drag list 100");
+                UiThread.Run(() =>
+                {
+                    ((EventHandler<HeaterUpdatedEventArgs>)heaterUpdated.GetValue(PlaceManager.Current))?.Invoke(PlaceManager.Current, new HeaterUpdatedEventArgs(heater));
+                    return 0;
+                });
+            }
+            await CloudFixture.QuietAsync();
+
+            Assert.Single(_app.Screen.Show().Split('\n'), l => l.StartsWith("item: ") && l.Contains("FORGE HEATER"));
         }
 
         [Fact]
