@@ -39,6 +39,19 @@ namespace SmartHeater.Tests
             return (await Sdk.GetCachedDevicesAsync()).Single(d => d.UserDeviceId == device.UserDeviceId);
         }
 
+        /// <summary>
+        /// Removes a group or device in the cloud only, as another phone of the user would, so that the local
+        /// cache still holds it.
+        /// </summary>
+        private async Task DeleteInTheCloudAsync(string path)
+        {
+            using (var request = new System.Net.Http.HttpRequestMessage(System.Net.Http.HttpMethod.Delete, _cloud.Url + "api/" + path))
+            {
+                request.Headers.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Bearer", Sdk.Preferences.AuthenticationToken);
+                (await _cloud.Http.SendAsync(request)).EnsureSuccessStatusCode();
+            }
+        }
+
         [Fact]
         public async Task SignIn_StoresTokenAndEmail_AndSignedOutCallsAreRefused()
         {
@@ -112,6 +125,66 @@ namespace SmartHeater.Tests
         }
 
         [Fact]
+        public async Task GroupCalls_TheCloudRefuses_FailAndLeaveTheCache_AndDeviceCallsKeepTheCachedDevice()
+        {
+            var groups = Sdk.Container.GetInstance<IGroupService>();
+            var gone = await Sdk.AddNewGroup("Gone", null);
+            var room = await Sdk.AddNewGroup("Den", null);
+            var device = await Sdk.CreateNewDevice("Den heater");
+
+            // The app hands over its own copy of the device; the cached one keeps what the copy lacks.
+            await Sdk.AddDeviceToGroupAsync(room, new DeviceModel { Id = device.Id, UserDeviceId = device.UserDeviceId, Name = device.Name });
+            var cached = (await Sdk.GetCachedDevicesAsync()).Single(d => d.UserDeviceId == device.UserDeviceId);
+            Assert.Equal(room.GroupId, cached.GroupId);
+            Assert.Equal(device.Token, cached.Token);
+
+            await DeleteInTheCloudAsync("v1/groups/" + gone.GroupId);
+            gone.GroupName = "Gone renamed";
+            await Assert.ThrowsAnyAsync<Exception>(() => Sdk.UpdateGroupNameAsync(gone));
+            Assert.Equal("Gone", (await Sdk.GetCachedGroupAsync(gone.GroupId)).GroupName);
+            await Assert.ThrowsAnyAsync<Exception>(() => Sdk.AddDeviceToGroupAsync(gone, device));
+            await DeleteInTheCloudAsync("v1/groups/" + room.GroupId);
+            await Assert.ThrowsAnyAsync<Exception>(() => groups.RemoveDeviceFromGroup(room, device));
+            Assert.Equal(room.GroupId, (await Sdk.GetCachedDevicesAsync()).Single(d => d.UserDeviceId == device.UserDeviceId).GroupId);
+            Assert.DoesNotContain(device.UserDeviceId, (await Sdk.GetCachedGroupAsync(gone.GroupId)).DeviceIds);
+
+            // A device that is not in the local cache leaves its group in the cloud and in the cached group.
+            var hall = await Sdk.AddNewGroup("Hall", null);
+            var other = await Sdk.CreateNewDevice("Hall heater");
+            await Sdk.AddDeviceToGroupAsync(hall, other);
+            await Sdk.Container.GetInstance<IAsyncRepository<DeviceModel>>().DeleteAsync(other);
+            await groups.RemoveDeviceFromGroup(hall, other);
+            Assert.DoesNotContain(other.UserDeviceId, (await Sdk.GetCachedGroupAsync(hall.GroupId)).DeviceIds);
+        }
+
+        [Fact]
+        public async Task GroupRefreshes_CalledCloseTogether_RunOneAfterTheOther()
+        {
+            var stale = await Sdk.AddNewGroup("Stale", null);
+            await DeleteInTheCloudAsync("v1/groups/" + stale.GroupId);
+            var deleted = 0;
+            var updated = 0;
+            EventHandler<GroupDeletedEventArgs> onDeleted = (s, e) => { if (e.Group.GroupId == stale.GroupId) deleted++; };
+            EventHandler<GroupsUpdatedEventArgs> onUpdated = (s, e) => updated++;
+            Sdk.GroupDeleted += onDeleted;
+            Sdk.GroupsUpdated += onUpdated;
+            try
+            {
+                await Sdk.GetGroupsAsync();
+                await Sdk.GetGroupsAsync();
+                await CloudFixture.EventuallyAsync(() => updated >= 2);
+            }
+            finally
+            {
+                Sdk.GroupDeleted -= onDeleted;
+                Sdk.GroupsUpdated -= onUpdated;
+            }
+            Assert.Equal(2, updated);
+            Assert.Equal(1, deleted);
+            Assert.Null(await Sdk.GetCachedGroupAsync(stale.GroupId));
+        }
+
+        [Fact]
         public async Task DeviceData_IsReadFromTheIntrospectAndPushedUpdatesReachDeviceUpdated()
         {
             var device = await LinkedDeviceAsync("Bedroom");
@@ -150,6 +223,56 @@ namespace SmartHeater.Tests
         }
 
         [Fact]
+        public async Task PropertyWrites_AreCachedAndRaisedBeforeTheyReturn_AndAFailedSendIsNeitherCachedNorRaised()
+        {
+            var device = await LinkedDeviceAsync("Porch");
+            var raised = new System.Collections.Concurrent.ConcurrentQueue<DevicePropertyModel>();
+            EventHandler<DeviceUpdatedEventArgs> onUpdated = (s, e) => { if (e.Device.UserDeviceId == device.UserDeviceId) raised.Enqueue(e.DefaultProperty); };
+            Func<Task<System.Collections.Generic.List<DevicePropertyModel>>> targets = async () =>
+                (await Sdk.GetDevicePropertiesAsync(device)).Where(p => p.Name == "target").ToList();
+            Sdk.DeviceUpdated += onUpdated;
+            try
+            {
+                Assert.True(await Sdk.UpdateDevicePropertyValueAsync(device, "target", "22"));
+                Assert.Contains(raised, p => p.Value == "22" && p.IsWaitingForResponse);
+                // The cloud pushes the value back to the device.
+                await CloudFixture.EventuallyAsync(async () => (await targets()).All(p => !p.IsWaitingForResponse));
+
+                // The heater's device is gone from the cloud, so the send fails.
+                await DeleteInTheCloudAsync("devices/" + device.UserDeviceId);
+                await Assert.ThrowsAnyAsync<Exception>(() => Sdk.UpdateDevicePropertyValueAsync(device, "target", "24"));
+                Assert.DoesNotContain(raised, p => p.Value == "24");
+            }
+            finally
+            {
+                Sdk.DeviceUpdated -= onUpdated;
+            }
+            Assert.All(await targets(), p => Assert.Equal(("22", false), (p.Value, p.IsWaitingForResponse)));
+        }
+
+        [Fact]
+        public async Task DataRefreshes_RunAgainAfterOneFailed_AndAPushForAnUncachedDeviceIsDropped()
+        {
+            var data = Sdk.Container.GetInstance<IDeviceDataService>();
+            var attic = await LinkedDeviceAsync("Attic");
+            var cellar = await LinkedDeviceAsync("Cellar");
+
+            // A device without its cache id cannot be stored, so its refresh fails; the next one runs.
+            await Assert.ThrowsAnyAsync<Exception>(() => data.UpdateDataValuesAsync(new DeviceModel { UserDeviceId = attic.UserDeviceId }));
+            await data.UpdateDataValuesAsync(attic);
+
+            // A push for a device that is no longer in the local cache is dropped; later pushes still arrive.
+            await Sdk.Container.GetInstance<IAsyncRepository<DeviceModel>>().DeleteAsync(attic);
+            await _cloud.PostHeaterDataAsync(attic.Token, Data("21", "18"));
+            var pushed = await CloudFixture.WaitForAsync<DeviceUpdatedEventArgs>(h => Sdk.DeviceUpdated += h, h => Sdk.DeviceUpdated -= h,
+                e => e.Device.UserDeviceId == cellar.UserDeviceId && e.Properties.Any(p => p.Name == "current" && p.Value == "17.5"),
+                () => _cloud.PostHeaterDataAsync(cellar.Token, Data("21", "17.5")));
+            Assert.Equal("17.5", pushed.Properties.Single(p => p.Name == "current").Value);
+            // The phone's UI thread writes (and a phone crashes on) what a handler throws at it.
+            Assert.DoesNotContain("! Device with id " + attic.Id + " not found.", _cloud.Output.ToString());
+        }
+
+        [Fact]
         public async Task Terms_AreFetchedDecodedCheckedAcceptedAndRejected()
         {
             var terms = Sdk.Container.GetInstance<ITermsService>();
@@ -161,6 +284,27 @@ namespace SmartHeater.Tests
             Assert.False(await terms.Check());
             Assert.True(await terms.Accept());
             Assert.True(await terms.Check());
+        }
+
+        [Fact]
+        public async Task Terms_ThatCannotBeFetched_AreAnsweredFalseAndFetchedAgainLater()
+        {
+            var terms = new FenlaRo.SDK.Services.TermsService();
+            var token = Sdk.Preferences.AuthenticationToken;
+            Sdk.Preferences.AuthenticationToken = "not-a-token";
+            try
+            {
+                Assert.False(await terms.Check());
+                Assert.False(await terms.Accept());
+                Assert.False(await terms.Reject());
+                Assert.Null(await terms.GetDecodedTermsConditions());
+                Assert.Null(await terms.GetDecodedPrivacyPolicy());
+            }
+            finally
+            {
+                Sdk.Preferences.AuthenticationToken = token;
+            }
+            Assert.Contains("terms and conditions", await terms.GetDecodedTermsConditions());
         }
 
         [Fact]

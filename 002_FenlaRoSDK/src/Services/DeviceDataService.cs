@@ -120,8 +120,9 @@ namespace FenlaRo.SDK.Services
 
                 var result = await _deviceRepository.GetItemByIdAsync(deviceId);
 
+                // A refresh that failed has already given its error to its own caller.
                 if (_updatePropertiesFromServiceTask != null)
-                    await _updatePropertiesFromServiceTask;
+                    await Task.WhenAny(_updatePropertiesFromServiceTask);
 
                 // The stored task makes a call wait for any refresh still running before starting
                 // its own. With the semaphore held, only one refresh runs at a time.
@@ -229,6 +230,8 @@ namespace FenlaRo.SDK.Services
                         throw new InvalidOperationException("Can't send data to a read-only property.");
 
                     //Update the cached property first
+                    var previousValue = cachedProperty?.Value;
+                    var previousWaiting = cachedProperty?.IsWaitingForResponse ?? false;
                     if (cachedProperty != null)
                     {
                         // The in-memory value changes before sending, so handlers see the new
@@ -262,16 +265,28 @@ namespace FenlaRo.SDK.Services
                         .Handle<WebException>() // Network Exception
                         .WaitAndRetryAsync(retryCount: 3, sleepDurationProvider: retryAttempt => TimeSpan.FromSeconds(Math.Pow(2, retryAttempt)))
                         .ExecuteAsync(() => _deviceClient.SendMessage(device.UserDeviceId, json))
-                        .ContinueWith(_ => _deviceRepository.UpdateAsync(device))
                         .ContinueWith(_ =>
                         {
+                            // A failed send puts the cached property back as it was and ends the
+                            // chain with the send's error.
+                            if (_.IsFaulted && cachedProperty != null)
+                            {
+                                cachedProperty.Value = previousValue;
+                                cachedProperty.IsWaitingForResponse = previousWaiting;
+                            }
+                            return _.IsFaulted ? _ : _deviceRepository.UpdateAsync(device);
+                        }).Unwrap()
+                        .ContinueWith(_ =>
+                        {
+                            if (_.IsFaulted)
+                                return _;
                             if (cachedProperty != null)
-                                return _propertyRepository.UpdateAsync(cachedProperty);
+                                return UpdateCachedPropertyAsync(cachedProperty);
 
                             return Task.FromResult(false);
-                        })
+                        }).Unwrap()
 
-                        .ContinueWith(_ => _taskProvider.ExecuteOnMainThreadAsync(async () =>
+                        .ContinueWith(_ => _.IsFaulted ? _ : _taskProvider.ExecuteOnMainThreadAsync(async () =>
                             {
                                 var deviceDataUpdatedHandler = DeviceDataUpdated;
                                 if (deviceDataUpdatedHandler != null)
@@ -280,7 +295,7 @@ namespace FenlaRo.SDK.Services
                                     deviceDataUpdatedHandler(this, new DeviceUpdatedEventArgs(device, cachedProperty, props));
                                 }
                             })
-                        ); //Notify that data has been received
+                        ).Unwrap(); //Notify that data has been received
                     // This returns at the first interface that declares the property, so later
                     // interfaces with the same property name are never used.
                     return true;
@@ -477,6 +492,11 @@ namespace FenlaRo.SDK.Services
                     }
                 ); //Notify that data has been updated
             }
+            catch (Exception ex)
+            {
+                // Nothing awaits this handler, so a failure is logged here rather than thrown.
+                _logger.Log(LogLevel.Error, this, () => "Error DeviceDataClient_DeviceDataUpdated: " + ex.Message);
+            }
             finally
             {
                 deviceDataUpdatedSemaphore.Release();
@@ -512,6 +532,24 @@ namespace FenlaRo.SDK.Services
                     .FirstOrDefault();
 
                 return currentProp;
+            }
+            finally
+            {
+                propertyRepoSemaphore.Release();
+            }
+        }
+
+        /// <summary>
+        /// Saves a property value row only while it is still cached. A push that came in meanwhile
+        /// has replaced the device's rows, and the old row is not put back beside the new one.
+        /// </summary>
+        private async Task UpdateCachedPropertyAsync(DevicePropertyModel property)
+        {
+            await propertyRepoSemaphore.WaitAsync();
+            try
+            {
+                if (await _propertyRepository.GetItemByIdAsync(property.Id) != null)
+                    await _propertyRepository.UpdateAsync(property);
             }
             finally
             {

@@ -58,9 +58,13 @@ namespace FenlaRo.SDK.Services
             // to retrieve updated groups from server
             if (_networkService.GetIsInternetAvailable())
             {
-                // Waits for any refresh still held in this field before a new one replaces it.
+                // Waits for any refresh still held in this field before a new one replaces it, and
+                // takes the snapshot again from the cache that refresh left.
                 if (_getUpdatedGroupsTask != null)
-                    await _getUpdatedGroupsTask;
+                {
+                    await Task.WhenAny(_getUpdatedGroupsTask);
+                    cachedGroups = await GetCachedGroupsAsync();
+                }
 
                 // The refresh runs in the background and is not awaited here. Callers get the
                 // cached list at once and learn of server changes through GroupDeleted and
@@ -89,11 +93,11 @@ namespace FenlaRo.SDK.Services
                                         if (updatedGroups.All(g => g.GroupId != cachedGroup.GroupId))
                                         {
                                             await _groupRepository.DeleteAsync(cachedGroup).ContinueWith(
-                                                arg =>
+                                                arg => arg.IsFaulted ? arg :
                                                     _taskProvider.ExecuteOnMainThreadAsync(
                                                         () =>
                                                             GroupDeleted?.Invoke(this,
-                                                                new GroupDeletedEventArgs(cachedGroup))));
+                                                                new GroupDeletedEventArgs(cachedGroup)))).Unwrap();
                                         }
                                     }
 
@@ -141,7 +145,7 @@ namespace FenlaRo.SDK.Services
                                     // server returned.
                                     await _taskProvider.ExecuteOnMainThreadAsync(() => GroupsUpdated?.Invoke(this,
                                         new GroupsUpdatedEventArgs(updatedGroupModels)));
-                                });
+                                }).Unwrap();
                     }
                     catch (Exception ex)
                     {
@@ -225,6 +229,7 @@ namespace FenlaRo.SDK.Services
                     TimeSpan.FromSeconds((Math.Pow(2, retryAttempt)))).ExecuteAsync(() => _groupClient.UpdateGroupAsync(group.GroupId, group.GroupName, group.ParentId))
                         .ContinueWith(async arg =>
                         {
+                            await arg;
                             GroupModel cachedGroup = await _groupRepository.GetItemByIdAsync(group.Id);
                             cachedGroup.GroupName = group.GroupName;
                             await _groupRepository.UpdateAsync(cachedGroup);
@@ -238,13 +243,15 @@ namespace FenlaRo.SDK.Services
                 TimeSpan.FromSeconds((Math.Pow(2, retryAttempt)))).ExecuteAsync(() => _groupClient.AddDeviceToGroup(group.GroupId, device.UserDeviceId)).ContinueWith(
                 async arg =>
                 {
+                    await arg;
                     device.GroupId = group.GroupId;
                       DeviceModel cacheDevice = await _deviceRepository.GetItemByIdAsync(device.Id);
                     // A device missing from the cache is inserted carrying the new GroupId set
                     // above.
                     if (cacheDevice != null)
                     {
-                        await _deviceRepository.UpdateAsync(device);
+                        cacheDevice.GroupId = group.GroupId;
+                        await _deviceRepository.UpdateAsync(cacheDevice);
                     }
                     else
                     {
@@ -262,9 +269,14 @@ namespace FenlaRo.SDK.Services
                return Policy.Handle<WebException>().WaitAndRetryAsync(3, retryAttempt =>
                     TimeSpan.FromSeconds((Math.Pow(2, retryAttempt)))).ExecuteAsync(() => _groupClient.RemoveDeviceFromGroup(group.GroupId, device.UserDeviceId)).ContinueWith(async arg =>
                     {
+                        await arg;
                         DeviceModel cacheDevice =  await _deviceRepository.GetItemByIdAsync(device.Id);
+                        // A device missing from the cache has no group there to clear.
+                        if (cacheDevice != null)
+                        {
                         cacheDevice.GroupId = null;
                     await _deviceRepository.UpdateAsync(cacheDevice);
+                        }
                     GroupModel cachedGroup =  await _groupRepository.GetItemByIdAsync(group.Id);
                     // Removes by UserDeviceId, matching the id sent to the server.
                     cachedGroup.DeviceIds.Remove(device.UserDeviceId);

@@ -67,10 +67,12 @@ namespace FenlaRo.SDK.Services
 
         public async Task<bool> Check()
         {
-            var client = this.GetClient();
+            using var client = this.GetClient();
 
             if(this.currentTermsPolicyStruct == null)
                 this.currentTermsPolicyStruct = await this.GetTermsAndPolicyStruct();
+            if (this.currentTermsPolicyStruct == null)
+                return false;
 
             // The fetched structure is sent back as the body, so the server checks against the
             // exact version shown to the user.
@@ -80,7 +82,7 @@ namespace FenlaRo.SDK.Services
 
         public async Task<JObject> GetTermsAndPolicyStruct()
         {
-            var client = this.GetClient();
+            using var client = this.GetClient();
             var uri = this.GetUri("?language=" + CultureInfo.CurrentCulture.TwoLetterISOLanguageName, false);
             var response = await client.GetAsync(uri);
 
@@ -90,8 +92,8 @@ namespace FenlaRo.SDK.Services
                 return this.currentTermsPolicyStruct;
             }
 
-            // On a non-success status this returns null and leaves the cache null, so callers
-            // dereferencing the cache then throw.
+            // On a non-success status this returns null and leaves the cache null; the callers then
+            // answer false (or null for the decoded texts) and fetch again on their next call.
             return null;
         }
 
@@ -99,6 +101,8 @@ namespace FenlaRo.SDK.Services
         {
             if (this.currentTermsPolicyStruct == null)
                 this.currentTermsPolicyStruct = await this.GetTermsAndPolicyStruct();
+            if (this.currentTermsPolicyStruct == null)
+                return null;
             
             // The cast throws if "terms" is present but is not an object.
             return this.GetDecodedValue((JObject) this.currentTermsPolicyStruct.GetValue("terms"));
@@ -108,16 +112,20 @@ namespace FenlaRo.SDK.Services
         {
             if (this.currentTermsPolicyStruct == null)
                 this.currentTermsPolicyStruct = await this.GetTermsAndPolicyStruct();
+            if (this.currentTermsPolicyStruct == null)
+                return null;
 
             return this.GetDecodedValue((JObject) this.currentTermsPolicyStruct.GetValue("privacyPolicy"));
         }
 
         public async Task<bool> Accept()
         {
-            var client = this.GetClient();
+            using var client = this.GetClient();
 
             if (this.currentTermsPolicyStruct == null)
                 this.currentTermsPolicyStruct = await this.GetTermsAndPolicyStruct();
+            if (this.currentTermsPolicyStruct == null)
+                return false;
 
             // Accept and reject send the same cached structure, tying the answer to the fetched
             // version.
@@ -127,10 +135,12 @@ namespace FenlaRo.SDK.Services
 
         public async Task<bool> Reject()
         {
-            var client = this.GetClient();
+            using var client = this.GetClient();
 
             if (this.currentTermsPolicyStruct == null)
                 this.currentTermsPolicyStruct = await this.GetTermsAndPolicyStruct();
+            if (this.currentTermsPolicyStruct == null)
+                return false;
 
             var response = await client.PutAsync(this.GetUri("/reject", true), new StringContent(this.currentTermsPolicyStruct.ToString()));
             return response.IsSuccessStatusCode;
