@@ -240,7 +240,7 @@ namespace SmartHeater.Tests
 
                 // The heater's device is gone from the cloud, so the send fails.
                 await DeleteInTheCloudAsync("devices/" + device.UserDeviceId);
-                await Assert.ThrowsAnyAsync<Exception>(() => Sdk.UpdateDevicePropertyValueAsync(device, "target", "24"));
+                Assert.False(await Sdk.UpdateDevicePropertyValueAsync(device, "target", "24"));
                 Assert.DoesNotContain(raised, p => p.Value == "24");
             }
             finally

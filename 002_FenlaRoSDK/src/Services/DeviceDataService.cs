@@ -261,14 +261,14 @@ namespace FenlaRo.SDK.Services
 
                     _logger.Log(LogLevel.Verbose, this, () => "Sent data to device: " + json);
 
-                    await Policy
+                    var sent = await Policy
                         .Handle<WebException>() // Network Exception
                         .WaitAndRetryAsync(retryCount: 3, sleepDurationProvider: retryAttempt => TimeSpan.FromSeconds(Math.Pow(2, retryAttempt)))
                         .ExecuteAsync(() => _deviceClient.SendMessage(device.UserDeviceId, json))
                         .ContinueWith(_ =>
                         {
-                            // A failed send puts the cached property back as it was and ends the
-                            // chain with the send's error.
+                            // A failed send puts the cached property back as it was, skips the saves
+                            // and the event, and the method answers false.
                             if (_.IsFaulted && cachedProperty != null)
                             {
                                 cachedProperty.Value = previousValue;
@@ -295,10 +295,10 @@ namespace FenlaRo.SDK.Services
                                     deviceDataUpdatedHandler(this, new DeviceUpdatedEventArgs(device, cachedProperty, props));
                                 }
                             })
-                        ).Unwrap(); //Notify that data has been received
+                        ).Unwrap().ContinueWith(_ => _.Exception == null); //Notify that data has been received
                     // This returns at the first interface that declares the property, so later
                     // interfaces with the same property name are never used.
-                    return true;
+                    return sent;
                 }
             }
 
