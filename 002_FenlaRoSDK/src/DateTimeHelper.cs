@@ -80,7 +80,8 @@ namespace FenlaRo.SDK
                     dt = dt.AddDays(1);
                     return dt.AddTicks(-1);
                 case DateTimePeriod.Last24Hour:
-                    return RoundToHour(dt.ToUniversalTime(), true).AddHours(+23).AddMinutes(+30);
+                    // Half an hour past the next whole hour, so the current time lies inside.
+                    return RoundToHour(dt.ToUniversalTime(), true).AddMinutes(+30);
                 case DateTimePeriod.Last30Days:
                     // The end ignores the given time and always uses the current UTC time.
                     return DateTime.UtcNow;

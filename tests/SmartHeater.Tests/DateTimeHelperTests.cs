@@ -39,7 +39,7 @@ namespace SmartHeater.Tests
             var utc = new DateTime(2026, 12, 16, 10, 20, 0, DateTimeKind.Utc);
 
             Assert.Equal(new DateTime(2026, 12, 15, 10, 30, 0, DateTimeKind.Utc), DateTimeHelper.GetStartDateForPeriod(utc, DateTimePeriod.Last24Hour));
-            Assert.Equal(new DateTime(2026, 12, 17, 10, 30, 0, DateTimeKind.Utc), DateTimeHelper.GetEndDateForPeriod(utc, DateTimePeriod.Last24Hour));
+            Assert.Equal(new DateTime(2026, 12, 16, 11, 30, 0, DateTimeKind.Utc), DateTimeHelper.GetEndDateForPeriod(utc, DateTimePeriod.Last24Hour));
             Assert.Equal(utc.AddDays(-30), DateTimeHelper.GetStartDateForPeriod(utc, DateTimePeriod.Last30Days));
             Assert.True((DateTime.UtcNow - DateTimeHelper.GetEndDateForPeriod(utc, DateTimePeriod.Last30Days)).Duration() < TimeSpan.FromMinutes(1));
         }

@@ -5,6 +5,7 @@ using Android;
 using FenlaRo.SDK;
 using FenlaRo.SDK.Clients;
 using FenlaRo.SDK.Contracts;
+using FenlaRo.SDK.Services;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
@@ -67,6 +68,49 @@ namespace SmartHeater.Tests
         }
 
         [Fact]
+        public async Task SignInAsSomeoneElse_ANewAccountClientReadsTheirEmail()
+        {
+            AccountClient NewClient() => new AccountClient(Sdk.Container.GetInstance<IAPIClientProvider>(),
+                Sdk.Container.GetInstance<IReachabilityProvider>(), Sdk.Logging, Sdk.Preferences);
+            var alice = Sdk.Preferences.AuthenticationToken;
+            Assert.Equal("alice@example.com", await NewClient().GetEmailAsync());
+
+            var response = await _cloud.Http.PostAsync(_cloud.Url + "auth/token",
+                new System.Net.Http.StringContent(@"{""name"":""bob"",""email"":""bob@example.org""}", System.Text.Encoding.UTF8, "application/json"));
+            Sdk.Preferences.AuthenticationToken = (string)JObject.Parse(await response.Content.ReadAsStringAsync())["token"];
+            try
+            {
+                Assert.Equal("bob@example.org", await NewClient().GetEmailAsync());
+            }
+            finally
+            {
+                Sdk.Preferences.AuthenticationToken = alice;
+            }
+        }
+
+        private class RefusingProvider : IAuthenticationProvider
+        {
+            public Task<AuthenticationResultCarrier> AuthenticateAsync(string policy) =>
+                Task.FromResult(new AuthenticationResultCarrier { ErrorCode = 3, ErrorMessage = "refused" });
+            public Task<AuthenticationResultCarrier> TryVerifyAuthenticated(string policy) => AuthenticateAsync(policy);
+            public Task LogoutAsync() => Task.CompletedTask;
+        }
+
+        [Fact]
+        public async Task SignIn_RefusedWithAnErrorCode_ReportsSignedOut()
+        {
+            var preferences = new PreferenceService(new Repository<PreferenceModel>(new MemoryDictionaryProvider())) { AuthenticationToken = "earlier" };
+            var authentication = new AuthenticationService(new RefusingProvider(), null, preferences, Sdk.Logging);
+            bool? reported = null;
+            authentication.AuthenticatedChanged += (s, e) => reported = e.IsAuthenticated;
+
+            await authentication.AuthenticateAsync("B2C_1_FenlaRoSignin");
+
+            Assert.False(reported);
+            Assert.True(string.IsNullOrEmpty(preferences.AuthenticationToken));
+        }
+
+        [Fact]
         public async Task Devices_AreCreatedRenamedAndDeletedInTheCloud()
         {
             var device = await Sdk.CreateNewDevice("Hall");
@@ -109,6 +153,16 @@ namespace SmartHeater.Tests
                 e => true, () => Sdk.GetGroupsAsync());
             Assert.DoesNotContain(updated.UpdatedGroups, g => g.GroupId == kitchen.GroupId);
             Assert.Null((await Sdk.GetCachedDevicesAsync()).Single(d => d.UserDeviceId == device.UserDeviceId).GroupId);
+        }
+
+        [Fact]
+        public void Group_MovedToTheTopLevel_LosesItsParent()
+        {
+            var group = new GroupModel(new GroupCarrier { GroupId = 7, GroupName = "Kitchen", ParentId = 3 });
+
+            group.UpdateFromModel(new GroupCarrier { GroupId = 7, GroupName = "Kitchen" });
+
+            Assert.Null(group.ParentId);
         }
 
         [Fact]

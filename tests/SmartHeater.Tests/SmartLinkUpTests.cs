@@ -108,5 +108,38 @@ namespace SmartHeater.Tests
 
             Assert.Equal(SmartLinkUpResult.Timeout, (await LinkUpAsync("unused", timeoutSeconds: 1)).Result);
         }
+
+        [Fact]
+        public async Task LinkUp_StaysUsableAfterAFailedListenAndAStopWithNothingRunning()
+        {
+            // The listening port is taken, so listening throws; the run must not stay marked as running.
+            using (var taken = new System.Net.Sockets.UdpClient(new System.Net.IPEndPoint(System.Net.IPAddress.Any, SmartLinkUpParameters.DefaultListeningPort)))
+                await Assert.ThrowsAnyAsync<Exception>(() => LinkUpAsync("unused", timeoutSeconds: 1));
+
+            // A stop when nothing runs, after a run or before any, stops nothing and leaves the next run whole.
+            Assert.False(await Sdk.CancelSmartLinkupAsync());
+            Assert.False(await new FenlaRo.SDK.Services.SmartLinkUpService(Sdk.Container.GetInstance<ITaskProvider>(),
+                Sdk.Container.GetInstance<IWrfHttpProvider>(), Sdk.Logging).StopSmartLinkUpAsync());
+
+            // A stop while the token is passed, after the broadcast has ended, leaves the next run whole too.
+            var passing = new TaskCompletionSource<bool>();
+            EventHandler<SmartLinkUpStateChangedEventArgs> onState = (s, e) => { if (e.State == SmartLinkUpState.PassingToken) passing.TrySetResult(true); };
+            Sdk.SmartLinkUpStateChanged += onState;
+            try
+            {
+                await using var first = await _cloud.StartHeaterAsync();
+                var run = LinkUpAsync((await Sdk.CreateNewDevice("Porch")).Token);
+                await Task.WhenAny(passing.Task, run);
+                await Sdk.CancelSmartLinkupAsync();
+                Assert.Equal(SmartLinkUpResult.Cancelled, (await run).Result);
+            }
+            finally
+            {
+                Sdk.SmartLinkUpStateChanged -= onState;
+            }
+            await using var heater = await _cloud.StartHeaterAsync();
+            var device = await Sdk.CreateNewDevice("Porch 2");
+            Assert.Equal(SmartLinkUpResult.Success, (await LinkUpAsync(device.Token)).Result);
+        }
     }
 }

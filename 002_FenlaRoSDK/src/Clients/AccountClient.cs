@@ -15,6 +15,11 @@ namespace FenlaRo.SDK.Clients
 
         public AccountClient(IAPIClientProvider clientProvider, IReachabilityProvider reachabilityProvider, ILoggingService loggingService, IPreferenceService preferenceService) : base(clientProvider, reachabilityProvider, loggingService, preferenceService)
         {
+            // A token changed since the address was cached means a different sign-in, so the cache is dropped.
+            if (!Equals(preferenceService.AuthenticationToken, _token))
+            {
+                _cachedEmail = null;
+            }
             _token = preferenceService.AuthenticationToken;
         }
         public async Task<string> GetEmailAsync()

@@ -253,7 +253,8 @@ namespace FenlaRo.SDK.Clients
                   });
             }
 
-            if (st.NewState == ConnectionState.Reconnecting) {
+            // Reconnected is raised once a reconnecting connection is connected again.
+            if (st.OldState == ConnectionState.Reconnecting && st.NewState == ConnectionState.Connected) {
               _taskProvider.ExecuteOnMainThreadAsync(() => 
                   {
                       Reconnected?.Invoke (this, EventArgs.Empty);
@@ -275,6 +276,7 @@ namespace FenlaRo.SDK.Clients
                 _connection.Reconnecting -= _connection_Reconnecting;
                 _connection.StateChanged -= _connection_StateChanged;
                 _connection.Closed -= _connection_Closed;
+                _connection.Error -= _connection_Error;
                 
                 // Clearing the connection makes IsNotificationsEnabled false and stops Notify
                 // callbacks from raising DeviceDataUpdated.

@@ -35,7 +35,7 @@ namespace FenlaRo.SDK.Clients
             // NotAuthorizedException.
             await EnsureAuthenticationAsync();
 
-            // Returned even when a later step throws, so callers get an empty or partial list.
+            // A failed request or a malformed reply throws rather than returning an empty or partial list.
             var history = new List<PropertyHistoryCarrier>();
             try
             {
@@ -45,8 +45,8 @@ namespace FenlaRo.SDK.Clients
                 var to = end.ToUniversalTime().ToString("yyyy-MM-dd HH:mm:ssZ", CultureInfo.InvariantCulture);
 
                 // Build the endpoint and url
-                var endpoint = $"timeseries/?productKey={productKey}&deviceId={deviceId}&" +
-                    $"token={token}&interfaceName={interfaceName}&propertyName={propertyName}&" +
+                var endpoint = $"timeseries/?productKey={Uri.EscapeDataString(productKey ?? "")}&deviceId={deviceId}&" +
+                    $"token={Uri.EscapeDataString(token ?? "")}&interfaceName={Uri.EscapeDataString(interfaceName ?? "")}&propertyName={Uri.EscapeDataString(propertyName ?? "")}&" +
                     $"fromTime={from}&toTime={to}";
 
                 var response = await GetRequestAsync(endpoint);
@@ -74,9 +74,10 @@ namespace FenlaRo.SDK.Clients
                     history.Add(newItem);
                 }
             }
-            catch (Exception)
+            catch (Exception ex) when (!(ex is ServiceException || ex is TimeOutException || ex is InternetNotAvailableException))
             {
-
+                // A missing field or a value of the wrong type in the reply.
+                throw new ServiceOutputException(ex);
             }
             return history;
         }

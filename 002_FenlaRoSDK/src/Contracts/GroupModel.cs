@@ -29,11 +29,8 @@ namespace FenlaRo.SDK.Contracts
 			// Shares the carrier's list rather than copying it, and may set DeviceIds to null.
 			DeviceIds = group.Devices;
 
-			// A missing parent leaves any earlier ParentId in place rather than clearing it.
-			if (group.ParentId.HasValue)
-			{
-				ParentId = group.ParentId;
-			}
+			// A missing parent (a top-level group) clears any earlier ParentId.
+			ParentId = group.ParentId;
 		}
 
 		public int GroupId { get; set; }

@@ -39,9 +39,9 @@ namespace FenlaRo.SDK.Services
                 // Preferences are updated before AuthenticatedChanged fires, so handlers read the
                 // new token and e-mail.
                 await UpdatePrefsFromAuthInfoAsync(authenticationInfo);
-                // A null result from the provider clears the preferences and reports signed out
-                // without throwing.
-                AuthenticatedChanged?.Invoke(this, new AuthenticationChangedEventArgs(authenticationInfo != null));
+                // A null result from the provider, or one with a non-zero ErrorCode, clears the
+                // preferences and reports signed out without throwing.
+                AuthenticatedChanged?.Invoke(this, new AuthenticationChangedEventArgs(authenticationInfo != null && authenticationInfo.ErrorCode == 0));
             }
             catch (Exception ex)
             {

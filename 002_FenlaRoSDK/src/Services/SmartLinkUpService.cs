@@ -83,80 +83,94 @@ namespace FenlaRo.SDK.Services {
             }
 
             IsRunning = true;
-
-            _ssid = Ssid;
-            _bssid = Bssid;
-            _password = string.IsNullOrEmpty(Password) ? "" : Password;
-            _isSsidHidde = IsSSidHidden;
-            _token = deviceToken;
-
-            _timeZone = timeZone;
-            _dstZone = dstZone;
-
-            _results = new List<SmartLinkUpResultCarrier>();
-
-            // Create the Generator that will prepare all the byte arrays 
-            // according to: Ssid (SSID), Bssid (BSSID), Password (Password), HostAddress (inet_addr).
-            _generator = new SmartLinkUpGenerator(_ssid, _bssid, _password, HostAddress, _isSsidHidde);
-
-            // Prepare these ancillary parameter to adapt service to our use case.
-            // The Smart Service is ending when we get the response from the WRF station.
-            _parameter = new SmartLinkUpParameters();
-
-            if (TimeoutMilliseconds != -1) {
-                _parameter.WaitUdpTotalMilliseconds = TimeoutMilliseconds;
-            }
-
-            // Dispatch Broadcast & UDP Listen on the same threads in parallel.
-            // When a response from a WRF station will arrive, the broadcast will be stopped.
-            await SetState(SmartLinkUpState.Broadcasting);
-
-            await Task.WhenAll(ListenAsync (), BroadcastAsync());
-
-            // Reset the Interrupted flag before thread Synchronization.
+            // A Stop or a late reply of an earlier run may have left the interrupt set.
             lock (_locker) {
                 _isInterrupted = false;
             }
 
-            if (!string.IsNullOrEmpty(_results[0].DeviceAddress)) {
+            try {
+                _ssid = Ssid;
+                _bssid = Bssid;
+                _password = string.IsNullOrEmpty(Password) ? "" : Password;
+                _isSsidHidde = IsSSidHidden;
+                _token = deviceToken;
 
-                try {
-                    // Pass the token to the WRF Station via WRF Interface.
-                    await SetState(SmartLinkUpState.PassingToken);
+                _timeZone = timeZone;
+                _dstZone = dstZone;
 
-                    // Please wait Wrf Station to come out from UDP state.
-                    await Task.Delay(WaitWrfStationMillis);
+                _results = new List<SmartLinkUpResultCarrier>();
 
-                    if (await SendToken(_results[0].DeviceAddress)) {
-                        _results[0].Result = SmartLinkUpResult.Success;
-                    } else {
-                        _results[0].Result = SmartLinkUpResult.Failed;
-                    }
-                    
-                } catch (Exception ex) {
-                    _logger.Log(LogLevel.Error, this, () => ex.Message);
-                    _results[0].Result = SmartLinkUpResult.Failed;
+                // Create the Generator that will prepare all the byte arrays 
+                // according to: Ssid (SSID), Bssid (BSSID), Password (Password), HostAddress (inet_addr).
+                _generator = new SmartLinkUpGenerator(_ssid, _bssid, _password, HostAddress, _isSsidHidde);
+
+                // Prepare these ancillary parameter to adapt service to our use case.
+                // The Smart Service is ending when we get the response from the WRF station.
+                _parameter = new SmartLinkUpParameters();
+
+                if (TimeoutMilliseconds != -1) {
+                    _parameter.WaitUdpTotalMilliseconds = TimeoutMilliseconds;
                 }
 
+                // Dispatch Broadcast & UDP Listen on the same threads in parallel.
+                // When a response from a WRF station will arrive, the broadcast will be stopped.
+                await SetState(SmartLinkUpState.Broadcasting);
+
+                await Task.WhenAll(ListenAsync (), BroadcastAsync());
+
+                // Reset the Interrupted flag before thread Synchronization.
+                lock (_locker) {
+                    _isInterrupted = false;
+                }
+
+                if (!string.IsNullOrEmpty(_results[0].DeviceAddress)) {
+
+                    try {
+                        // Pass the token to the WRF Station via WRF Interface.
+                        await SetState(SmartLinkUpState.PassingToken);
+
+                        // Please wait Wrf Station to come out from UDP state.
+                        await Task.Delay(WaitWrfStationMillis);
+
+                        if (await SendToken(_results[0].DeviceAddress)) {
+                            _results[0].Result = SmartLinkUpResult.Success;
+                        } else {
+                            _results[0].Result = SmartLinkUpResult.Failed;
+                        }
+                    
+                    } catch (Exception ex) {
+                        _logger.Log(LogLevel.Error, this, () => ex.Message);
+                        _results[0].Result = SmartLinkUpResult.Failed;
+                    }
+
+                }
+
+                // In case a Cancel() was issued, return a Cancelled Result (otherwise Device Address was valued).
+                if (_currentState == SmartLinkUpState.Cancelling) {
+                    _results[0].Result = SmartLinkUpResult.Cancelled;
+                }
+
+                await SetState(SmartLinkUpState.Idle);
+
+                return _results[0];
+            } finally {
+                // Also when listening, broadcasting or passing the token throws, so that a later start is not refused.
+                IsRunning = false;
             }
-
-            // In case a Cancel() was issued, return a Cancelled Result (otherwise Device Address was valued).
-            if (_currentState == SmartLinkUpState.Cancelling) {
-                _results[0].Result = SmartLinkUpResult.Cancelled;
-            }
-
-            await SetState(SmartLinkUpState.Idle);
-
-            IsRunning = false;
-
-            return _results[0];
         }
 
         public async Task<bool> StopSmartLinkUpAsync()
         {
+            // Nothing to stop: an interrupt set now would cut short the next run.
+            if (!IsRunning) {
+                return false;
+            }
+
             await SetState(SmartLinkUpState.Cancelling);
 
-            _results.Add(new SmartLinkUpResultCarrier(SmartLinkUpResult.Cancelled, "", ""));
+            lock (_locker) {
+                _results.Add(new SmartLinkUpResultCarrier(SmartLinkUpResult.Cancelled, "", ""));
+            }
             var result = _udpListenTcs.TrySetResult(false);
 
             lock (_locker) {
@@ -226,9 +240,11 @@ namespace FenlaRo.SDK.Services {
             // udpSenders waited too long to receive answers. Exit.
             if(CurrentMillis - nowTime < _parameter.TimeoutTotalCodeMillisecond) {
                 // Simulate a receive message with a timeout error.
-                if (_results.Count == 0) {
-                    _results.Add(new SmartLinkUpResultCarrier(SmartLinkUpResult.Timeout, "", ""));
-                    _udpListenTcs.SetResult(false);
+                lock (_locker) {
+                    if (_results.Count == 0) {
+                        _results.Add(new SmartLinkUpResultCarrier(SmartLinkUpResult.Timeout, "", ""));
+                        _udpListenTcs.TrySetResult(false);
+                    }
                 }
             }
             
@@ -267,7 +283,9 @@ namespace FenlaRo.SDK.Services {
                         string deviceMac = ByteHelper.ParseBssid(data, _parameter.SmartLinkUpResultOneLength, _parameter.SmartLinkUpReslutMacLength);
                         string deviceAddress = e.RemoteAddress;
 
-                        _results.Add(new SmartLinkUpResultCarrier(SmartLinkUpResult.InstanceIsRunning, deviceMac, deviceAddress));
+                        lock (_locker) {
+                            _results.Add(new SmartLinkUpResultCarrier(SmartLinkUpResult.InstanceIsRunning, deviceMac, deviceAddress));
+                        }
 
                         _logger.Log(LogLevel.Information, this, () => $"Received correct UDP Broadcast => BSSID:{deviceMac}, Address:{deviceAddress}");
 
@@ -275,7 +293,7 @@ namespace FenlaRo.SDK.Services {
                             _isInterrupted = true;
                         }
                     
-                        _udpListenTcs.SetResult(true);
+                        _udpListenTcs.TrySetResult(true);
                     }
                 };
 
