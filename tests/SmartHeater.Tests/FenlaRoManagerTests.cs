@@ -185,6 +185,51 @@ namespace SmartHeater.Tests
         }
 
         [Fact]
+        public async Task PushConnection_CutAndBack_RaisesReconnectedOnlyOnceConnectedAgain()
+        {
+            // A loopback relay to the cloud whose connections can be cut and which, while closed, drops new ones.
+            var cloud = new Uri(_cloud.Url);
+            var relay = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            relay.Start();
+            var open = new System.Collections.Generic.List<System.Net.Sockets.TcpClient>();
+            var closed = false;
+            _ = Task.Run(async () =>
+            {
+                while (true)
+                {
+                    var inbound = await relay.AcceptTcpClientAsync();
+                    if (closed) { inbound.Dispose(); continue; }
+                    var outbound = new System.Net.Sockets.TcpClient();
+                    await outbound.ConnectAsync(cloud.Host, cloud.Port);
+                    lock (open) open.AddRange(new[] { inbound, outbound });
+                    _ = inbound.GetStream().CopyToAsync(outbound.GetStream()).ContinueWith(t => outbound.Dispose());
+                    _ = outbound.GetStream().CopyToAsync(inbound.GetStream()).ContinueWith(t => inbound.Dispose());
+                }
+            });
+            var client = new DeviceDataClient(Sdk.Container.GetInstance<IAuthenticationService>(), Sdk.Preferences, Sdk.Logging, Sdk.Container.GetInstance<ITaskProvider>());
+            var reconnected = new System.Collections.Generic.List<bool>();
+            client.Reconnected += (s, e) => reconnected.Add(closed);
+            var url = Constants.BaseProdServiceUrl;
+            Constants.BaseProdServiceUrl = "http://127.0.0.1:" + ((System.Net.IPEndPoint)relay.LocalEndpoint).Port + "/";
+            try
+            {
+                await client.StartDeviceNotificationUpdatesAsync(new int[0]);
+                closed = true;
+                lock (open) open.ForEach(c => c.Dispose());
+                await Task.Delay(3000);
+                closed = false;
+                await CloudFixture.EventuallyAsync(() => reconnected.Count > 0);
+                Assert.Equal(new[] { false }, reconnected);
+            }
+            finally
+            {
+                Constants.BaseProdServiceUrl = url;
+                await client.StopDeviceNotificationUpdatesAsync(new int[0]);
+                relay.Stop();
+            }
+        }
+
+        [Fact]
         public async Task WritesAndMethodCalls_ReachTheCloudAndComeBackPushed()
         {
             var device = await LinkedDeviceAsync("Study");

@@ -129,9 +129,12 @@ namespace FenlaRo.SDK.Clients
             _connection.Closed += _connection_Closed;
             _connection.Error += _connection_Error;
 
-            _notificationDevices.Clear();
-            // Ids replace any earlier pending list rather than being merged with it.
-            _notificationDevices.AddRange(devicesIds.Select(d=>d.ToString()));
+            lock (_notificationDevices)
+            {
+                _notificationDevices.Clear();
+                // Ids replace any earlier pending list rather than being merged with it.
+                _notificationDevices.AddRange(devicesIds.Select(d=>d.ToString()));
+            }
 
             // The Connected state change fires during Start, but subscribing runs on a separate
             // task, so this await can finish before any device is subscribed.
@@ -205,6 +208,7 @@ namespace FenlaRo.SDK.Clients
             // the list is cleared after subscribing, a later transition to Connected raises
             // nothing and resubscribes nothing.
             if (st.NewState == ConnectionState.Connected && _notificationDevices.Any ()) {
+                var connection = _connection;
                 _taskProvider.ExecuteOnMainThreadAsync(() => 
                 {
                     Connected?.Invoke (this, EventArgs.Empty);
@@ -239,9 +243,13 @@ namespace FenlaRo.SDK.Clients
                         DeviceDataSubscribed?.Invoke(this, new DeviceDataSubscribedEventArgs(deviceId));
                     }
 
-                    // Cleared only after every subscribe call has returned. If a call throws, the
+                    // Cleared only after every subscribe call has returned, and only while this is still
+                    // the current connection, so a later Start's ids stay. If a call throws, the
                     // remaining ids stay pending.
-                    _notificationDevices.Clear();
+                    lock (_notificationDevices)
+                    {
+                        if (_connection == connection) _notificationDevices.Clear();
+                    }
                 });
             }
 
