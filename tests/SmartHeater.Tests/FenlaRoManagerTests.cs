@@ -5,6 +5,7 @@ using Android;
 using FenlaRo.SDK;
 using FenlaRo.SDK.Clients;
 using FenlaRo.SDK.Contracts;
+using FenlaRo.SDK.Services;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
@@ -77,6 +78,49 @@ namespace SmartHeater.Tests
                 Sdk.AuthenticatedChanged -= record;
             }
             Assert.Equal(new[] { false, true }, changes);
+        }
+
+        [Fact]
+        public async Task SignInAsSomeoneElse_ANewAccountClientReadsTheirEmail()
+        {
+            AccountClient NewClient() => new AccountClient(Sdk.Container.GetInstance<IAPIClientProvider>(),
+                Sdk.Container.GetInstance<IReachabilityProvider>(), Sdk.Logging, Sdk.Preferences);
+            var alice = Sdk.Preferences.AuthenticationToken;
+            Assert.Equal("alice@example.com", await NewClient().GetEmailAsync());
+
+            var response = await _cloud.Http.PostAsync(_cloud.Url + "auth/token",
+                new System.Net.Http.StringContent(@"{""name"":""bob"",""email"":""bob@example.org""}", System.Text.Encoding.UTF8, "application/json"));
+            Sdk.Preferences.AuthenticationToken = (string)JObject.Parse(await response.Content.ReadAsStringAsync())["token"];
+            try
+            {
+                Assert.Equal("bob@example.org", await NewClient().GetEmailAsync());
+            }
+            finally
+            {
+                Sdk.Preferences.AuthenticationToken = alice;
+            }
+        }
+
+        private class RefusingProvider : IAuthenticationProvider
+        {
+            public Task<AuthenticationResultCarrier> AuthenticateAsync(string policy) =>
+                Task.FromResult(new AuthenticationResultCarrier { ErrorCode = 3, ErrorMessage = "refused" });
+            public Task<AuthenticationResultCarrier> TryVerifyAuthenticated(string policy) => AuthenticateAsync(policy);
+            public Task LogoutAsync() => Task.CompletedTask;
+        }
+
+        [Fact]
+        public async Task SignIn_RefusedWithAnErrorCode_ReportsSignedOut()
+        {
+            var preferences = new PreferenceService(new Repository<PreferenceModel>(new MemoryDictionaryProvider())) { AuthenticationToken = "earlier" };
+            var authentication = new AuthenticationService(new RefusingProvider(), null, preferences, Sdk.Logging);
+            bool? reported = null;
+            authentication.AuthenticatedChanged += (s, e) => reported = e.IsAuthenticated;
+
+            await authentication.AuthenticateAsync("B2C_1_FenlaRoSignin");
+
+            Assert.False(reported);
+            Assert.True(string.IsNullOrEmpty(preferences.AuthenticationToken));
         }
 
         [Fact]
@@ -185,6 +229,16 @@ namespace SmartHeater.Tests
         }
 
         [Fact]
+        public void Group_MovedToTheTopLevel_LosesItsParent()
+        {
+            var group = new GroupModel(new GroupCarrier { GroupId = 7, GroupName = "Kitchen", ParentId = 3 });
+
+            group.UpdateFromModel(new GroupCarrier { GroupId = 7, GroupName = "Kitchen" });
+
+            Assert.Null(group.ParentId);
+        }
+
+        [Fact]
         public async Task DeviceData_IsReadFromTheIntrospectAndPushedUpdatesReachDeviceUpdated()
         {
             var device = await LinkedDeviceAsync("Bedroom");
@@ -201,6 +255,51 @@ namespace SmartHeater.Tests
                 e => e.Device.UserDeviceId == device.UserDeviceId && e.Properties.Any(p => p.Name == "current" && p.Value == "20.5"),
                 () => _cloud.PostHeaterDataAsync(device.Token, Data("21", "20.5")));
             Assert.Equal("20.5", (await Sdk.GetDevicePropertiesAsync(pushed.Device)).Single(p => p.Name == "current").Value);
+        }
+
+        [Fact]
+        public async Task PushConnection_CutAndBack_RaisesReconnectedOnlyOnceConnectedAgain()
+        {
+            // A loopback relay to the cloud whose connections can be cut and which, while closed, drops new ones.
+            var cloud = new Uri(_cloud.Url);
+            var relay = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            relay.Start();
+            var open = new System.Collections.Generic.List<System.Net.Sockets.TcpClient>();
+            var closed = false;
+            _ = Task.Run(async () =>
+            {
+                while (true)
+                {
+                    var inbound = await relay.AcceptTcpClientAsync();
+                    if (closed) { inbound.Dispose(); continue; }
+                    var outbound = new System.Net.Sockets.TcpClient();
+                    await outbound.ConnectAsync(cloud.Host, cloud.Port);
+                    lock (open) open.AddRange(new[] { inbound, outbound });
+                    _ = inbound.GetStream().CopyToAsync(outbound.GetStream()).ContinueWith(t => outbound.Dispose());
+                    _ = outbound.GetStream().CopyToAsync(inbound.GetStream()).ContinueWith(t => inbound.Dispose());
+                }
+            });
+            var client = new DeviceDataClient(Sdk.Container.GetInstance<IAuthenticationService>(), Sdk.Preferences, Sdk.Logging, Sdk.Container.GetInstance<ITaskProvider>());
+            var reconnected = new System.Collections.Generic.List<bool>();
+            client.Reconnected += (s, e) => reconnected.Add(closed);
+            var url = Constants.BaseProdServiceUrl;
+            Constants.BaseProdServiceUrl = "http://127.0.0.1:" + ((System.Net.IPEndPoint)relay.LocalEndpoint).Port + "/";
+            try
+            {
+                await client.StartDeviceNotificationUpdatesAsync(new int[0]);
+                closed = true;
+                lock (open) open.ForEach(c => c.Dispose());
+                await Task.Delay(3000);
+                closed = false;
+                await CloudFixture.EventuallyAsync(() => reconnected.Count > 0);
+                Assert.Equal(new[] { false }, reconnected);
+            }
+            finally
+            {
+                Constants.BaseProdServiceUrl = url;
+                await client.StopDeviceNotificationUpdatesAsync(new int[0]);
+                relay.Stop();
+            }
         }
 
         [Fact]
