@@ -90,13 +90,15 @@ namespace SmartHeater
                 _isInitialized = true;
             else
                 return;
-            // The check runs after the flag is set, so the caller learns of a missing
-            // FenlaRoManager only on the first call.
+            // The flag is cleared again when FenlaRoManager is missing, so a call after it is
+            // initialized does the work.
             if (!FenlaRoManager.Current.IsInitialized)
+            {
+                _isInitialized = false;
                 throw new InvalidOperationException("Please initialize FenlaRoManager before initializing the HouseManager");
+            }
 
             Container = new Container();
-            // The repositories below are also initialized through their concrete types.
             Container.Options.ResolveUnregisteredConcreteTypes = true;
             await Task.Run(async () =>
             {
@@ -119,11 +121,11 @@ namespace SmartHeater
                 // top of it.
                 await repositoryPlatform.InitializeAsync();
 
-                await Container.GetInstance<AsyncRepository<BrasaviaGroupModel>>().InitializeAsync();
-                await Container.GetInstance<AsyncRepository<HeaterModel>>().InitializeAsync();
-                await Container.GetInstance<AsyncRepository<PlaceWeekProgram>>().InitializeAsync();
-                await Container.GetInstance<AsyncRepository<ZoneWeekProgram>>().InitializeAsync();
-                await Container.GetInstance<AsyncRepository<ZoneDayProgram>>().InitializeAsync();
+                await ((AsyncRepository<BrasaviaGroupModel>)Container.GetInstance<IAsyncRepository<BrasaviaGroupModel>>()).InitializeAsync();
+                await ((AsyncRepository<HeaterModel>)Container.GetInstance<IAsyncRepository<HeaterModel>>()).InitializeAsync();
+                await ((AsyncRepository<PlaceWeekProgram>)Container.GetInstance<IAsyncRepository<PlaceWeekProgram>>()).InitializeAsync();
+                await ((AsyncRepository<ZoneWeekProgram>)Container.GetInstance<IAsyncRepository<ZoneWeekProgram>>()).InitializeAsync();
+                await ((AsyncRepository<ZoneDayProgram>)Container.GetInstance<IAsyncRepository<ZoneDayProgram>>()).InitializeAsync();
 
 
                 _groupRepository = Container.GetInstance<IAsyncRepository<BrasaviaGroupModel>>();
@@ -171,6 +173,9 @@ namespace SmartHeater
             try
             {
                 var heaterModel = await _heaterRepository.GetItemByIdAsync(e.DeviceId);
+                // A device without a heater record has nothing to enable yet.
+                if (heaterModel == null)
+                    return;
                 var device = heaterModel.ToDeviceModel();
 
                 // Minutes are converted to seconds; a value of 10 would give 600.
@@ -188,8 +193,16 @@ namespace SmartHeater
         {
             // Recalculation is requested for the device's group before its local record is
             // deleted.
-            await RequestUpdateCalculations(e.Device.GroupId);
-            await DeleteHeaterAsync(e.Device);
+            try
+            {
+                await RequestUpdateCalculations(e.Device.GroupId);
+                await DeleteHeaterAsync(e.Device);
+            }
+            catch (Exception ex)
+            {
+                // Logged, not rethrown, as in DeviceSubscribed.
+                Logging.Log(LogLevel.Error, this, () => ex.Message);
+            }
         }
 
         private async void GroupUpdated(object sender, GroupUpdatedEventArgs e)
@@ -210,7 +223,15 @@ namespace SmartHeater
 
         private async void GroupDeleted(object sender, GroupDeletedEventArgs e)
         {
-            await DeleteGroupAsync(e.Group);
+            try
+            {
+                await DeleteGroupAsync(e.Group);
+            }
+            catch (Exception ex)
+            {
+                // Logged, not rethrown, as in DeviceSubscribed.
+                Logging.Log(LogLevel.Error, this, () => ex.Message);
+            }
         }
 
         private async void OnNotificationStatusChanged(object sender, NotificationStatusChangedEventArgs e)
@@ -738,9 +759,8 @@ namespace SmartHeater
 
             var group = await _groupRepository.GetItemByIdAsync(place.GroupId.ToString());
             group.SelectedWeekProgramId = placeWeekProgramId;
-            // The group's stored name comes from the place model, while standalone heaters get the
-            // name of the fetched program.
-            group.SelectedWeekProgramName = place.CurrentWeekProgramName;
+            // The group and standalone heaters get the name of the fetched program.
+            group.SelectedWeekProgramName = result.Name;
             group.Modes = new List<HeaterMode>
             {
                 HeaterMode.Waiting
@@ -830,10 +850,9 @@ namespace SmartHeater
             {
                 var dayPrograms = await _weekProgramService.GetZoneDaysProgramsAsync(item.Id);
 
-                // A missing or empty day list ends the whole loop, so later rooms get no zone
-                // week.
+                // A room without day programs is skipped; later rooms still get their zone week.
                 if (dayPrograms == null || dayPrograms.Count() == 0)
-                    break;
+                    continue;
 
                 var evening = dayPrograms.FirstOrDefault(p => p.Name == "DefaultDayNameWork");
                 var morning = dayPrograms.FirstOrDefault(p => p.Name == "DefaultDayNameHome");
@@ -1271,7 +1290,7 @@ namespace SmartHeater
 							if (heater.Mode == HeaterMode.Active)
 							{
 								// If heater has the same program as the group and is in state active
-								if (groupToUpdate.SelectedWeekProgramId.StartsWith(heater.CurrentWeekProgramId))
+								if (heater.CurrentWeekProgramId != null && groupToUpdate.SelectedWeekProgramId.StartsWith(heater.CurrentWeekProgramId))
 								{
 									// This is a prefix match; the group's program id only has to
 									// begin with the heater's.

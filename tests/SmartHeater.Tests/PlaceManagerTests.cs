@@ -194,5 +194,46 @@ namespace SmartHeater.Tests
             await Places.SetTargetTemperatureOnRoom(roomInfo, new List<HeaterInfoModel> { new HeaterInfoModel(heater) }, 23.5);
             Assert.Equal("23.5", await _cloud.CloudValueAsync(device, "TargetTemperature"));
         }
+
+        [Fact]
+        public async Task PlacePrograms_SetAndAdded_ReachTheGroupAndEveryRoom()
+        {
+            var (place, _) = await PlaceWithRoomAsync("Estate");
+            var programs = (await Places.GetWeekPrograms(new PlaceInfoModel(place))).ToList();
+
+            // The place's update carries the name of the program set, not the one the place model held.
+            await CloudFixture.WaitForAsync<HouseUpdatedEventArgs>(h => Places.HouseUpdated += h, h => Places.HouseUpdated -= h,
+                e => e.House.GroupId == place.GroupId && e.House.SelectedWeekProgramName == "DefaultWeekNameHome",
+                () => Places.SetProgrameOnPlace(new PlaceInfoModel(place), programs[1].Id));
+
+            // A room without day programs yet does not keep the rooms after it from the new program.
+            var (other, _) = await PlaceWithRoomAsync("Grange");
+            await Places.CreateRoom("Grange wing", new PlaceInfoModel(other));
+            var rooms = (await Places.GetBrasaviaGroupsAsync(other.GroupId)).ToList();
+            await Places.GetWeekPrograms(new RoomInfoModel(rooms[1]));
+            await Places.AddWeekProgram("Holiday", new PlaceInfoModel(other));
+            Assert.Contains(await Places.GetWeekPrograms(new RoomInfoModel(rooms[1])), p => p.Name == "Holiday");
+        }
+
+        [Fact]
+        public async Task AnActiveHeaterWithoutProgram_CountsInItsRoomFigures()
+        {
+            var (place, room) = await PlaceWithRoomAsync("Mill");
+            var store = Places.Container.GetInstance<IAsyncRepository<HeaterModel>>();
+            var heater = new HeaterModel { Id = "990012", UserDeviceId = 990012, Name = "Mill heater", ParentId = room.GroupId,
+                State = DeviceState.OK, Mode = HeaterMode.Active, TargetTemperature = 24, CurrentWeekProgramId = null };
+            await store.InsertAsync(heater);
+            try
+            {
+                await Places.RequestUpdateCalculations(room.GroupId);
+                var figures = (await Places.GetBrasaviaGroupsAsync(place.GroupId)).Single();
+                Assert.Equal(1, figures.NumberOfHeaters);
+                Assert.Equal(24, figures.TargetTemperature);
+            }
+            finally
+            {
+                await store.DeleteAsync(heater);
+            }
+        }
     }
 }
