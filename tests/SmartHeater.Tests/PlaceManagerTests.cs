@@ -207,8 +207,8 @@ namespace SmartHeater.Tests
                 () => Places.SetProgrameOnPlace(new PlaceInfoModel(place), programs[1].Id));
 
             // A room without day programs yet does not keep the rooms after it from the new program.
-            var (other, _) = await PlaceWithRoomAsync("Grange");
-            await Places.CreateRoom("Grange wing", new PlaceInfoModel(other));
+            var (other, _) = await PlaceWithRoomAsync("Priory");
+            await Places.CreateRoom("Priory wing", new PlaceInfoModel(other));
             var rooms = (await Places.GetBrasaviaGroupsAsync(other.GroupId)).ToList();
             await Places.GetWeekPrograms(new RoomInfoModel(rooms[1]));
             await Places.AddWeekProgram("Holiday", new PlaceInfoModel(other));
