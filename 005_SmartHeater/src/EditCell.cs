@@ -44,7 +44,7 @@ namespace SmartHeater
 					var focused = editLabel.IsVisible;
 					editLabel.IsVisible = !focused;
 					editEntry.IsVisible = focused;
-					if (!focused) {
+					if (focused) {
 						editEntry.Focus();
 					}
 				})

@@ -120,14 +120,15 @@ namespace SmartHeater
 						}
 						catch (Exception e)
 						{
-							_logger.Log(LogLevel.Error, this, () => string.Format("Could not save changes to group {0}: {1}", GroupToEdit.Parent.Name, e.Message));
+							_logger.Log(LogLevel.Error, this, () => string.Format("Could not save changes to group {0}: {1}", GroupToEdit.Parent?.Name ?? ParentName, e.Message));
+							await MvvmApp.Current.Presenter.ShowMessageAsync(Strings.AppName, e.Message, Strings.ButtonOk);
 						}
 					}
 					finally
 					{
 						IsBusy = false;
-						// Runs whether or not saving succeeded, so the screen always closes and
-						// failures are only logged.
+						// Runs whether or not saving succeeded, so the screen always closes; a
+						// failure is shown first.
 						await MvvmApp.Current.Presenter.DismissViewModelAsync(PresentationMode);
 					}
 				});

@@ -439,6 +439,13 @@ namespace SmartHeater
                     // The token is fetched only when none is held yet, so a retry after a failed
                     // or cancelled link-up reuses the cloud device created on the first attempt.
                     DeviceToken = await GetDeviceTokenAsync(group);
+                    if (String.IsNullOrEmpty(DeviceToken))
+                    {
+                        // The error has been shown; the user can try again from the connect page.
+                        IsConfiguringDevice = false;
+                        ActivatePageReadyForSmartLinkUp();
+                        return;
+                    }
                 }
 
                 var result = await FenlaRoManager.Current.SmartLinkUpDeviceAsync(

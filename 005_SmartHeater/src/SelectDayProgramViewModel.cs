@@ -166,6 +166,10 @@ namespace SmartHeater {
 						if (removeModel != null) {
 							DayPrograms.Remove (removeModel);
 						}
+						if (SelectedDay == removeModel) {
+							SelectedDay = null;
+						}
+						IsDeleting = false;
 					}
 				});
 			}

@@ -101,6 +101,9 @@ namespace SmartHeater
                     // foreach would throw.
                     if (program != null)
                         Programs.Remove(program);
+                    if (SelectedWeekProgram == program)
+                        SelectedWeekProgram = null;
+                    IsDeleting = false;
                 }
             }, m =>
             {

@@ -36,7 +36,7 @@ namespace SmartHeater
 
 		public static BindableProperty TargetChangedProperty = BindableProperty.Create(
 			nameof(TargetChanged),
-			typeof(Command),
+			typeof(Command<double>),
 			typeof(TemperatureSelector),
 			null,
 			BindingMode.TwoWay,

@@ -60,7 +60,14 @@ namespace SmartHeater
             // CurrentContent. InitializeAsync returns without waiting for it.
             Device.BeginInvokeOnMainThread(async () =>
             {
-                await GetTermsAndPolicy();
+                try
+                {
+                    await GetTermsAndPolicy();
+                }
+                catch (Exception e)
+                {
+                    await MvvmApp.Current.Presenter.ShowMessageAsync(Localization.Strings.AppName, e.Message, Localization.Strings.ButtonOk);
+                }
             });
         }
 
@@ -72,7 +79,8 @@ namespace SmartHeater
             // A new source is assigned rather than editing Html on the current one, so the
             // CurrentContent property itself changes.
             var browser = new HtmlWebViewSource();
-            browser.Html = termsConditionsContent;
+            // The document whose button is marked is shown, as the user may have chosen one meanwhile.
+            browser.Html = PrivacyPolicyButtonColor == Color.Black ? privacyPolicyContent : termsConditionsContent;
             CurrentContent = browser;
         }
 

@@ -83,6 +83,28 @@ namespace SmartHeater.Tests
         }
 
         [Fact]
+        public async Task Terms_AFailedLoadIsShown()
+        {
+            var terms = new TermsViewModel(NControl.Mvvm.Container.Resolve<ILoggingService>(), new UnreachableTerms());
+            await terms.InitializeAsync();
+
+            _app.Shows("alert: SmartHeater: The terms service cannot be reached.");
+            _app.Shows("=== PlaceCollectionViewModel", "accept");
+        }
+
+        /// <summary>A terms service on a network that fails.</summary>
+        private class UnreachableTerms : ITermsService
+        {
+            private static Task<T> Fail<T>() => Task.FromException<T>(new System.Net.Http.HttpRequestException("The terms service cannot be reached."));
+            public Task<bool> Check() => Fail<bool>();
+            public Task<Newtonsoft.Json.Linq.JObject> GetTermsAndPolicyStruct() => Fail<Newtonsoft.Json.Linq.JObject>();
+            public Task<bool> Accept() => Fail<bool>();
+            public Task<bool> Reject() => Fail<bool>();
+            public Task<string> GetDecodedTermsConditions() => Fail<string>();
+            public Task<string> GetDecodedPrivacyPolicy() => Fail<string>();
+        }
+
+        [Fact]
         public async Task Back_ClosesTheMenu_OrGoesBackFromAPlace()
         {
             await PlaceManager.Current.CreatePlace("Chalet");

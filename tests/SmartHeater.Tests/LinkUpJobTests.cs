@@ -85,6 +85,41 @@ namespace SmartHeater.Tests
         }
 
         [Fact]
+        public async Task GettingStarted_AFailedDeviceRegistrationGoesBackToConnect_AndTheRetryLinksUp()
+        {
+            await Sdk.Authentication.LogoutAsync();
+            _app.Shows("label: ADD HEATER", "tap Sign up");
+            _app.Shows("CONNECT TO THE INTERNET", "tap BigPlussIcon");
+            _app.Shows("button: SAVE (disabled)", "tap Next");
+            _app.Screen.Command("type HEATER NAME: Boiler");
+            _app.Shows("button: SAVE (disabled)", "tap Save");
+            _app.Screen.Command("type PLACE NAME: Rectory");
+            _app.Screen.Command("tap Save");
+            _app.Screen.Command("type ROOM NAME: Vestry");
+            _app.Shows("label: Network: HomeWifi", "tap Save");
+            _app.Screen.Command("toggle My Wi-Fi network has no password");
+            _app.Shows("CONNECT POWER", "tap Next");
+
+            // The cloud's device registration cannot be reached: the wizard says so once and goes back to connect.
+            var api = Constants.ProdAPIUrl;
+            Constants.ProdAPIUrl = $"http://127.0.0.1:{CloudFixture.FreeUdpPort()}/api/";
+            try
+            {
+                _app.Shows("alert: SmartHeater: ", "tap Next");
+            }
+            finally
+            {
+                Constants.ProdAPIUrl = api;
+            }
+            Assert.DoesNotContain("alert: ", _app.Shows("CONNECT POWER", "accept"));
+
+            _app.Screen.Command("tap Next");
+            _app.Shows("=== PlaceCollectionViewModel", "tap Go to dashboard");
+            Assert.NotNull(_heater.Token);
+            _app.Shows("item: RECTORY | 1 | 1");
+        }
+
+        [Fact]
         public async Task Room_AddsAHeaterByLinkUp()
         {
             var place = await PlaceManager.Current.CreatePlace("Grange");

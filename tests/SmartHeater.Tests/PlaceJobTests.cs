@@ -4,6 +4,7 @@ using FenlaRo.Heater;
 using FenlaRo.SDK;
 using FenlaRo.SDK.Contracts;
 using Newtonsoft.Json.Linq;
+using Xamarin.Forms;
 using Xunit;
 
 namespace SmartHeater.Tests
@@ -60,6 +61,25 @@ namespace SmartHeater.Tests
             row = Row(Do("tap MenuDots"), "PASTURE");
             _app.ShowsNo("PASTURE", $"tap DeleteIcon {row}", "accept", "tap Save");
             Assert.DoesNotContain(await FenlaRoManager.Current.GetGroupsAsync(), g => g.GroupName == "Pasture" || g.GroupName == "Meadow");
+        }
+
+        [Fact]
+        public async Task Places_ARenameThatFailsIsShown()
+        {
+            var place = await PlaceManager.Current.CreatePlace("Steading");
+            var row = Row(_app.Shows("item: STEADING", "tap MenuDots"), "STEADING");
+
+            // The place is deleted behind the app's back, so the rename of the top-level group fails.
+            await FenlaRoManager.Current.DeleteGroupAsync(place.ToModel());
+            _app.Shows("alert: SmartHeater: ", $"tap Pencil {row}", "type STEADING: Farmstead", "tap Save");
+            _app.Shows("=== PlaceCollectionViewModel", "accept");
+        }
+
+        [Fact]
+        public void TemperatureSelector_IgnoresABoundPlainCommand()
+        {
+            Android.App.UiThread.Run(() => new TemperatureSelector { BindingContext = new { Changed = new Command(() => { }) } }
+                .SetBinding(TemperatureSelector.TargetChangedProperty, "Changed"));
         }
 
         [Fact]

@@ -61,6 +61,20 @@ namespace SmartHeater.Tests
         }
 
         [Fact]
+        public async Task DeletingTheSelectedProgram_LeavesNothingToSave()
+        {
+            await OpenNewPlaceWithRoom("Priory", "Cloister");
+            Shows("item: Spare week", "tap EDIT", "tap PlussIcon", "type Program name: Spare week", "tap Save");
+            Shows("button: SAVE\n", "tap Spare week");
+            Shows("button: SAVE (disabled)", "tap MenuDots", "tap DeleteIcon 4");
+
+            Shows("item: Spare day", "tap CANCEL", "tap CLOISTER", "tap EDIT", "tap Pencil 1", "tap Monday",
+                "tap PlussIcon", "type Program name: Spare day", "tap Save");
+            Shows("button: SAVE\n", "tap Spare day");
+            Shows("button: SAVE (disabled)", "tap MenuDots", "tap DeleteIcon 4");
+        }
+
+        [Fact]
         public async Task DayPrograms_AddEditEntries_DeleteRefusedWhileUsedThenAllowed()
         {
             await OpenNewPlaceWithRoom("Cottage", "Den");
