@@ -54,22 +54,32 @@ namespace SmartHeater.Tests
             return device;
         }
 
-        [Fact]
-        public async Task GettingStarted_NewUserLinksUpAHeater_AfterAFailedTokenDeliveryGoesBackToConnect()
+        /// <summary>
+        /// A new user signs up and walks the wizard to the connect-power page with the given names on an open
+        /// network; the password page as shown is returned.
+        /// </summary>
+        private async Task<string> SignUpAndWalkToConnectPowerAsync(string heater, string place, string room)
         {
             await Sdk.Authentication.LogoutAsync();
             _app.Shows("label: ADD HEATER", "tap Sign up");
             _app.Shows("CONNECT TO THE INTERNET", "tap BigPlussIcon");
             _app.Shows("button: SAVE (disabled)", "tap Next");
-            _app.Screen.Command("type HEATER NAME: Convector");
+            _app.Screen.Command("type HEATER NAME: " + heater);
             _app.Shows("button: SAVE (disabled)", "tap Save");
-            _app.Screen.Command("type PLACE NAME: Homestead");
+            _app.Screen.Command("type PLACE NAME: " + place);
             _app.Screen.Command("tap Save");
-            _app.Screen.Command("type ROOM NAME: Pantry");
+            _app.Screen.Command("type ROOM NAME: " + room);
             var password = _app.Shows("label: Network: HomeWifi", "tap Save");
-            Assert.Contains("button: NEXT (disabled)", password);
             _app.Screen.Command("toggle My Wi-Fi network has no password");
             _app.Shows("CONNECT POWER", "tap Next");
+            return password;
+        }
+
+        [Fact]
+        public async Task GettingStarted_NewUserLinksUpAHeater_AfterAFailedTokenDeliveryGoesBackToConnect()
+        {
+            var password = await SignUpAndWalkToConnectPowerAsync("Convector", "Homestead", "Pantry");
+            Assert.Contains("button: NEXT (disabled)", password);
 
             // The heater answers but its HTTP port is wrong: the token is not delivered, and the wizard says so.
             WrfHttpProvider.Port = CloudFixture.FreeUdpPort();
@@ -87,18 +97,7 @@ namespace SmartHeater.Tests
         [Fact]
         public async Task GettingStarted_AFailedDeviceRegistrationGoesBackToConnect_AndTheRetryLinksUp()
         {
-            await Sdk.Authentication.LogoutAsync();
-            _app.Shows("label: ADD HEATER", "tap Sign up");
-            _app.Shows("CONNECT TO THE INTERNET", "tap BigPlussIcon");
-            _app.Shows("button: SAVE (disabled)", "tap Next");
-            _app.Screen.Command("type HEATER NAME: Boiler");
-            _app.Shows("button: SAVE (disabled)", "tap Save");
-            _app.Screen.Command("type PLACE NAME: Rectory");
-            _app.Screen.Command("tap Save");
-            _app.Screen.Command("type ROOM NAME: Vestry");
-            _app.Shows("label: Network: HomeWifi", "tap Save");
-            _app.Screen.Command("toggle My Wi-Fi network has no password");
-            _app.Shows("CONNECT POWER", "tap Next");
+            await SignUpAndWalkToConnectPowerAsync("Boiler", "Rectory", "Vestry");
 
             // The cloud's device registration cannot be reached: the wizard says so once and goes back to connect.
             var api = Constants.ProdAPIUrl;
