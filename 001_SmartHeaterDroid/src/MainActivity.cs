@@ -42,7 +42,7 @@ namespace SmartHeater.Droid
             // this request apart.
             int MY_PERMISSIONS_REQUEST_LOCATION = 1;
             // Here, this is the current activity
-            if ((int)Build.VERSION.SdkInt >= (int)BuildVersionCodes.M)
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.M)
             {
                 if (this.CheckSelfPermission(Android.Manifest.Permission.AccessFineLocation) != Android.Content.PM.Permission.Granted)
                 {
@@ -63,9 +63,9 @@ namespace SmartHeater.Droid
         {
             // Assumes MainPage is a MasterDetailPage whose Detail is a NavigationPage. Otherwise
             // this throws a NullReferenceException.
-            var mainPage = ((Xamarin.Forms.Application)MvvmApp.Current).MainPage as MasterDetailPage;
-            var navPagePage = mainPage.Detail as NavigationPage;
-            var cP = navPagePage.CurrentPage;
+            var mainPage = MvvmApp.Current.MainPage as MasterDetailPage;
+            var navigationPage = mainPage.Detail as NavigationPage;
+            var currentPage = navigationPage.CurrentPage;
 
             if (mainPage.IsPresented)
             {
@@ -75,7 +75,7 @@ namespace SmartHeater.Droid
             {
                 // Back is not handled by the base class. The shared app decides what going back
                 // means for the current page.
-                MvvmApp.Current.MessageHub.Publish(new BackButtonInvokedMessage(cP));
+                MvvmApp.Current.MessageHub.Publish(new BackButtonInvokedMessage(currentPage));
             }
         }
     }

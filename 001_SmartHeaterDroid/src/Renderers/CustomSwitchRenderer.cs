@@ -1,7 +1,7 @@
 using Android.Content;
 using Android.Graphics;
 using Android.Widget;
-using SmartHeater.Droid.Renderes;
+using SmartHeater.Droid.Renderers;
 using System.ComponentModel;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
@@ -9,7 +9,7 @@ using Color = Android.Graphics.Color;
 using Switch = Xamarin.Forms.Switch;
 
 [assembly: ExportRenderer(typeof(Switch), typeof(CustomSwitchRenderer))]
-namespace SmartHeater.Droid.Renderes
+namespace SmartHeater.Droid.Renderers
 {
     class CustomSwitchRenderer : SwitchRenderer
     {  
