@@ -10,7 +10,7 @@ namespace FenlaRo.SDK
         /// The defaults match StartSmartLinkUpAsync: timeZone 0 and DayLightSavingTimeZone.NONE.
         /// </summary>
         Task<WrfResponseCarrier> SendToken(
-            string ipAddredd,
+            string ipAddress,
             string token,
             int timeZone = 0,
             DayLightSavingTimeZone dstZone = DayLightSavingTimeZone.NONE);

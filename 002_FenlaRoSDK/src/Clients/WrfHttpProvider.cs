@@ -26,10 +26,10 @@ namespace FenlaRo.SDK.Clients
             }
         }
 
-        public Task<WrfResponseCarrier> SendToken(string ipAddredd, string token, int timeZone = 0,
+        public Task<WrfResponseCarrier> SendToken(string ipAddress, string token, int timeZone = 0,
             DayLightSavingTimeZone dstZone = DayLightSavingTimeZone.NONE)
         {
-            return HttpGet($"http://{ipAddredd}:{Port}/token?token={Uri.EscapeDataString(token)}&tz={timeZone}&dst={(int)dstZone}");
+            return HttpGet($"http://{ipAddress}:{Port}/token?token={Uri.EscapeDataString(token)}&tz={timeZone}&dst={(int)dstZone}");
         }
     }
 }

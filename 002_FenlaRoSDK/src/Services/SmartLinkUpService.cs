@@ -20,7 +20,7 @@ namespace FenlaRo.SDK.Services {
         private int _timeZone;
         private DayLightSavingTimeZone _dstZone;
 
-        private bool _isSsidHidde;
+        private bool _isSsidHidden;
 
         private ISmartLinkUpParameters _parameter;
         private ISmartLinkUpGenerator _generator;
@@ -92,7 +92,7 @@ namespace FenlaRo.SDK.Services {
                 _ssid = Ssid;
                 _bssid = Bssid;
                 _password = string.IsNullOrEmpty(Password) ? "" : Password;
-                _isSsidHidde = IsSSidHidden;
+                _isSsidHidden = IsSSidHidden;
                 _token = deviceToken;
 
                 _timeZone = timeZone;
@@ -102,7 +102,7 @@ namespace FenlaRo.SDK.Services {
 
                 // Create the Generator that will prepare all the byte arrays 
                 // according to: Ssid (SSID), Bssid (BSSID), Password (Password), HostAddress (inet_addr).
-                _generator = new SmartLinkUpGenerator(_ssid, _bssid, _password, HostAddress, _isSsidHidde);
+                _generator = new SmartLinkUpGenerator(_ssid, _bssid, _password, HostAddress, _isSsidHidden);
 
                 // Prepare these ancillary parameter to adapt service to our use case.
                 // The Smart Service is ending when we get the response from the WRF station.
@@ -212,7 +212,7 @@ namespace FenlaRo.SDK.Services {
                 if (nowTime - lastSend >= _parameter.TimeoutTotalCodeMillisecond) {
 
                     // Send GC Bytes for the time necessary to receive the UDP response, then continue with DC Bytes.
-                    while (!isInterrupted && CurrentMillis - nowTime < _parameter.TimeoutGuidCodeMilliseconds) {
+                    while (!isInterrupted && CurrentMillis - nowTime < _parameter.TimeoutGuideCodeMilliseconds) {
                         await SendData(GCBytesMatrix, 0, GCBytesMatrix.Length, 
                                         _parameter.GetTargetHostName(), _parameter.TargetPort, _parameter.IntervalGuideCodeMilliseconds);
 
@@ -263,8 +263,8 @@ namespace FenlaRo.SDK.Services {
             _logger.Log(LogLevel.Verbose, this, () => $"Start UDP Listening.. ");
 
             // Construct a byte array to identify a WRF response in UDP datagrams.
-            var fftri = ByteHelper.GetBytesByString(_ssid + _password);
-            ExpectOneByte = (byte)(fftri.Length + 9);
+            var ssidAndPasswordBytes = ByteHelper.GetBytesByString(_ssid + _password);
+            ExpectOneByte = (byte)(ssidAndPasswordBytes.Length + 9);
 
             _udpListenTcs = new TaskCompletionSource<bool>();
 
@@ -280,7 +280,7 @@ namespace FenlaRo.SDK.Services {
 
                         udpReceiver.MessageReceived -= messageReceivedHandler; // Receiver is no longer needed.
 
-                        string deviceMac = ByteHelper.ParseBssid(data, _parameter.SmartLinkUpResultOneLength, _parameter.SmartLinkUpReslutMacLength);
+                        string deviceMac = ByteHelper.ParseBssid(data, _parameter.SmartLinkUpResultOneLength, _parameter.SmartLinkUpResultMacLength);
                         string deviceAddress = e.RemoteAddress;
 
                         lock (_locker) {
@@ -323,8 +323,8 @@ namespace FenlaRo.SDK.Services {
         /// <param name="count"></param>
         /// <param name="address"></param>
         /// <param name="port"></param>
-        /// <param name="intervall"></param>
-        private async Task SendData(byte[][] data, int offset, int count, string address, int port, long intervall) {
+        /// <param name="interval"></param>
+        private async Task SendData(byte[][] data, int offset, int count, string address, int port, long interval) {
 
             // Using C# UDP Socket Plugin from here !
             using (var udpClient = new UdpSocketClient() ) {
@@ -349,7 +349,7 @@ namespace FenlaRo.SDK.Services {
 
                     try {
                         // Wait a predetermined time for the WRF Station to receive the datagram and deliver it to the WIFI Chip.
-                        await Task.Delay((int)intervall);
+                        await Task.Delay((int)interval);
                     } catch (Exception ex) {
                         _logger.Log(LogLevel.Error, this, () => "UDP Send: " + ex.Message);
                         _broadcastIsStopped = true;
@@ -375,8 +375,7 @@ namespace FenlaRo.SDK.Services {
 
         private long CurrentMillis {
             get {
-                long secs = DateTime.Now.Ticks / TimeSpan.TicksPerMillisecond;
-                return secs;
+                return DateTime.Now.Ticks / TimeSpan.TicksPerMillisecond;
             }
         }
     }

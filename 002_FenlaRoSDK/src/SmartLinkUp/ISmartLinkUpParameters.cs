@@ -7,14 +7,14 @@ namespace FenlaRo.SmartLinkUp.Contracts
     {
         long IntervalGuideCodeMilliseconds { get; }
         long IntervalDataCodeMilliseconds { get; }
-        long TimeoutGuidCodeMilliseconds { get; }
+        long TimeoutGuideCodeMilliseconds { get; }
         long TimeoutDataCodeMilliseconds { get; }
         long TimeoutTotalCodeMillisecond { get; }
         int WaitUdpTotalMilliseconds { get; set; }
         long WaitUdpSendingMilliseconds { get; }
 
         int SmartLinkUpResultOneLength { get; }
-        int SmartLinkUpReslutMacLength { get; }
+        int SmartLinkUpResultMacLength { get; }
         int SmartLinkUpResultIpLength { get; }
         int SmartLinkUpResultTotalLength { get; }
 

@@ -19,9 +19,9 @@ namespace FenlaRo.SmartLinkUp
 
         public long IntervalGuideCodeMilliseconds => 8;
         public long IntervalDataCodeMilliseconds => 8;
-        public long TimeoutGuidCodeMilliseconds => 2000;
+        public long TimeoutGuideCodeMilliseconds => 2000;
         public long TimeoutDataCodeMilliseconds => 4000;
-        public long TimeoutTotalCodeMillisecond => TimeoutGuidCodeMilliseconds + TimeoutDataCodeMilliseconds;
+        public long TimeoutTotalCodeMillisecond => TimeoutGuideCodeMilliseconds + TimeoutDataCodeMilliseconds;
 
         /// <summary>
         /// The broadcast stops after this time when no heater answered.
@@ -30,9 +30,9 @@ namespace FenlaRo.SmartLinkUp
         public long WaitUdpSendingMilliseconds => WaitUdpTotalMilliseconds;
 
         public int SmartLinkUpResultOneLength => 1;
-        public int SmartLinkUpReslutMacLength => 6;
+        public int SmartLinkUpResultMacLength => 6;
         public int SmartLinkUpResultIpLength => 4;
-        public int SmartLinkUpResultTotalLength => SmartLinkUpResultOneLength + SmartLinkUpReslutMacLength + SmartLinkUpResultIpLength;
+        public int SmartLinkUpResultTotalLength => SmartLinkUpResultOneLength + SmartLinkUpResultMacLength + SmartLinkUpResultIpLength;
 
         public int ListeningPort { get; } = DefaultListeningPort;
         public int TargetPort { get; } = DefaultTargetPort;
