@@ -26,7 +26,7 @@ namespace FenlaRo.SDK.Contracts
         event EventHandler<Exception> NotificationConnectionError;
 
         Task<IEnumerable<DevicePropertyModel>> GetPropertiesAsync(DeviceModel device);
-        Task<IEnumerable<DeviceInterfaceMethodModel>> GetDeviceMethodsAsync(DeviceModel interfaceModel);
+        Task<IEnumerable<DeviceInterfaceMethodModel>> GetDeviceMethodsAsync(DeviceModel device);
 
         Task<DevicePropertyModel> GetDefaultPropertyAsync(DeviceModel device);
         /// <summary>

@@ -10,7 +10,7 @@ namespace FenlaRo.SDK.Contracts
         event EventHandler<DeviceDeletedEventArgs> DeviceDeleted;
        
         Task<IEnumerable<DeviceModel>> GetCachedDevicesAsync();
-        Task<DeviceModel> GetCachedDeviceAsync(int deviceUserId);
+        Task<DeviceModel> GetCachedDeviceAsync(int userDeviceId);
 
         Task<IEnumerable<DeviceModel>> GetDevicesAsync();
 
@@ -25,9 +25,6 @@ namespace FenlaRo.SDK.Contracts
         Task DeleteDeviceAsync(DeviceModel device);
         Task UpdateDeviceNameAsync(DeviceModel device);
 
-        /// <summary>
-        /// Keep the member name's spelling when calling or implementing.
-        /// </summary>
-        Task UpdateDeviceGroupReferanceAsync(DeviceModel device);
+        Task UpdateDeviceGroupReferenceAsync(DeviceModel device);
     }
 }

@@ -23,7 +23,7 @@ namespace FenlaRo.SDK.Contracts
         /// id.
         /// </summary>
         Task<GroupModel> CreateNewGroup(string name, GroupModel parentGroup);
-        Task DeleteGroupAsync(GroupModel groupId);
+        Task DeleteGroupAsync(GroupModel group);
         Task UpdateGroupNameAsync(GroupModel group);
         Task AddDeviceToGroupAsync(GroupModel group, DeviceModel device);
         Task RemoveDeviceFromGroup(GroupModel group, DeviceModel device);
