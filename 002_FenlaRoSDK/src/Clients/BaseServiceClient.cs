@@ -28,19 +28,19 @@ namespace FenlaRo.SDK.Clients
             if (this.PreferenceService.TestEnvironmentActivated)
             {
                 ApiClientProvider.BaseUrl =
-                    $"{Constants.BaseTestServiceUrl}{Constants.ServiceAPIRUrlPostfix}";
+                    $"{Constants.BaseTestServiceUrl}{Constants.ServiceAPIUrlPostfix}";
             }
             else
             {
                 ApiClientProvider.BaseUrl =
-                  $"{Constants.BaseProdServiceUrl}{Constants.ServiceAPIRUrlPostfix}";
+                  $"{Constants.BaseProdServiceUrl}{Constants.ServiceAPIUrlPostfix}";
             }
         }
         else
         {
             // Customers. Don't do any switching between which environment we're connecting to.
             ApiClientProvider.BaseUrl =
-                $"{Constants.BaseProdServiceUrl}{Constants.ServiceAPIRUrlPostfix}";
+                $"{Constants.BaseProdServiceUrl}{Constants.ServiceAPIUrlPostfix}";
         }
     }
   }

@@ -13,7 +13,7 @@ namespace FenlaRo.SDK.Clients
         public static string BaseTestServiceUrl = "https://testservice.vendor.example/";
         
         public static string ServiceSignalRUrlPostfix = "signalr";
-        public static string ServiceAPIRUrlPostfix = "api/v1/";
+        public static string ServiceAPIUrlPostfix = "api/v1/";
 
         public static string SignalRHubName = "NotificationHub";
     }

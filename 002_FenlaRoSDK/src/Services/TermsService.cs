@@ -44,7 +44,7 @@ namespace FenlaRo.SDK.Services
             // Agreement calls add "agreement/" before the application id; an empty suffix yields
             // the bare terms path.
             return new Uri(
-                serviceUrl + Constants.ServiceAPIRUrlPostfix + "terms/" + (authorized ? "agreement/" : "") +
+                serviceUrl + Constants.ServiceAPIUrlPostfix + "terms/" + (authorized ? "agreement/" : "") +
                 applicationId + suffix);
         }
 
