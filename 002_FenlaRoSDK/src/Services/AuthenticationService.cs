@@ -59,7 +59,7 @@ namespace FenlaRo.SDK.Services
         {
             try
             {
-                await _authenticationProvider.AuthenticateAsync("B2C_1_FenlaRo_EditProfile");
+                await _authenticationProvider.AuthenticateAsync(AuthenticationPolicy.EditProfile);
             }
             catch (Exception ex)
             {
@@ -73,7 +73,7 @@ namespace FenlaRo.SDK.Services
         public async Task<AuthenticationResultCarrier> TryGetIsAuthenticatedAsync()
         {
             var authenticationInfo =
-                await _authenticationProvider.TryVerifyAuthenticated("B2C_1_FenlaRoSignin");
+                await _authenticationProvider.TryVerifyAuthenticated(AuthenticationPolicy.SignIn);
             await UpdatePrefsFromAuthInfoAsync(authenticationInfo);
             return authenticationInfo;
         }
