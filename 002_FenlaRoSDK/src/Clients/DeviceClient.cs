@@ -31,8 +31,7 @@ namespace FenlaRo.SDK.Clients
 
             // The name is appended to the path unescaped, so characters such as '/' or '?' change
             // the resulting route.
-            var devicesResponse = await PutRequestAsync<DeviceCarrier>("devices/" + name, "");
-            return devicesResponse;
+            return await PutRequestAsync<DeviceCarrier>("devices/" + name, "");
         }
 
         public async Task DeleteDevice(int deviceId)
@@ -46,8 +45,7 @@ namespace FenlaRo.SDK.Clients
         {
             await EnsureAuthenticationAsync();
 
-            var deviceDataResponse = await GetRequestAsync<DeviceDataCarrier>("devices/" + deviceId);
-            return deviceDataResponse;
+            return await GetRequestAsync<DeviceDataCarrier>("devices/" + deviceId);
         }
 
         public async Task SendMessage(int deviceId, string message)

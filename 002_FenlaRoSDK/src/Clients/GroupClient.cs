@@ -71,9 +71,7 @@ namespace FenlaRo.SDK.Clients
             // Serialized here by hand, unlike UpdateGroupAsync, which passes the object itself.
             var request = JsonSerializer.Serialize(new GroupCarrier { GroupName = name, ParentId = parentGroupId });
 
-            var result = await PutRequestAsync<GroupCarrier>("groups/", request);
-
-            return result;
+            return await PutRequestAsync<GroupCarrier>("groups/", request);
         }
         async Task EnsureAuthenticationAsync()
         {

@@ -70,8 +70,7 @@ namespace FenlaRo.SDK.Clients
                     var time = serverTime.AddMilliseconds(offset.Value<int>());
                     string output = value.Value<string>();
 
-                    var newItem = new PropertyHistoryCarrier { Value = output, TimeStamp = time };
-                    history.Add(newItem);
+                    history.Add(new PropertyHistoryCarrier { Value = output, TimeStamp = time });
                 }
             }
             catch (Exception ex) when (!(ex is ServiceException || ex is TimeOutException || ex is InternetNotAvailableException))

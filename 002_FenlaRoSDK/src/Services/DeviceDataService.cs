@@ -320,10 +320,8 @@ namespace FenlaRo.SDK.Services
             {
                 var deviceId = device.UserDeviceId;
 
-                var result = (await _propertyRepository.GetItemsAsync(prop => prop.UserDeviceId == deviceId))
+                return (await _propertyRepository.GetItemsAsync(prop => prop.UserDeviceId == deviceId))
                     .ToList();
-
-                return result;
             }
             finally
             {
@@ -337,8 +335,7 @@ namespace FenlaRo.SDK.Services
         public async Task<DevicePropertyModel> GetDefaultPropertyAsync(DeviceModel device)
         {
             var properties = await GetPropertiesAsync(device);
-            var defaultProp = await GetDefaultPropertyAsync(device, properties);
-            return defaultProp;
+            return await GetDefaultPropertyAsync(device, properties);
         }
 
         /// <summary>
@@ -528,10 +525,8 @@ namespace FenlaRo.SDK.Services
             try
             {
                 var deviceId = device.UserDeviceId;
-                var currentProp = (await _propertyRepository.GetItemsAsync(prop => prop.Name == propertyName && prop.UserDeviceId == deviceId && prop.InterfaceName == interfaceName))
+                return (await _propertyRepository.GetItemsAsync(prop => prop.Name == propertyName && prop.UserDeviceId == deviceId && prop.InterfaceName == interfaceName))
                     .FirstOrDefault();
-
-                return currentProp;
             }
             finally
             {
@@ -598,8 +593,6 @@ namespace FenlaRo.SDK.Services
         {
             if (introspect == null)
                 return;
-
-            var deviceId = device.UserDeviceId;
 
             //First remove all the cached interfaces
             var intfs = await GetDeviceInterfacesAsync(device);

@@ -37,10 +37,7 @@ namespace FenlaRo.SDK.Services
 
         public async Task<IEnumerable<GroupModel>> GetCachedGroupsAsync()
         {
-            IEnumerable<GroupModel> cachedGroups =
-                (await _groupRepository.GetItemsAsync()).OrderBy(d => d.GroupName);
-
-            return cachedGroups;
+            return (await _groupRepository.GetItemsAsync()).OrderBy(d => d.GroupName);
         }
 
         public async Task<GroupModel> GetCachedGroupAsync(int groupId)

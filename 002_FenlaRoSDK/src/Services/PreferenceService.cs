@@ -60,18 +60,17 @@ namespace FenlaRo.SDK.Services
         /// </summary>
         public void SetObjectForKey<T>(T value, [CallerMemberName] string propertyName = null)
         {
-            var currentPropertyName = propertyName;
             // Values are stored as JSON text: true becomes "true" and a string like ab becomes
             // "\"ab\"".
             var valueAsJson = JsonConvert.SerializeObject (value);
 
-            var foundPreferenceModel = _preferenceModelRepository.GetItemById (currentPropertyName);
+            var foundPreferenceModel = _preferenceModelRepository.GetItemById (propertyName);
 
             if (foundPreferenceModel == null) 
             {
                 foundPreferenceModel = new PreferenceModel
                 {
-                    Id = currentPropertyName,
+                    Id = propertyName,
                     ValueAsJSON = valueAsJson
                 };
 
@@ -86,9 +85,7 @@ namespace FenlaRo.SDK.Services
 
         public TValueType GetObjectForKey<TValueType>(Func<TValueType> defaultValueFunc = null, [CallerMemberName] string propertyName = null)
         {
-            var currentPropertyName = propertyName;
-
-            var foundPreferenceModel = _preferenceModelRepository.GetItemById(currentPropertyName);
+            var foundPreferenceModel = _preferenceModelRepository.GetItemById(propertyName);
 
             if (null == foundPreferenceModel)
             {
