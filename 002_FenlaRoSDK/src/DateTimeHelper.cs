@@ -92,24 +92,24 @@ namespace FenlaRo.SDK
 
         private static DateTime RoundToHour(DateTime dt, bool forceUp = false)
         {
-            var remainingMinutes = dt.Ticks;
+            var ticks = dt.Ticks;
 
             if (forceUp && dt.Minute < 30)
             {
                 // A tick is 100 ns, so 18000000000 ticks is 30 minutes and 36000000000 ticks is
                 // one hour.
-                remainingMinutes = dt.Ticks + 18000000000;
+                ticks = dt.Ticks + 18000000000;
             }
             else if (!forceUp && dt.Minute >= 30)
             {
-                remainingMinutes = dt.Ticks - 18000000000;
+                ticks = dt.Ticks - 18000000000;
             }
 
-            remainingMinutes += 18000000000;
+            ticks += 18000000000;
 
             // Truncates to a whole hour and keeps the input Kind, e.g. 10:20 with forceUp gives
             // 10:20 + 60 minutes = 11:20, which truncates to 11:00.
-            return new DateTime(remainingMinutes - remainingMinutes % 36000000000, dt.Kind);
+            return new DateTime(ticks - ticks % TimeSpan.TicksPerHour, dt.Kind);
         }
     }
 }
