@@ -233,9 +233,8 @@ namespace FenlaRo.SDK.Clients
 
                     // Each subscribe call is awaited before the next, so DeviceDataSubscribed
                     // fires in list order and only after the server call completes.
-                    foreach (var item in _notificationDevices) 
+                    foreach (var deviceId in _notificationDevices) 
                     {
-                      var deviceId = item;
                         _logger.Log(LogLevel.Verbose, this, () => "Subscribing to device " + deviceId);
 
                         await _proxy.Invoke(SubscribeDeviceMethodName, deviceId);
