@@ -281,7 +281,7 @@ namespace SmartHeater
 			try
 			{
 				IsBusy = true;
-				await PlaceManager.Current.CascadeDeleteRoomAync(model.ToModel());
+				await PlaceManager.Current.CascadeDeleteRoomAsync(model.ToModel());
 				EditChildren.Remove(localModel);
 				IsBusy = false;
 			}

@@ -404,7 +404,7 @@ namespace SmartHeater
         /// Needs internet and throws InternetNotAvailableException without it. Heaters in the zone
         /// are deleted from the cloud before the group itself.
         /// </summary>
-        public async Task CascadeDeleteRoomAync(GroupModel zone)
+        public async Task CascadeDeleteRoomAsync(GroupModel zone)
         {
             if (!FenlaRoManager.Current.IsInternetAvailable) { throw new InternetNotAvailableException(); } ;
             var devices = await FenlaRoManager.Current.GetCachedDevicesAsync();
@@ -425,7 +425,7 @@ namespace SmartHeater
             var zones = await FenlaRoManager.Current.GetCachedGroupsAsync();
 
             foreach (var place in zones.Where(place => place.ParentId == placeToDelete.GroupId))
-                await CascadeDeleteRoomAync(place);
+                await CascadeDeleteRoomAsync(place);
 
             var devices = await FenlaRoManager.Current.GetCachedDevicesAsync();
             foreach (var heater in devices.Where(heater => heater.GroupId == placeToDelete.GroupId))
@@ -748,7 +748,7 @@ namespace SmartHeater
 			}
 		}
 
-        public async Task SetProgrameOnPlace(PlaceInfoModel place, string placeWeekProgramId)
+        public async Task SetProgramOnPlace(PlaceInfoModel place, string placeWeekProgramId)
         {
             var result = await _weekProgramService.GetPlaceWeekProgramAsync(placeWeekProgramId);
             if (result == null)

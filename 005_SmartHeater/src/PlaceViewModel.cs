@@ -323,7 +323,7 @@ namespace SmartHeater
 
                     PlaceManager.Current.Logging.Log(LogLevel.Information, this, () => $"Place {Place.Name} = {Place.AgreedMode} -------------- (PlaceViewModel:242)");
                     
-                    await PlaceManager.Current.SetProgrameOnPlace(Place, Place.CurrentWeekProgramId);
+                    await PlaceManager.Current.SetProgramOnPlace(Place, Place.CurrentWeekProgramId);
                 }
             }
             catch (NotAuthorizedException notOK)

@@ -132,7 +132,7 @@ namespace SmartHeater.Tests
             await CloudFixture.QuietAsync();
 
             await CloudFixture.WaitForAsync<HeaterDeletedEventArgs>(h => Places.HeaterDeleted += h, h => Places.HeaterDeleted -= h,
-                e => e.Heater.Id == device.Id, () => Places.CascadeDeleteRoomAync(room.ToModel()));
+                e => e.Heater.Id == device.Id, () => Places.CascadeDeleteRoomAsync(room.ToModel()));
             Assert.DoesNotContain(await Sdk.GetDevicesAsync(), d => d.UserDeviceId == device.UserDeviceId);
             Assert.True(await SettlesAsync(async () => (await Places.GetBrasaviaGroupsAsync(place.GroupId)).Select(r => r.Name).SequenceEqual(new[] { "Loft" })), "rooms");
             Assert.True(await SettlesAsync(async () => !(await Places.GetHeatersAsync(room.GroupId)).Any()), "heaters");
@@ -168,7 +168,7 @@ namespace SmartHeater.Tests
             var placeInfo = new PlaceInfoModel(place);
             var programs = (await Places.GetWeekPrograms(placeInfo)).ToList();
 
-            await Places.SetProgrameOnPlace(placeInfo, programs[1].Id);
+            await Places.SetProgramOnPlace(placeInfo, programs[1].Id);
 
             var answered = Task.Run(() => _cloud.Screen.Command("accept"));
             Assert.False(await Places.DeleteWeekProgram(programs[1].Id));
@@ -204,7 +204,7 @@ namespace SmartHeater.Tests
             // The place's update carries the name of the program set, not the one the place model held.
             await CloudFixture.WaitForAsync<HouseUpdatedEventArgs>(h => Places.HouseUpdated += h, h => Places.HouseUpdated -= h,
                 e => e.House.GroupId == place.GroupId && e.House.SelectedWeekProgramName == "DefaultWeekNameHome",
-                () => Places.SetProgrameOnPlace(new PlaceInfoModel(place), programs[1].Id));
+                () => Places.SetProgramOnPlace(new PlaceInfoModel(place), programs[1].Id));
 
             // A room without day programs yet does not keep the rooms after it from the new program.
             var (other, _) = await PlaceWithRoomAsync("Priory");
