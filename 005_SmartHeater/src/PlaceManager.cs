@@ -424,8 +424,8 @@ namespace SmartHeater
             if (!FenlaRoManager.Current.IsInternetAvailable) { throw new InternetNotAvailableException(); };
             var zones = await FenlaRoManager.Current.GetCachedGroupsAsync();
 
-            foreach (var place in zones.Where(place => place.ParentId == placeToDelete.GroupId))
-                await CascadeDeleteRoomAsync(place);
+            foreach (var room in zones.Where(room => room.ParentId == placeToDelete.GroupId))
+                await CascadeDeleteRoomAsync(room);
 
             var devices = await FenlaRoManager.Current.GetCachedDevicesAsync();
             foreach (var heater in devices.Where(heater => heater.GroupId == placeToDelete.GroupId))
@@ -433,9 +433,9 @@ namespace SmartHeater
 
             // The home is found in the same group list read at the start; if it is absent, nothing
             // more is deleted.
-            var zone = zones.FirstOrDefault(place => place.GroupId == placeToDelete.GroupId);
-            if (zone != null)
-                await FenlaRoManager.Current.DeleteGroupAsync(zone);
+            var place = zones.FirstOrDefault(group => group.GroupId == placeToDelete.GroupId);
+            if (place != null)
+                await FenlaRoManager.Current.DeleteGroupAsync(place);
         }
 
         #endregion
@@ -548,12 +548,12 @@ namespace SmartHeater
 
 			// Placeholder program "1": all seven days share one DayProgram with a single 00:01
 			// entry at 0 degrees, tagged "Work".
-			double progrmaTemperature = 0;
+			double programTemperature = 0;
 			string programTag = "Work";
-			var progrmaEntries = new List<DayProgramEntry>();
-			progrmaEntries.Add(new DayProgramEntry("00:01", progrmaTemperature));
+			var programEntries = new List<DayProgramEntry>();
+			programEntries.Add(new DayProgramEntry("00:01", programTemperature));
 
-			var programDay = new DayProgram(programTag, progrmaEntries);
+			var programDay = new DayProgram(programTag, programEntries);
 
 			var workProgram = new WeekProgram("1", heater.CurrentWeekProgramName,
 				new DayProgram[]
@@ -716,12 +716,12 @@ namespace SmartHeater
 				HeaterModel model = await _heaterRepository.GetItemByIdAsync(heaterDevice.UserDeviceId.ToString());
 
 				DateTimeOffset now = GetCurrentTime();
-				DateTimeOffset? lastEnableReguest = null;
-				_localEnableTimes.TryGetValue(heaterDevice.UserDeviceId.ToString(), out lastEnableReguest);
+				DateTimeOffset? lastEnableRequest = null;
+				_localEnableTimes.TryGetValue(heaterDevice.UserDeviceId.ToString(), out lastEnableRequest);
 
 				if (model != null && (ignoreTimestamps || model.NotificationsEnabledUntil < now) && model.State == DeviceState.OK)
 				{
-					if (!ignoreTimestamps && lastEnableReguest.HasValue && lastEnableReguest > now)
+					if (!ignoreTimestamps && lastEnableRequest.HasValue && lastEnableRequest > now)
 						return;
 					Logging.Log(LogLevel.Verbose, this, () => $"Enable Status for device {model.Name} : {model.Id}");
 					await FenlaRoManager.Current.CallDeviceMethodAsync(heaterDevice, "com.beha.heater", "enable_notify", seconds);
@@ -854,28 +854,28 @@ namespace SmartHeater
                 if (dayPrograms == null || dayPrograms.Count() == 0)
                     continue;
 
-                var evening = dayPrograms.FirstOrDefault(p => p.Name == "DefaultDayNameWork");
-                var morning = dayPrograms.FirstOrDefault(p => p.Name == "DefaultDayNameHome");
+                var workDay = dayPrograms.FirstOrDefault(p => p.Name == "DefaultDayNameWork");
+                var homeDay = dayPrograms.FirstOrDefault(p => p.Name == "DefaultDayNameHome");
 
                 // When a named day program is missing, the first one stands in.
-                if (evening == null && dayPrograms.Count() > 0)
+                if (workDay == null && dayPrograms.Count() > 0)
                 {
-                    evening = dayPrograms.First();
+                    workDay = dayPrograms.First();
                 }
 
-                if (morning == null && dayPrograms.Count() > 0)
+                if (homeDay == null && dayPrograms.Count() > 0)
                 {
-                    morning = dayPrograms.First();
+                    homeDay = dayPrograms.First();
                 }
 
                 // The first five day slots get the work program and the last two the home program;
-                // evening holds "DefaultDayNameWork", morning "DefaultDayNameHome".
+                // workDay holds "DefaultDayNameWork", homeDay "DefaultDayNameHome".
                 var zone = ZoneWeekProgram.Create(
                     name,
                     item.Id,
                     placeWeekProgram.Id,
-                    evening.Id, evening.Id, evening.Id, evening.Id,
-                    evening.Id, morning.Id, morning.Id);
+                    workDay.Id, workDay.Id, workDay.Id, workDay.Id,
+                    workDay.Id, homeDay.Id, homeDay.Id);
 
                 await _weekProgramService.AddOrUpdateZoneWeekProgramAsync(zone);
             }
