@@ -1297,7 +1297,7 @@ namespace SmartHeater
 									Logging.Log(LogLevel.Information, this, () => $"Heater {heater.Name} is ACTIVE and has the same program ({heater.CurrentWeekProgramId}) as Parent.");
 
 									selectedRoomClockCount++;
-									selectedRoomClockSum += (double)heater.TargetTemperature;
+									selectedRoomClockSum += heater.TargetTemperature;
 								}
 								// If heater does not have same program and is in state active...
 								else if ((heater.CurrentWeekProgramId != null) && (!heater.CurrentWeekProgramId.Equals("")))
@@ -1305,7 +1305,7 @@ namespace SmartHeater
 									Logging.Log(LogLevel.Information, this, () => $"Heater {heater.Name} is ACTIVE and DOES NOT have the same program ({heater.CurrentWeekProgramId}) as Parent.");
 
 									selectedRoomClockOffCount++;
-									selectedRoomOffSum += (double)heater.TargetTemperature;
+									selectedRoomOffSum += heater.TargetTemperature;
 								}
 							}
 
@@ -1314,7 +1314,7 @@ namespace SmartHeater
 							{
 								Logging.Log(LogLevel.Information, this, () => $"Heater {heater.Name} is NOT WAITING and NOT OFF.");
 
-								selectedRoomTemperatureSum += (double)heater.TargetTemperature;
+								selectedRoomTemperatureSum += heater.TargetTemperature;
 								numberStandardCount++;
 							}
 						}
