@@ -90,9 +90,9 @@ namespace SmartHeater
         }
 	}
 
-	public class AppLabelMeduimCenter : AppLabelMedium
+	public class AppLabelMediumCenter : AppLabelMedium
 	{
-		public AppLabelMeduimCenter()
+		public AppLabelMediumCenter()
 		{
 			VerticalTextAlignment = TextAlignment.Center;
 			HorizontalTextAlignment = TextAlignment.Center;

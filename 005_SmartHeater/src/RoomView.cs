@@ -58,7 +58,7 @@ namespace SmartHeater
 								MinimumWidthRequest = SizeConstants.TemperatureSelectorSizeBig,
 								HeightRequest = SizeConstants.TemperatureSelectorSizeBig,
 								IsTransparent = false,
-								FontSize = SizeConstants.TemperatureFontSizeExtreame,
+								FontSize = SizeConstants.TemperatureFontSizeExtreme,
 								TargetChanged = ViewModel.SetTargetTemperatureCommandAsync
 							}.BindTo(TemperatureSelector.TargetTemperatureProperty, this.NameOf((RoomViewModel vm) => vm.CurrentRoom.TargetTemperature)),
 							new ScrollView

@@ -43,7 +43,7 @@ namespace SmartHeater
 		public static readonly double ToolbarLogoHeight = ToolbarHeight * 0.8;
         public static readonly double DayCellHeight = 10;
 
-	    public static readonly double GetingStartedIconSize = 150;
+	    public static readonly double GettingStartedIconSize = 150;
 	    
 		/// <summary>
 		/// 14 / 2 = 7.
@@ -87,7 +87,7 @@ namespace SmartHeater
 		public static readonly double TemperatureSelectorSizeBig = 150;
 		public static readonly double TemperatureFontSize = 32;
 		public static readonly double TemperatureFontSizeBig = 52;
-		public static readonly double TemperatureFontSizeExtreame = 72;
+		public static readonly double TemperatureFontSizeExtreme = 72;
 		public static readonly double TemperatureFontSizeSmall = 24;
 
         public static readonly int HeaterListItemHeight = 35;

@@ -53,7 +53,7 @@ namespace SmartHeater
                                 MinimumWidthRequest = SizeConstants.TemperatureSelectorSizeBig,
                                 HeightRequest = SizeConstants.TemperatureSelectorSizeBig,
                                 IsTransparent = false,
-                                FontSize = SizeConstants.TemperatureFontSizeExtreame,
+                                FontSize = SizeConstants.TemperatureFontSizeExtreme,
                                 TargetChanged = ViewModel.SetTargetTemperatureCommandAsync
                             }.BindTo(TemperatureSelector.TargetTemperatureProperty, NameOf(vm => vm.Heater.TargetTemperature)),
                             new ScrollView
