@@ -1145,7 +1145,7 @@ namespace SmartHeater
 					{
 						// Set it's values to 0
 						double averageRoomTemp = 0, averageRoomTempCount = 0;
-						DateTime LastUpdated = DateTime.MinValue;
+						DateTime lastUpdated = DateTime.MinValue;
 						List<string> weekPrograms = new List<string>();
 						List<double?> selectedRoomtemperatures = new List<double?>();
 
@@ -1174,10 +1174,10 @@ namespace SmartHeater
 						// Calculate Total representative temperatures for heaters
 						groupToUpdate.Modes = new List<HeaterMode>();
 						int numberOfHeatersOff = 0;
-						List<HeaterModel> heatersL = heaters.ToList();
-						if (heatersL != null)
+						List<HeaterModel> heaterList = heaters.ToList();
+						if (heaterList != null)
 						{
-							foreach (var heater in heatersL)
+							foreach (var heater in heaterList)
 							{
 								// Missing readings are skipped so they don't pull the average
 								// toward zero.
@@ -1187,9 +1187,9 @@ namespace SmartHeater
 									averageRoomTempCount++;
 								}
 
-								if (heater.LastUpdate > LastUpdated)
+								if (heater.LastUpdate > lastUpdated)
 								{
-									LastUpdated = heater.LastUpdate;
+									lastUpdated = heater.LastUpdate;
 								}
 
 								if (heater.Mode == HeaterMode.Off)
@@ -1220,11 +1220,11 @@ namespace SmartHeater
 						}
 
 						// If all heaters in the group are off, use for state-indicator
-						if ((heatersL != null) && (heatersL.Count > 0))
+						if ((heaterList != null) && (heaterList.Count > 0))
 						{
 							// When every heater is off, Modes becomes just [Off], even though
 							// subgroup modes may be added below.
-							if (heatersL.Count == numberOfHeatersOff)
+							if (heaterList.Count == numberOfHeatersOff)
 							{
 								((groupToUpdate.Modes as List<HeaterMode>)).Clear();
 								((groupToUpdate.Modes as List<HeaterMode>)).Add(HeaterMode.Off);
@@ -1245,7 +1245,7 @@ namespace SmartHeater
 								averageRoomTemp += group.AverageTemperature.GetValueOrDefault();
 							}
 							
-							if (group.LastUpdated > LastUpdated) LastUpdated = group.LastUpdated.GetValueOrDefault();
+							if (group.LastUpdated > lastUpdated) lastUpdated = group.LastUpdated.GetValueOrDefault();
 
 							if (!string.IsNullOrEmpty(group.SelectedWeekProgramName))
 							{
@@ -1284,7 +1284,7 @@ namespace SmartHeater
 						// Target priority: active heaters on the group's program, then active
 						// heaters on another program, then any heater that is neither waiting nor
 						// off. Subgroup targets never count.
-						foreach (var heater in heatersL)
+						foreach (var heater in heaterList)
 						{
 							// If heater is in state "ACTIVE"...
 							if (heater.Mode == HeaterMode.Active)
@@ -1331,19 +1331,19 @@ namespace SmartHeater
 						{
 							groupToUpdate.TargetTemperature = selectedRoomTemperatureSum / numberStandardCount;
 						}
-						else if (heatersL.Count > 0)
+						else if (heaterList.Count > 0)
 						{
 							// Reached only when every heater is waiting or off, so the sum is 0
 							// and the target becomes 0. With no heaters, the target is left
 							// unchanged.
-							groupToUpdate.TargetTemperature = selectedRoomTemperatureSum / heatersL.Count;
+							groupToUpdate.TargetTemperature = selectedRoomTemperatureSum / heaterList.Count;
 						}
 
 						// Update the rest of the values
 						groupToUpdate.NumberOfHeaters = numberOfHeaters;
 						groupToUpdate.NumberOfRooms = numberOfRooms;
 						// Stays DateTime.MinValue when nothing reported an update.
-						groupToUpdate.LastUpdated = LastUpdated;
+						groupToUpdate.LastUpdated = lastUpdated;
 
 						// Calculate the average Temperature of all the heaters and subgroups in this group
 						if (averageRoomTempCount > 0)
