@@ -46,15 +46,13 @@ namespace SmartHeater
         {
             // Id is rebuilt from GroupId, so GroupId 7 gives Id "7", ignoring any separately set
             // Id.
-            var model = new GroupModel()
+            return new GroupModel()
             {
                 Id = GroupId.ToString(),
                 GroupId = GroupId,
                 GroupName = Name,
                 ParentId = this.ParentId
             };
-
-            return model;
         }
 
         public int GroupId { get; set; }

@@ -238,9 +238,7 @@ namespace SmartHeater.Services
 
 		public async Task<IEnumerable<PlaceWeekProgram>> GetPlaceWeekProgramsAsync(string zoneId)
 		{
-			var programs = await _placePrograms.GetItemsAsync(p => p.ZoneId == zoneId);
-
-			return programs;
+			return await _placePrograms.GetItemsAsync(p => p.ZoneId == zoneId);
 		}
 		
 		/// <summary>
