@@ -404,7 +404,7 @@ namespace SmartHeater
         /// Needs internet and throws InternetNotAvailableException without it. Heaters in the zone
         /// are deleted from the cloud before the group itself.
         /// </summary>
-        public async Task CascadeDeleteRoomAync(GroupModel zone)
+        public async Task CascadeDeleteRoomAsync(GroupModel zone)
         {
             if (!FenlaRoManager.Current.IsInternetAvailable) { throw new InternetNotAvailableException(); } ;
             var devices = await FenlaRoManager.Current.GetCachedDevicesAsync();
@@ -424,8 +424,8 @@ namespace SmartHeater
             if (!FenlaRoManager.Current.IsInternetAvailable) { throw new InternetNotAvailableException(); };
             var zones = await FenlaRoManager.Current.GetCachedGroupsAsync();
 
-            foreach (var place in zones.Where(place => place.ParentId == placeToDelete.GroupId))
-                await CascadeDeleteRoomAync(place);
+            foreach (var room in zones.Where(room => room.ParentId == placeToDelete.GroupId))
+                await CascadeDeleteRoomAsync(room);
 
             var devices = await FenlaRoManager.Current.GetCachedDevicesAsync();
             foreach (var heater in devices.Where(heater => heater.GroupId == placeToDelete.GroupId))
@@ -433,9 +433,9 @@ namespace SmartHeater
 
             // The home is found in the same group list read at the start; if it is absent, nothing
             // more is deleted.
-            var zone = zones.FirstOrDefault(place => place.GroupId == placeToDelete.GroupId);
-            if (zone != null)
-                await FenlaRoManager.Current.DeleteGroupAsync(zone);
+            var place = zones.FirstOrDefault(group => group.GroupId == placeToDelete.GroupId);
+            if (place != null)
+                await FenlaRoManager.Current.DeleteGroupAsync(place);
         }
 
         #endregion
@@ -548,12 +548,12 @@ namespace SmartHeater
 
 			// Placeholder program "1": all seven days share one DayProgram with a single 00:01
 			// entry at 0 degrees, tagged "Work".
-			double progrmaTemperature = 0;
+			double programTemperature = 0;
 			string programTag = "Work";
-			var progrmaEntries = new List<DayProgramEntry>();
-			progrmaEntries.Add(new DayProgramEntry("00:01", progrmaTemperature));
+			var programEntries = new List<DayProgramEntry>();
+			programEntries.Add(new DayProgramEntry("00:01", programTemperature));
 
-			var programDay = new DayProgram(programTag, progrmaEntries);
+			var programDay = new DayProgram(programTag, programEntries);
 
 			var workProgram = new WeekProgram("1", heater.CurrentWeekProgramName,
 				new DayProgram[]
@@ -716,12 +716,12 @@ namespace SmartHeater
 				HeaterModel model = await _heaterRepository.GetItemByIdAsync(heaterDevice.UserDeviceId.ToString());
 
 				DateTimeOffset now = GetCurrentTime();
-				DateTimeOffset? lastEnableReguest = null;
-				_localEnableTimes.TryGetValue(heaterDevice.UserDeviceId.ToString(), out lastEnableReguest);
+				DateTimeOffset? lastEnableRequest = null;
+				_localEnableTimes.TryGetValue(heaterDevice.UserDeviceId.ToString(), out lastEnableRequest);
 
 				if (model != null && (ignoreTimestamps || model.NotificationsEnabledUntil < now) && model.State == DeviceState.OK)
 				{
-					if (!ignoreTimestamps && lastEnableReguest.HasValue && lastEnableReguest > now)
+					if (!ignoreTimestamps && lastEnableRequest.HasValue && lastEnableRequest > now)
 						return;
 					Logging.Log(LogLevel.Verbose, this, () => $"Enable Status for device {model.Name} : {model.Id}");
 					await FenlaRoManager.Current.CallDeviceMethodAsync(heaterDevice, "com.beha.heater", "enable_notify", seconds);
@@ -748,7 +748,7 @@ namespace SmartHeater
 			}
 		}
 
-        public async Task SetProgrameOnPlace(PlaceInfoModel place, string placeWeekProgramId)
+        public async Task SetProgramOnPlace(PlaceInfoModel place, string placeWeekProgramId)
         {
             var result = await _weekProgramService.GetPlaceWeekProgramAsync(placeWeekProgramId);
             if (result == null)
@@ -854,28 +854,28 @@ namespace SmartHeater
                 if (dayPrograms == null || dayPrograms.Count() == 0)
                     continue;
 
-                var evening = dayPrograms.FirstOrDefault(p => p.Name == "DefaultDayNameWork");
-                var morning = dayPrograms.FirstOrDefault(p => p.Name == "DefaultDayNameHome");
+                var workDay = dayPrograms.FirstOrDefault(p => p.Name == "DefaultDayNameWork");
+                var homeDay = dayPrograms.FirstOrDefault(p => p.Name == "DefaultDayNameHome");
 
                 // When a named day program is missing, the first one stands in.
-                if (evening == null && dayPrograms.Count() > 0)
+                if (workDay == null && dayPrograms.Count() > 0)
                 {
-                    evening = dayPrograms.First();
+                    workDay = dayPrograms.First();
                 }
 
-                if (morning == null && dayPrograms.Count() > 0)
+                if (homeDay == null && dayPrograms.Count() > 0)
                 {
-                    morning = dayPrograms.First();
+                    homeDay = dayPrograms.First();
                 }
 
                 // The first five day slots get the work program and the last two the home program;
-                // evening holds "DefaultDayNameWork", morning "DefaultDayNameHome".
+                // workDay holds "DefaultDayNameWork", homeDay "DefaultDayNameHome".
                 var zone = ZoneWeekProgram.Create(
                     name,
                     item.Id,
                     placeWeekProgram.Id,
-                    evening.Id, evening.Id, evening.Id, evening.Id,
-                    evening.Id, morning.Id, morning.Id);
+                    workDay.Id, workDay.Id, workDay.Id, workDay.Id,
+                    workDay.Id, homeDay.Id, homeDay.Id);
 
                 await _weekProgramService.AddOrUpdateZoneWeekProgramAsync(zone);
             }
@@ -1145,7 +1145,7 @@ namespace SmartHeater
 					{
 						// Set it's values to 0
 						double averageRoomTemp = 0, averageRoomTempCount = 0;
-						DateTime LastUpdated = DateTime.MinValue;
+						DateTime lastUpdated = DateTime.MinValue;
 						List<string> weekPrograms = new List<string>();
 						List<double?> selectedRoomtemperatures = new List<double?>();
 
@@ -1174,10 +1174,10 @@ namespace SmartHeater
 						// Calculate Total representative temperatures for heaters
 						groupToUpdate.Modes = new List<HeaterMode>();
 						int numberOfHeatersOff = 0;
-						List<HeaterModel> heatersL = heaters.ToList();
-						if (heatersL != null)
+						List<HeaterModel> heaterList = heaters.ToList();
+						if (heaterList != null)
 						{
-							foreach (var heater in heatersL)
+							foreach (var heater in heaterList)
 							{
 								// Missing readings are skipped so they don't pull the average
 								// toward zero.
@@ -1187,9 +1187,9 @@ namespace SmartHeater
 									averageRoomTempCount++;
 								}
 
-								if (heater.LastUpdate > LastUpdated)
+								if (heater.LastUpdate > lastUpdated)
 								{
-									LastUpdated = heater.LastUpdate;
+									lastUpdated = heater.LastUpdate;
 								}
 
 								if (heater.Mode == HeaterMode.Off)
@@ -1220,11 +1220,11 @@ namespace SmartHeater
 						}
 
 						// If all heaters in the group are off, use for state-indicator
-						if ((heatersL != null) && (heatersL.Count > 0))
+						if ((heaterList != null) && (heaterList.Count > 0))
 						{
 							// When every heater is off, Modes becomes just [Off], even though
 							// subgroup modes may be added below.
-							if (heatersL.Count == numberOfHeatersOff)
+							if (heaterList.Count == numberOfHeatersOff)
 							{
 								((groupToUpdate.Modes as List<HeaterMode>)).Clear();
 								((groupToUpdate.Modes as List<HeaterMode>)).Add(HeaterMode.Off);
@@ -1245,7 +1245,7 @@ namespace SmartHeater
 								averageRoomTemp += group.AverageTemperature.GetValueOrDefault();
 							}
 							
-							if (group.LastUpdated > LastUpdated) LastUpdated = group.LastUpdated.GetValueOrDefault();
+							if (group.LastUpdated > lastUpdated) lastUpdated = group.LastUpdated.GetValueOrDefault();
 
 							if (!string.IsNullOrEmpty(group.SelectedWeekProgramName))
 							{
@@ -1284,7 +1284,7 @@ namespace SmartHeater
 						// Target priority: active heaters on the group's program, then active
 						// heaters on another program, then any heater that is neither waiting nor
 						// off. Subgroup targets never count.
-						foreach (var heater in heatersL)
+						foreach (var heater in heaterList)
 						{
 							// If heater is in state "ACTIVE"...
 							if (heater.Mode == HeaterMode.Active)
@@ -1297,7 +1297,7 @@ namespace SmartHeater
 									Logging.Log(LogLevel.Information, this, () => $"Heater {heater.Name} is ACTIVE and has the same program ({heater.CurrentWeekProgramId}) as Parent.");
 
 									selectedRoomClockCount++;
-									selectedRoomClockSum += (double)heater.TargetTemperature;
+									selectedRoomClockSum += heater.TargetTemperature;
 								}
 								// If heater does not have same program and is in state active...
 								else if ((heater.CurrentWeekProgramId != null) && (!heater.CurrentWeekProgramId.Equals("")))
@@ -1305,7 +1305,7 @@ namespace SmartHeater
 									Logging.Log(LogLevel.Information, this, () => $"Heater {heater.Name} is ACTIVE and DOES NOT have the same program ({heater.CurrentWeekProgramId}) as Parent.");
 
 									selectedRoomClockOffCount++;
-									selectedRoomOffSum += (double)heater.TargetTemperature;
+									selectedRoomOffSum += heater.TargetTemperature;
 								}
 							}
 
@@ -1314,7 +1314,7 @@ namespace SmartHeater
 							{
 								Logging.Log(LogLevel.Information, this, () => $"Heater {heater.Name} is NOT WAITING and NOT OFF.");
 
-								selectedRoomTemperatureSum += (double)heater.TargetTemperature;
+								selectedRoomTemperatureSum += heater.TargetTemperature;
 								numberStandardCount++;
 							}
 						}
@@ -1331,19 +1331,19 @@ namespace SmartHeater
 						{
 							groupToUpdate.TargetTemperature = selectedRoomTemperatureSum / numberStandardCount;
 						}
-						else if (heatersL.Count > 0)
+						else if (heaterList.Count > 0)
 						{
 							// Reached only when every heater is waiting or off, so the sum is 0
 							// and the target becomes 0. With no heaters, the target is left
 							// unchanged.
-							groupToUpdate.TargetTemperature = selectedRoomTemperatureSum / heatersL.Count;
+							groupToUpdate.TargetTemperature = selectedRoomTemperatureSum / heaterList.Count;
 						}
 
 						// Update the rest of the values
 						groupToUpdate.NumberOfHeaters = numberOfHeaters;
 						groupToUpdate.NumberOfRooms = numberOfRooms;
 						// Stays DateTime.MinValue when nothing reported an update.
-						groupToUpdate.LastUpdated = LastUpdated;
+						groupToUpdate.LastUpdated = lastUpdated;
 
 						// Calculate the average Temperature of all the heaters and subgroups in this group
 						if (averageRoomTempCount > 0)
