@@ -8,7 +8,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
-using SmartHeater.Controls.SpesificControls;
+using SmartHeater.Controls.SpecificControls;
 
 namespace SmartHeater
 {

@@ -1,6 +1,6 @@
 using System;
 using NControl.Mvvm;
-using SmartHeater.Controls.SpesificControls;
+using SmartHeater.Controls.SpecificControls;
 using SmartHeater.Localization;
 using Xamarin.Forms;
 

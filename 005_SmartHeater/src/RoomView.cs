@@ -47,12 +47,12 @@ namespace SmartHeater
 								HasMenu = true,
 								MenuCommand = ViewModel.EditRoomCommand
 							}.BindTo(HeaderControl.TitleProperty, this.NameOf((RoomViewModel vm) => vm.CurrentRoom.Name), new ToUpperConverter()),
-							new RoomPropertyContorl
+							new RoomPropertyControl
 							{
-								SwitchToggeledCommand = ViewModel.TurnOffOnCommand,
+								SwitchToggledCommand = ViewModel.TurnOffOnCommand,
 								OnText = Strings.LabelTurnOffHeaters.ToUpper()
-							}.BindTo(RoomPropertyContorl.TemperatureProperty, this.NameOf((RoomViewModel vm) => vm.CurrentRoom.AverageTemperature))
-							.BindTo(RoomPropertyContorl.IsOffProperty, this.NameOf((RoomViewModel vm) => vm.CurrentRoom.AgreedMode), new IsOffConverter()),
+							}.BindTo(RoomPropertyControl.TemperatureProperty, this.NameOf((RoomViewModel vm) => vm.CurrentRoom.AverageTemperature))
+							.BindTo(RoomPropertyControl.IsOffProperty, this.NameOf((RoomViewModel vm) => vm.CurrentRoom.AgreedMode), new IsOffConverter()),
 							new TemperatureSelector
 							{
 								MinimumWidthRequest = SizeConstants.TemperatureSelectorSizeBig,
@@ -80,13 +80,13 @@ namespace SmartHeater
 										{
 											Name = Strings.LabelFrostSafe,
 											IconResource = "FrostIcon",
-											SwitchToggeledCommand = ViewModel.FrostSafeChangedCommand
+											SwitchToggledCommand = ViewModel.FrostSafeChangedCommand
 										}.BindTo(HeaterFunctionControl.IsOnProperty, this.NameOf((RoomViewModel vm) => vm.AllFrostMode)),
 										new HeaterFunctionControl
 										{
 											Name = Strings.LabelChildProof,
 											IconResource = "ChildLockIcon",
-											SwitchToggeledCommand = ViewModel.ChildProofChangedCommand
+											SwitchToggledCommand = ViewModel.ChildProofChangedCommand
 										}.BindTo(HeaterFunctionControl.IsOnProperty, this.NameOf((RoomViewModel vm) =>vm.AllChildLock)),
 										new ListViewEx
 										{

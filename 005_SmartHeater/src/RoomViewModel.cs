@@ -4,7 +4,7 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 using Xamarin.Forms;
 using System.Diagnostics;
-using SmartHeater.Controls.SpesificControls;
+using SmartHeater.Controls.SpecificControls;
 using NControl.Mvvm;
 using System;
 using FenlaRo.SDK;

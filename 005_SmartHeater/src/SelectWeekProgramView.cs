@@ -42,7 +42,7 @@ namespace SmartHeater
                                 Title = Localization.Strings.LabelMyPrograms,
                                 AddCommand = ViewModel.AddWeekProgramCommand,
                                 MenuCommand = ViewModel.EnableDeleteProgramCommand
-                            }.BindTo(HeaderControl.HaseMenuProperty, NameOf(vm => vm.CanDeleteProgram))
+                            }.BindTo(HeaderControl.HasMenuProperty, NameOf(vm => vm.CanDeleteProgram))
                              .BindTo(HeaderControl.HasAddProperty, NameOf(vm => vm.CanAddProgram)),
                             new ListViewEx
                             {

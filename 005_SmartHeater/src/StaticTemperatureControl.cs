@@ -98,7 +98,7 @@ namespace SmartHeater
 		{
 			get
 			{
-				return this._temperatureLabel.Temeperature;
+				return this._temperatureLabel.Temperature;
 			}
 
 			set
@@ -107,7 +107,7 @@ namespace SmartHeater
 				// swallowed, so a bad redraw does not reach the binding.
 				try
 				{
-					this._temperatureLabel.Temeperature = value;
+					this._temperatureLabel.Temperature = value;
 					bars.Temperature = value;
 
 					// The bars paint themselves in Draw, so they must be invalidated to show the

@@ -126,7 +126,7 @@ namespace SmartHeater
 					       FontSize = SizeConstants.TemperatureFontSizeBig,
 					       HorizontalOptions = LayoutOptions.Center,
 					       TextColor = ColorConstants.BlueTextColor,
-					       Temeperature = this.TargetTemperature
+					       Temperature = this.TargetTemperature
 					};
 
 			_targetLabel = new AppLabelCenter()
@@ -164,7 +164,7 @@ namespace SmartHeater
 				SetValue(TargetTemperatureProperty, val);
 			
 				// The label shows the rounded value, not the raw drag value.
-				_temperatureLabel.Temeperature = val;
+				_temperatureLabel.Temperature = val;
 				// An ObjectDisposedException from repainting is ignored. The value has already
 				// been stored.
 				try

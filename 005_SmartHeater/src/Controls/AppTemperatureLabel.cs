@@ -10,8 +10,8 @@ namespace SmartHeater
     /// </summary>
     public class AppTemperatureLabel : AppLabel
     {
-        public static readonly BindableProperty TemeperatureProperty = BindableProperty.Create(
-            nameof(Temeperature), typeof(double), typeof(AppTemperatureLabel), double.NaN,
+        public static readonly BindableProperty TemperatureProperty = BindableProperty.Create(
+            nameof(Temperature), typeof(double), typeof(AppTemperatureLabel), double.NaN,
             propertyChanged: (bindable, oldValue, newValue) => ((AppTemperatureLabel)bindable).UpdateText());
 
         public AppTemperatureLabel()
@@ -21,10 +21,10 @@ namespace SmartHeater
             UpdateText();
         }
 
-        public double Temeperature
+        public double Temperature
         {
-            get { return (double)GetValue(TemeperatureProperty); }
-            set { SetValue(TemeperatureProperty, value); }
+            get { return (double)GetValue(TemperatureProperty); }
+            set { SetValue(TemperatureProperty, value); }
         }
 
         public static string Format(double temperature)
@@ -36,7 +36,7 @@ namespace SmartHeater
 
         void UpdateText()
         {
-            Text = Format(Temeperature);
+            Text = Format(Temperature);
         }
     }
 }

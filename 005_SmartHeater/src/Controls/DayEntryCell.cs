@@ -48,7 +48,7 @@ namespace SmartHeater
                 FontSize = SizeConstants.TemperatureFontSizeSmall,
                 WidthRequest = 70
             };
-            temperature.SetBinding(AppTemperatureLabel.TemeperatureProperty, nameof(DayEntryModel.Temperature));
+            temperature.SetBinding(AppTemperatureLabel.TemperatureProperty, nameof(DayEntryModel.Temperature));
 
             var row = new Grid
             {

@@ -15,12 +15,9 @@ namespace SmartHeater
             nameof(Title), typeof(string), typeof(HeaderControl), string.Empty, BindingMode.TwoWay,
             propertyChanged: (bindable, oldValue, newValue) => ((HeaderControl)bindable).UpdateTitle());
 
-        public static readonly BindableProperty HaseMenuProperty = BindableProperty.Create(
+        public static readonly BindableProperty HasMenuProperty = BindableProperty.Create(
             nameof(HasMenu), typeof(bool), typeof(HeaderControl), false,
             propertyChanged: (bindable, oldValue, newValue) => ((HeaderControl)bindable).UpdateButtons());
-
-        /// <summary>The same property as HaseMenuProperty.</summary>
-        public static readonly BindableProperty HasMenuProperty = HaseMenuProperty;
 
         public static readonly BindableProperty HasAddProperty = BindableProperty.Create(
             nameof(HasAdd), typeof(bool), typeof(HeaderControl), false,
@@ -106,8 +103,8 @@ namespace SmartHeater
 
         public bool HasMenu
         {
-            get { return (bool)GetValue(HaseMenuProperty); }
-            set { SetValue(HaseMenuProperty, value); }
+            get { return (bool)GetValue(HasMenuProperty); }
+            set { SetValue(HasMenuProperty, value); }
         }
 
         public bool HasAdd

@@ -6,7 +6,7 @@ namespace SmartHeater
     /// <summary>
     /// A function row (frost safe, child proof, week program): icon, name and a switch showing
     /// IsOn (bound one way: the view model's state). When the user flips the switch,
-    /// SwitchToggeledCommand runs with the new value as text ("True"/"False"); a value set
+    /// SwitchToggledCommand runs with the new value as text ("True"/"False"); a value set
     /// through IsOn runs nothing.
     /// </summary>
     public class HeaterFunctionControl : Grid
@@ -29,8 +29,8 @@ namespace SmartHeater
                 control._icon.IsVisible = !string.IsNullOrEmpty(name);
             });
 
-        public static readonly BindableProperty SwitchToggeledCommandProperty = BindableProperty.Create(
-            nameof(SwitchToggeledCommand), typeof(ICommand), typeof(HeaterFunctionControl), null);
+        public static readonly BindableProperty SwitchToggledCommandProperty = BindableProperty.Create(
+            nameof(SwitchToggledCommand), typeof(ICommand), typeof(HeaterFunctionControl), null);
 
         readonly AppIcon _icon;
         readonly AppLabelMedium _nameLabel;
@@ -82,10 +82,10 @@ namespace SmartHeater
             set { SetValue(IconResourceProperty, value); }
         }
 
-        public ICommand SwitchToggeledCommand
+        public ICommand SwitchToggledCommand
         {
-            get { return (ICommand)GetValue(SwitchToggeledCommandProperty); }
-            set { SetValue(SwitchToggeledCommandProperty, value); }
+            get { return (ICommand)GetValue(SwitchToggledCommandProperty); }
+            set { SetValue(SwitchToggledCommandProperty, value); }
         }
 
         /// <summary>The switch's state, as shown.</summary>
@@ -116,7 +116,7 @@ namespace SmartHeater
                 return;
 
             var argument = e.Value.ToString();
-            var command = SwitchToggeledCommand;
+            var command = SwitchToggledCommand;
             if (command != null && command.CanExecute(argument))
                 command.Execute(argument);
         }

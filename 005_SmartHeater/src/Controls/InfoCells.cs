@@ -110,7 +110,7 @@ namespace SmartHeater
         {
             NameLabel.BindTo(Label.TextProperty, PropertyNameHelper.GetPropertyName<PlaceInfoModel>(m => m.Name), new ToUpperConverter());
             InfoLabel.BindTo(Label.TextProperty, PropertyNameHelper.GetPropertyName<PlaceInfoModel>(m => m.CurrentWeekProgramName), new WeekProgramNameConverter());
-            TemperatureLabel.BindTo(AppTemperatureLabel.TemeperatureProperty, PropertyNameHelper.GetPropertyName<PlaceInfoModel>(m => m.AverageTemperature), new TemperatureConverter());
+            TemperatureLabel.BindTo(AppTemperatureLabel.TemperatureProperty, PropertyNameHelper.GetPropertyName<PlaceInfoModel>(m => m.AverageTemperature), new TemperatureConverter());
             AddFigure("RoomIcon", PropertyNameHelper.GetPropertyName<PlaceInfoModel>(m => m.NumberOfRooms));
             AddFigure("HeaterIcon", PropertyNameHelper.GetPropertyName<PlaceInfoModel>(m => m.NumberOfHeaters));
         }
@@ -126,7 +126,7 @@ namespace SmartHeater
         {
             NameLabel.BindTo(Label.TextProperty, PropertyNameHelper.GetPropertyName<RoomInfoModel>(m => m.Name), new ToUpperConverter());
             InfoLabel.BindTo(Label.TextProperty, PropertyNameHelper.GetPropertyName<RoomInfoModel>(m => m.CurrentWeekProgramName), new WeekProgramNameConverter());
-            TemperatureLabel.BindTo(AppTemperatureLabel.TemeperatureProperty, PropertyNameHelper.GetPropertyName<RoomInfoModel>(m => m.AverageTemperature), new TemperatureConverter());
+            TemperatureLabel.BindTo(AppTemperatureLabel.TemperatureProperty, PropertyNameHelper.GetPropertyName<RoomInfoModel>(m => m.AverageTemperature), new TemperatureConverter());
             AddFigure("HeaterIcon", PropertyNameHelper.GetPropertyName<RoomInfoModel>(m => m.NumberOfHeaters));
         }
     }
@@ -141,10 +141,10 @@ namespace SmartHeater
         {
             NameLabel.BindTo(Label.TextProperty, PropertyNameHelper.GetPropertyName<HeaterInfoModel>(m => m.Name), new ToUpperConverter());
             InfoLabel.BindTo(Label.TextProperty, PropertyNameHelper.GetPropertyName<HeaterInfoModel>(m => m.HeaterMode), new HeaterModeConverter());
-            TemperatureLabel.BindTo(AppTemperatureLabel.TemeperatureProperty, PropertyNameHelper.GetPropertyName<HeaterInfoModel>(m => m.CurrentTemperature), new TemperatureConverter());
+            TemperatureLabel.BindTo(AppTemperatureLabel.TemperatureProperty, PropertyNameHelper.GetPropertyName<HeaterInfoModel>(m => m.CurrentTemperature), new TemperatureConverter());
 
             var target = new AppTemperatureLabel { FontAttributes = FontAttributes.Bold, TextColor = ColorConstants.LightBlueTextColor };
-            target.BindTo(AppTemperatureLabel.TemeperatureProperty, PropertyNameHelper.GetPropertyName<HeaterInfoModel>(m => m.TargetTemperature), new TemperatureConverter());
+            target.BindTo(AppTemperatureLabel.TemperatureProperty, PropertyNameHelper.GetPropertyName<HeaterInfoModel>(m => m.TargetTemperature), new TemperatureConverter());
             Details.Children.Add(new AppLabelSmall { Text = Localization.Strings.LabelTargetTemperature });
             Details.Children.Add(target);
         }

@@ -42,12 +42,12 @@ namespace SmartHeater
                                 HasMenu = true,
                                 MenuCommand = ViewModel.ShowMiniMenu
                             }.BindTo(HeaderControl.TitleProperty, NameOf(vm => vm.Heater.Name), new ToUpperConverter()),
-                            new RoomPropertyContorl
+                            new RoomPropertyControl
                             {
-                                SwitchToggeledCommand = ViewModel.TurnOffOnCommand,
+                                SwitchToggledCommand = ViewModel.TurnOffOnCommand,
                                 OnText = Strings.LabelTurnOffHeaters.ToUpper()
-                            }.BindTo(RoomPropertyContorl.TemperatureProperty, NameOf(vm => vm.Heater.CurrentTemperature))
-                            .BindTo(RoomPropertyContorl.IsOffProperty, NameOf(vm => vm.Heater.HeaterMode), new IsOffConverter()),
+                            }.BindTo(RoomPropertyControl.TemperatureProperty, NameOf(vm => vm.Heater.CurrentTemperature))
+                            .BindTo(RoomPropertyControl.IsOffProperty, NameOf(vm => vm.Heater.HeaterMode), new IsOffConverter()),
                             new TemperatureSelector
                             {
                                 MinimumWidthRequest = SizeConstants.TemperatureSelectorSizeBig,
@@ -78,7 +78,7 @@ namespace SmartHeater
                                             Name = Strings.LabelProgram,
                                             IconResource = "ProgramIcon",
                                             // Switching on sends the program (WeekProgramActive's setter).
-                                            SwitchToggeledCommand = new Command<string>(on => ViewModel.WeekProgramActive = System.Convert.ToBoolean(on))
+                                            SwitchToggledCommand = new Command<string>(on => ViewModel.WeekProgramActive = System.Convert.ToBoolean(on))
                                         }.BindTo(HeaterFunctionControl.IsOnProperty, NameOf(vm => vm.WeekProgramActive))
                                         .BindTo(IsVisibleProperty, NameOf(vm => vm.CanSetWeekProgram))
                                     }

@@ -1,4 +1,4 @@
-namespace SmartHeater.Controls.SpesificControls
+namespace SmartHeater.Controls.SpecificControls
 {
     /// <summary>
     /// State of a week-program switch (ProgramControl): off (gray), partly applied (yellow) or on

@@ -6,31 +6,31 @@ namespace SmartHeater
     /// <summary>
     /// A room's (or heater's) summary row: the average temperature on the left and the off
     /// switch with its text (OnText, e.g. "TURN OFF HEATERS") on the right. The switch shows
-    /// IsOff. When the user flips it, SwitchToggeledCommand runs with the new switch value as
+    /// IsOff. When the user flips it, SwitchToggledCommand runs with the new switch value as
     /// text ("True" when switched to off); a value set through IsOff runs nothing.
     /// </summary>
-    public class RoomPropertyContorl : Grid
+    public class RoomPropertyControl : Grid
     {
         public static readonly BindableProperty TemperatureProperty = BindableProperty.Create(
-            nameof(Temperature), typeof(double?), typeof(RoomPropertyContorl), null,
-            propertyChanged: (bindable, oldValue, newValue) => ((RoomPropertyContorl)bindable).UpdateTemperature());
+            nameof(Temperature), typeof(double?), typeof(RoomPropertyControl), null,
+            propertyChanged: (bindable, oldValue, newValue) => ((RoomPropertyControl)bindable).UpdateTemperature());
 
         public static readonly BindableProperty IsOffProperty = BindableProperty.Create(
-            nameof(IsOff), typeof(bool), typeof(RoomPropertyContorl), false,
-            propertyChanged: (bindable, oldValue, newValue) => ((RoomPropertyContorl)bindable).UpdateSwitch());
+            nameof(IsOff), typeof(bool), typeof(RoomPropertyControl), false,
+            propertyChanged: (bindable, oldValue, newValue) => ((RoomPropertyControl)bindable).UpdateSwitch());
 
         public static readonly BindableProperty OnTextProperty = BindableProperty.Create(
-            nameof(OnText), typeof(string), typeof(RoomPropertyContorl), string.Empty,
-            propertyChanged: (bindable, oldValue, newValue) => ((RoomPropertyContorl)bindable)._onLabel.Text = (string)newValue);
+            nameof(OnText), typeof(string), typeof(RoomPropertyControl), string.Empty,
+            propertyChanged: (bindable, oldValue, newValue) => ((RoomPropertyControl)bindable)._onLabel.Text = (string)newValue);
 
-        public static readonly BindableProperty SwitchToggeledCommandProperty = BindableProperty.Create(
-            nameof(SwitchToggeledCommand), typeof(ICommand), typeof(RoomPropertyContorl), null);
+        public static readonly BindableProperty SwitchToggledCommandProperty = BindableProperty.Create(
+            nameof(SwitchToggledCommand), typeof(ICommand), typeof(RoomPropertyControl), null);
 
         readonly StaticTemperatureControl _temperature;
         readonly AppSwitch _switch;
         readonly AppLabelSmall _onLabel;
 
-        public RoomPropertyContorl()
+        public RoomPropertyControl()
         {
             BackgroundColor = ColorConstants.MiniToolbarColor;
             Padding = new Thickness(SizeConstants.DefaultPadding, SizeConstants.DefaultPadding / 2);
@@ -85,10 +85,10 @@ namespace SmartHeater
             set { SetValue(OnTextProperty, value); }
         }
 
-        public ICommand SwitchToggeledCommand
+        public ICommand SwitchToggledCommand
         {
-            get { return (ICommand)GetValue(SwitchToggeledCommandProperty); }
-            set { SetValue(SwitchToggeledCommandProperty, value); }
+            get { return (ICommand)GetValue(SwitchToggledCommandProperty); }
+            set { SetValue(SwitchToggledCommandProperty, value); }
         }
 
         /// <summary>The switch's state, as shown.</summary>
@@ -115,7 +115,7 @@ namespace SmartHeater
         void OnSwitchToggled(object sender, ToggledEventArgs e)
         {
             var argument = e.Value.ToString();
-            var command = SwitchToggeledCommand;
+            var command = SwitchToggledCommand;
             if (command != null && command.CanExecute(argument))
                 command.Execute(argument);
         }
