@@ -18,7 +18,7 @@ namespace SmartHeater
 		{
 			this.IsClippedToBounds = true;
 
-			title = new AppLabelMeduimCenter {
+			title = new AppLabelMediumCenter {
 				HorizontalOptions = LayoutOptions.Center,
 				VerticalOptions = LayoutOptions.Start,
 				Text = Strings.LabelImportant.ToUpper(),
@@ -32,7 +32,7 @@ namespace SmartHeater
 			var stack = new VerticalStackLayout
 			{
 				Children = { title, info },
-				Padding = (Thickness)SizeConstants.DefaultPadding,
+				Padding = SizeConstants.DefaultPadding,
 				HorizontalOptions = LayoutOptions.Center,
 
 			};
@@ -52,7 +52,7 @@ namespace SmartHeater
 				importantLabel.Text = (string)newValue;
 			});
 
-		readonly AppLabelMeduimCenter title;
+		readonly AppLabelMediumCenter title;
 		readonly AppLabelCenter info;
 
 		public override void Draw (ICanvas canvas, Rect rect)

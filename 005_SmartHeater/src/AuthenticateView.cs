@@ -50,7 +50,7 @@ namespace SmartHeater
                         {
                             Children = 
                             {
-                                new AppLabelMeduimCenter
+                                new AppLabelMediumCenter
                                 {
                                     Text = Strings.LabelWelcomeToBrasaviaApp, 
                                     FontAttributes = FontAttributes.Bold,

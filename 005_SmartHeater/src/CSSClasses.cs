@@ -29,7 +29,7 @@ namespace SmartHeater
 		public AppButtonRound()
 		{
 			BackgroundColor = Color.White;
-            BorderWidth = 1;
+            BorderWidth = SizeConstants.DefaultBorderSize;
             // Matches the background, so the border does not show.
             BorderColor = Color.White;
             TextColor = ColorConstants.BlueTextColor;
@@ -90,9 +90,9 @@ namespace SmartHeater
         }
 	}
 
-	public class AppLabelMeduimCenter : AppLabelMedium
+	public class AppLabelMediumCenter : AppLabelMedium
 	{
-		public AppLabelMeduimCenter()
+		public AppLabelMediumCenter()
 		{
 			VerticalTextAlignment = TextAlignment.Center;
 			HorizontalTextAlignment = TextAlignment.Center;

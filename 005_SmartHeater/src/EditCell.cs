@@ -112,7 +112,7 @@ namespace SmartHeater
 			set { SetValue (ItemProperty, value); }
 		}
 
-		public static BindableProperty ItemProperty = BindableProperty.Create ("Item", typeof(EditModel), typeof(EditCell), (object)null, 
+		public static BindableProperty ItemProperty = BindableProperty.Create ("Item", typeof(EditModel), typeof(EditCell), null, 
 			                                              BindingMode.TwoWay, null, (bindable, oldValue, newValue) => {
 				var cell = (EditCell)bindable;
 				cell.Item = (EditModel)newValue;

@@ -106,7 +106,7 @@ namespace SmartHeater
                 VerticalOptions = LayoutOptions.Center,
                 Children =
                 {
-                    new AppLabelMeduimCenter
+                    new AppLabelMediumCenter
                     {
                         Text = Strings.LabelEasyStepsInfo,
                     },
@@ -146,7 +146,7 @@ namespace SmartHeater
                     {
                         Children =
                         {
-                            new AppLabelMeduimCenter
+                            new AppLabelMediumCenter
                             {
                                 Text = Strings.LabelConnectToInternet.ToUpper(),
                                 TextColor = ColorConstants.BlueTextColor
@@ -239,7 +239,7 @@ namespace SmartHeater
                     {
                         Children =
                         {
-                            new AppLabelMeduimCenter
+                            new AppLabelMediumCenter
                             {
                                 Text = Strings.LabelEnterWifiPwd.ToUpper(),
                                 TextColor = ColorConstants.BlueTextColor,
@@ -301,7 +301,7 @@ namespace SmartHeater
                     {
                         Children =
                         {
-                            new AppLabelMeduimCenter
+                            new AppLabelMediumCenter
                             {
                                 Text = Strings.LabelNameHeater.ToUpper(),
                                 TextColor = ColorConstants.BlueTextColor
@@ -339,7 +339,7 @@ namespace SmartHeater
                     {
                         Children =
                         {
-                            new AppLabelMeduimCenter
+                            new AppLabelMediumCenter
                             {
                                 Text = Strings.LabelAddPlace.ToUpper(),
                                 TextColor = ColorConstants.BlueTextColor
@@ -376,7 +376,7 @@ namespace SmartHeater
                     {
                         Children =
                         {
-                            new AppLabelMeduimCenter
+                            new AppLabelMediumCenter
                             {
                                 Text = Strings.LabelAddRoom.ToUpper(),
                                 TextColor = ColorConstants.BlueTextColor
@@ -414,7 +414,7 @@ namespace SmartHeater
                     {
                         Children =
                         {
-                            new AppLabelMeduimCenter
+                            new AppLabelMediumCenter
                             {
                                 Text = Strings.LabelConnectPower.ToUpper(),
                                 TextColor = ColorConstants.BlueTextColor
@@ -450,7 +450,7 @@ namespace SmartHeater
                     {
                         Children =
                         {
-                            new AppLabelMeduimCenter
+                            new AppLabelMediumCenter
                             {
                                 Text = Strings.LabelPleaseWait.ToUpper(),
                                 TextColor = ColorConstants.BlueTextColor
@@ -479,7 +479,7 @@ namespace SmartHeater
             {
                 Children =
                 {
-                    new AppLabelMeduimCenter
+                    new AppLabelMediumCenter
                     {
                         Text = Strings.LabelLinkUpSuccess.ToUpper(),
                         TextColor = ColorConstants.BlueTextColor

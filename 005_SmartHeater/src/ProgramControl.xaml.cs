@@ -132,7 +132,7 @@ namespace SmartHeater
 			MinimumHeightRequest = 80;
 
 			_programSwitch = new Switch { HeightRequest = 60, IsVisible = true, Opacity = 1 };
-			_programSwitch.Toggled += HandleSwhitchToggledByUser;
+			_programSwitch.Toggled += HandleSwitchToggledByUser;
 			_editButton = new AppButtonSmall
 			{
 				Text = Strings.ButtonEdit.ToUpper(),
@@ -216,12 +216,12 @@ namespace SmartHeater
 				SetValue(ProgramButtonStateProperty, value);
 				// Detached while IsToggled is set in code, so a state pushed from the model does
 				// not look like a user toggle and start a program send.
-				_programSwitch.Toggled -= HandleSwhitchToggledByUser;
+				_programSwitch.Toggled -= HandleSwitchToggledByUser;
 				_programSwitch.IsToggled = value == ButtonState.ON_GREEN;
 				// OFF_YELLOW differs from OFF_GRAY only by this slight fade; both leave the switch
 				// off and usable.
 				_programSwitch.Opacity = value == ButtonState.OFF_YELLOW ? 0.9 : 1;
-				_programSwitch.Toggled += HandleSwhitchToggledByUser;
+				_programSwitch.Toggled += HandleSwitchToggledByUser;
 				// Only the two off states enable the switch; once ON_GREEN it cannot be switched
 				// back off from here.
 				_programSwitch.IsEnabled = value == ButtonState.OFF_GRAY || value == ButtonState.OFF_YELLOW;
@@ -306,7 +306,7 @@ namespace SmartHeater
 		/// <summary>
 		/// Only a switch to on acts; a switch to off is ignored.
 		/// </summary>
-		private async void HandleSwhitchToggledByUser(object sender, ToggledEventArgs e)
+		private async void HandleSwitchToggledByUser(object sender, ToggledEventArgs e)
 		{
 			if (e.Value)
 			{

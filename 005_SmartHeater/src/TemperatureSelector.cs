@@ -273,21 +273,19 @@ namespace SmartHeater
 			var endTouch = points.Last();
 
 			double sy = endTouch.Y - StartTouch.Y;  
-
-			double dy = sy;
 			// Ten units of travel equal one degree, and moving down (larger Y) raises the value.
 			// For example, a 25-unit downward drag from 20 gives 22.5.
-			double val = dy / 10;
+			double val = sy / 10;
 
-			double go = this.StartTemp + val;
+			double newTemperature = this.StartTemp + val;
 			// At either limit ScrollOffset is left unchanged, so the bars stop moving while the
 			// finger keeps going.
-			if (go < 5)
+			if (newTemperature < 5)
 			{
 				this.TargetTemperature = 5;
 				return true;
 			}
-			else if (go > 30)
+			else if (newTemperature > 30)
 			{
 				this.TargetTemperature = 30;
 				return true;

@@ -73,7 +73,7 @@ namespace SmartHeater
                     {
                         Children =
                         {
-                            new AppLabelMeduimCenter
+                            new AppLabelMediumCenter
                             {
                                 Text = Strings.LabelConnectToInternet.ToUpper(),
                                 TextColor = ColorConstants.BlueTextColor
@@ -108,7 +108,7 @@ namespace SmartHeater
                     {
                         Children =
                         {
-                            new AppLabelMeduimCenter
+                            new AppLabelMediumCenter
                             {
                                 Text = Strings.LabelNameHeater.ToUpper(),
                                 TextColor = ColorConstants.BlueTextColor
@@ -178,7 +178,7 @@ namespace SmartHeater
                     {
                         Children =
                         {
-                            new AppLabelMeduimCenter
+                            new AppLabelMediumCenter
                             {
                                 Text = Strings.LabelEnterWifiPwd.ToUpper(),
                                 TextColor = ColorConstants.BlueTextColor,
@@ -227,7 +227,7 @@ namespace SmartHeater
                     {
                         Children =
                         {
-                            new AppLabelMeduimCenter
+                            new AppLabelMediumCenter
                             {
                                 Text = Strings.LabelConnectPower.ToUpper(),
                                 TextColor = ColorConstants.BlueTextColor
@@ -259,7 +259,7 @@ namespace SmartHeater
                     {
                         Children =
                         {
-                            new AppLabelMeduimCenter
+                            new AppLabelMediumCenter
                             {
                                 Text = Strings.LabelPleaseWait.ToUpper(),
                                 TextColor = ColorConstants.BlueTextColor
@@ -282,7 +282,7 @@ namespace SmartHeater
             {
                 Children =
                 {
-                    new AppLabelMeduimCenter
+                    new AppLabelMediumCenter
                     {
                         Text = Strings.LabelLinkUpSuccess.ToUpper(),
                         TextColor = ColorConstants.BlueTextColor
