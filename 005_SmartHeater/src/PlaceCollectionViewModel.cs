@@ -64,8 +64,8 @@ namespace SmartHeater
 
                 //Subscribe for authentication changed.
                 // A second run first removes the handlers the first one added, so each is attached once.
-                FenlaRoManager.Current.AuthenticatedChanged -= AuthenticatedChangedHandeler;
-                FenlaRoManager.Current.AuthenticatedChanged += AuthenticatedChangedHandeler;
+                FenlaRoManager.Current.AuthenticatedChanged -= AuthenticatedChangedHandler;
+                FenlaRoManager.Current.AuthenticatedChanged += AuthenticatedChangedHandler;
                 FenlaRoManager.Current.StateChanged -= SDKStateChanged;
                 FenlaRoManager.Current.StateChanged += SDKStateChanged;
                 PlaceManager.Current.HouseUpdated -= HouseUpdated;
@@ -198,7 +198,7 @@ namespace SmartHeater
         #endregion
 
         #region Events
-	    async void AuthenticatedChangedHandeler(object sender, AuthenticationChangedEventArgs e)
+	    async void AuthenticatedChangedHandler(object sender, AuthenticationChangedEventArgs e)
 	    {
             IsAuthenticated = e.IsAuthenticated;
 

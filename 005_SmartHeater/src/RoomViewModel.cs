@@ -334,9 +334,9 @@ namespace SmartHeater
             {
                 await MvvmApp.Current.Presenter.DismissViewModelAsync(PresentationMode.Modal);
             }
-            catch (Exception IOE)
+            catch (Exception ex)
             {
-                _logger.Log(LogLevel.Verbose, this, () => $"No Modal Showing, this is okay, {IOE.Message}");
+                _logger.Log(LogLevel.Verbose, this, () => $"No Modal Showing, this is okay, {ex.Message}");
                 await MvvmApp.Current.Presenter.DismissViewModelAsync(this.PresentationMode);
                 DetachHandlers();
             }
@@ -430,7 +430,7 @@ namespace SmartHeater
         }
 
         [OnMessage(typeof(ZoneSelectedMessage))]
-        public AsyncCommandBase OnRoomSelecetedMessage
+        public AsyncCommandBase OnRoomSelectedMessage
         {
             get
             {

@@ -53,7 +53,7 @@ namespace SmartHeater
                                     .BindTo(SelectCell.TextProperty, PropertyNameHelper.GetPropertyName<WeekProgramInfoModel>(mn => mn.Name), new WeekProgramNameConverter())
                                     .BindTo(SelectCell.IsEditableProperty, PropertyNameHelper.GetPropertyName<WeekProgramInfoModel>(mn => mn.CanEdit))
                                     .BindTo(SelectCell.IsDeletableProperty, PropertyNameHelper.GetPropertyName<WeekProgramInfoModel>(mn => mn.CanDelete)),
-                                ItemSelectedCommand = ViewModel.ProgramSelecetedCommmand,
+                                ItemSelectedCommand = ViewModel.ProgramSelectedCommand,
                                 SeparatorVisibility = SeparatorVisibility.None,
                                 HasUnevenRows = true,
                             },

@@ -83,8 +83,8 @@ namespace SmartHeater
         public AsyncCommandBase OnDeleteProgramRequested => GetOrCreateCommandAsync<DeleteWeekProgramInvokedMessage>(
             async message =>
             {
-                var successfull = await PlaceManager.Current.DeleteWeekProgram(message.Program.Id);
-                if (successfull)
+                var deleted = await PlaceManager.Current.DeleteWeekProgram(message.Program.Id);
+                if (deleted)
                 {
                     WeekProgramInfoModel program = null;
                     // After a successful delete, every program is deselected and delete mode is
@@ -131,7 +131,7 @@ namespace SmartHeater
                 }
             });
 
-        public ICommand ProgramSelecetedCommmand => GetOrCreateCommand(
+        public ICommand ProgramSelectedCommand => GetOrCreateCommand(
             (WeekProgramInfoModel program) =>
             {
                 foreach (var p in Programs)
