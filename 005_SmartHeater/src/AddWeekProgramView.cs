@@ -65,9 +65,7 @@ namespace SmartHeater
         /// </summary>
         Grid CreateSubButtons ()
         {
-            Grid grid;
-
-            grid = new Grid()
+            var grid = new Grid()
             {
                 Margin = 0,
                 Padding = 0,

@@ -65,14 +65,14 @@ namespace SmartHeater
 			// Distance from the left edge to the title. Subtracting 10 leaves a 10-unit gap beside
 			// the title. Example: width 300 and title 100 give 100, so the line ends at 90.
 			var betweenTitleAndLeft = (rect.Width / 2) - (title.Width / 2);
-			var betweenTitleAndTop = 10;
+			var gapBesideTitle = 10;
 
-			var firstPoint = new Point (rect.X + (betweenTitleAndLeft - betweenTitleAndTop), rect.Y + titleCenter);
+			var firstPoint = new Point (rect.X + (betweenTitleAndLeft - gapBesideTitle), rect.Y + titleCenter);
 			var secondPoint = new Point (rect.X + 2, rect.Y + titleCenter);
 			var thirdPoint = new Point (rect.X + 2, rect.Y + rect.Height - 2);
 			var fourthPoint = new Point (rect.Width - 2, rect.Y + rect.Height - 2);
 			var fifthPoint = new Point (rect.Width - 2, rect.Y + titleCenter);
-			var sixthPoint = new Point (rect.Width - (betweenTitleAndLeft - betweenTitleAndTop), rect.Y + titleCenter);
+			var sixthPoint = new Point (rect.Width - (betweenTitleAndLeft - gapBesideTitle), rect.Y + titleCenter);
 
 			// On Android the top edge is moved below the title, to 2 × titleCenter + title height.
 			// Its ends sit at a quarter and three quarters of the width.

@@ -51,7 +51,7 @@ namespace SmartHeater
                         await _cacheManager.ClearCacheAsync();
                         // The string names the sign-up flow; the sign-in command passes a
                         // different one.
-                        AuthenticationResultCarrier authenticationResultCarrier = await FenlaRoManager.Current.Authentication.AuthenticateAsync("B2C_1_FenlaRoSignUp");
+                        await FenlaRoManager.Current.Authentication.AuthenticateAsync("B2C_1_FenlaRoSignUp");
 
                     });
             }
@@ -73,7 +73,7 @@ namespace SmartHeater
                         // with no cached data.
                         await _cacheManager.ClearCacheAsync();
 
-                        AuthenticationResultCarrier authenticationResultCarrier = await FenlaRoManager.Current.Authentication.AuthenticateAsync("B2C_1_FenlaRoSignin");
+                        await FenlaRoManager.Current.Authentication.AuthenticateAsync("B2C_1_FenlaRoSignin");
                     });
             }
         }

@@ -214,7 +214,7 @@ namespace SmartHeater
 				IsBusyText = Strings.ProgressDeletingDevice;
 				try
 				{
-					object ex = null;
+					Exception ex = null;
 					try
 					{
 						await FenlaRoManager.Current.DeleteDeviceAsync(heater.ToModel());
@@ -231,7 +231,7 @@ namespace SmartHeater
 					{
 						IsBusy = false;
 						await MvvmApp.Current.Presenter.ShowMessageAsync(Strings.AppName,
-							(ex as Exception).Message);
+							ex.Message);
 					}
 				}
 				finally

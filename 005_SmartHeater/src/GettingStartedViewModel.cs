@@ -410,8 +410,7 @@ namespace SmartHeater
                 // CurrentRoom and is not created again on retry.
                 if (CurrentPlace == null)
                 {
-                    var place = await PlaceManager.Current.CreatePlace(PlaceName);
-                    CurrentPlace = place;
+                    CurrentPlace = await PlaceManager.Current.CreatePlace(PlaceName);
                 }
 
                 // A room is created only when a room name was entered; otherwise the device joins
@@ -420,8 +419,7 @@ namespace SmartHeater
                 {
                     RegistrationProgress = Strings.ProgressCreatingRoom;
 
-                    var room = await PlaceManager.Current.CreateRoom(RoomName, new PlaceInfoModel(CurrentPlace));
-                    CurrentRoom = room;
+                    CurrentRoom = await PlaceManager.Current.CreateRoom(RoomName, new PlaceInfoModel(CurrentPlace));
                 }
 
                 // The room's group wins when there is one, else the place's; Id is the string form
@@ -523,7 +521,7 @@ namespace SmartHeater
         /// Returns null after showing a message when the cloud gives back an empty token or throws;
         /// the caller gets no exception.
         /// </summary>
-        async Task<string> GetDeviceTokenAsync(GroupModel Group)
+        async Task<string> GetDeviceTokenAsync(GroupModel group)
         {
             string token;
 
@@ -548,9 +546,9 @@ namespace SmartHeater
                     CurrentDevice = device;
 
                     //also assign it to the group
-                    if (Group != null)
+                    if (group != null)
                     {
-                        await FenlaRoManager.Current.AddDeviceToGroupAsync(Group, CurrentDevice);
+                        await FenlaRoManager.Current.AddDeviceToGroupAsync(group, CurrentDevice);
                     }
 
                     token = device.Token;

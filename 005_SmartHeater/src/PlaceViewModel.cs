@@ -280,9 +280,9 @@ namespace SmartHeater
                 {
                     await MvvmApp.Current.Presenter.DismissViewModelAsync(PresentationMode.Modal);
                 }
-                catch (Exception IOE)
+                catch (Exception ex)
                 {
-                    _logger.Log(LogLevel.Information, this, () => $"No Modal Showing, this is okay, {IOE.Message}");
+                    _logger.Log(LogLevel.Information, this, () => $"No Modal Showing, this is okay, {ex.Message}");
                 }
 
                 // After that, this screen itself is dismissed.
@@ -472,9 +472,9 @@ namespace SmartHeater
                     {
                         ret.Add(new HeaterInfoModel(device));
                     }
-                    foreach (BrasaviaGroupModel device in rooms)
+                    foreach (BrasaviaGroupModel room in rooms)
                     {
-                        ret.Add(new RoomInfoModel(device));
+                        ret.Add(new RoomInfoModel(room));
                     }
                     // Heaters come first in the list, then rooms.
                     RoomsAndHeaters.AddRange(ret);
