@@ -18,37 +18,37 @@ namespace SmartHeater.Controls
 		/// <summary>
 		/// Any null argument falls back to a gray shade.
 		/// </summary>
-		public CircleControl (Color? border = null, Color? forground = null, Color? borderDisabeled = null, Color? forgroundDisabeled = null)
+		public CircleControl (Color? border = null, Color? foreground = null, Color? borderDisabled = null, Color? foregroundDisabled = null)
 		{
 			this.IsClippedToBounds = true;
 			this._borderColor = border ?? Colors.Gray;
-			this._borderDisabeledColor = borderDisabeled ?? Colors.DarkGray;
+			this._borderDisabledColor = borderDisabled ?? Colors.DarkGray;
 			// Must run after both border colours are set, because the BorderWidth setter builds
 			// both pens from them.
 			BorderWidth = SizeConstants.DefaultBorderSize;
-			this._forground = new SolidBrush(forground ?? Colors.LightGray);
-			this._forgroundDisabeled = new SolidBrush(forgroundDisabeled ?? Colors.Gray);
+			this._foreground = new SolidBrush(foreground ?? Colors.LightGray);
+			this._foregroundDisabled = new SolidBrush(foregroundDisabled ?? Colors.Gray);
 		}
 
 		/// <summary>
 		/// Assigning null keeps the previous brush, so only a non-null value changes what is drawn.
 		/// </summary>
-		public Color? ForgroundColor {
-			get { return (Color?)GetValue (ForgroundColorProperty); }
+		public Color? ForegroundColor {
+			get { return (Color?)GetValue (ForegroundColorProperty); }
 			set { 
-				SetValue (ForgroundColorProperty, value); 
+				SetValue (ForegroundColorProperty, value); 
 				if (value.HasValue) {
-					this._forground = new SolidBrush (value.Value);
+					this._foreground = new SolidBrush (value.Value);
 				}
 			}
 		}
 
-		public Color? ForgroundDisabeledColor {
-			get { return (Color?)GetValue (ForgroundDisabeledColorProperty); }
+		public Color? ForegroundDisabledColor {
+			get { return (Color?)GetValue (ForegroundDisabledColorProperty); }
 			set { 
-				SetValue (ForgroundDisabeledColorProperty, value);
+				SetValue (ForegroundDisabledColorProperty, value);
 				if (value.HasValue) {
-					this._forgroundDisabeled = new SolidBrush (value.Value);
+					this._foregroundDisabled = new SolidBrush (value.Value);
 				}
 			}
 		}
@@ -66,12 +66,12 @@ namespace SmartHeater.Controls
 			}
 		}
 
-		public Color? BorderColorDisabeled {
-			get { return (Color?)GetValue (BorderColorDisabeledProperty); }
+		public Color? BorderColorDisabled {
+			get { return (Color?)GetValue (BorderColorDisabledProperty); }
 			set { 
-				SetValue (BorderColorDisabeledProperty, value);
+				SetValue (BorderColorDisabledProperty, value);
 				if (value.HasValue) {
-					this._borderDisabeled = new Pen (value.Value, BorderWidth);
+					this._borderDisabled = new Pen (value.Value, BorderWidth);
 				}
 			}
 		}
@@ -84,19 +84,19 @@ namespace SmartHeater.Controls
 			set { 
 				SetValue (BorderWidthProperty, value);
 				this._border = new Pen (_borderColor, BorderWidth);
-				this._borderDisabeled = new Pen (_borderDisabeledColor, BorderWidth);
+				this._borderDisabled = new Pen (_borderDisabledColor, BorderWidth);
 			}
 		}
 
 		/// <summary>
-		/// Only IsEnabled, ForgroundColor and BorderWidth trigger a redraw. Other colour changes
+		/// Only IsEnabled, ForegroundColor and BorderWidth trigger a redraw. Other colour changes
 		/// show up at the next draw.
 		/// </summary>
 		protected override void OnPropertyChanged ([CallerMemberName] string propertyName = null)
 		{
 			base.OnPropertyChanged (propertyName);
 
-			if (propertyName.Equals ("IsEnabled") || propertyName.Equals ("ForgroundColor") || propertyName.Equals ("BorderWidth")) {
+			if (propertyName.Equals ("IsEnabled") || propertyName.Equals ("ForegroundColor") || propertyName.Equals ("BorderWidth")) {
 				Invalidate ();
 			}
 		}
@@ -113,12 +113,12 @@ namespace SmartHeater.Controls
 		public override void Draw (ICanvas canvas, Rect rect)
 		{
 			base.Draw (canvas, rect);
-			var fillBrush = this._forground;
+			var fillBrush = this._foreground;
 			var borderPen = this._border;
 
 			if (!IsEnabled) {
-				fillBrush = this._forgroundDisabeled;
-				borderPen = this._borderDisabeled;
+				fillBrush = this._foregroundDisabled;
+				borderPen = this._borderDisabled;
 			}
 
 			// Squares the rect on its shorter side and centres it along the longer side. Example:
@@ -138,20 +138,20 @@ namespace SmartHeater.Controls
 		/// Binding changes are routed through the property setters so the cached brush or pen is
 		/// rebuilt.
 		/// </summary>
-		public static BindableProperty ForgroundColorProperty = BindableProperty.Create ("ForgroundColor",
+		public static BindableProperty ForegroundColorProperty = BindableProperty.Create ("ForegroundColor",
 			                                                        typeof(Color?),
 			                                                        typeof(CircleControl), null,
 			                                                        BindingMode.TwoWay, null, (bindable, oldValue, newValue) => {
 				var circle = (CircleControl)bindable;
-				circle.ForgroundColor = (Color?)newValue;
+				circle.ForegroundColor = (Color?)newValue;
 			});
 
-		public static BindableProperty ForgroundDisabeledColorProperty = BindableProperty.Create ("ForgroundDisabeledColor",
+		public static BindableProperty ForegroundDisabledColorProperty = BindableProperty.Create ("ForegroundDisabledColor",
 			                                                                 typeof(Color?),
 			                                                                 typeof(CircleControl), null,
 			                                                                 BindingMode.TwoWay, null, (bindable, oldValue, newValue) => {
 				var circle = (CircleControl)bindable;
-				circle.ForgroundDisabeledColor = (Color?)newValue;
+				circle.ForegroundDisabledColor = (Color?)newValue;
 			});
 
 		public static BindableProperty BorderColorProperty = BindableProperty.Create ("BorderColor", 
@@ -162,12 +162,12 @@ namespace SmartHeater.Controls
 				circle.BorderColor = (Color?)newValue;
 			});
 
-		public static BindableProperty BorderColorDisabeledProperty = BindableProperty.Create ("BorderColorDisabeled", 
+		public static BindableProperty BorderColorDisabledProperty = BindableProperty.Create ("BorderColorDisabled", 
 			                                                              typeof(Color?), 
 			                                                              typeof(CircleControl), null, 
 			                                                              BindingMode.TwoWay, null, (bindable, oldValue, newValue) => {
 				var circle = (CircleControl)bindable;
-				circle.BorderColorDisabeled = (Color?)newValue;
+				circle.BorderColorDisabled = (Color?)newValue;
 			});
 
 		/// <summary>
@@ -182,12 +182,12 @@ namespace SmartHeater.Controls
 				circle.BorderWidth = (double)newValue;
 			});
 
-		private Brush _forground;
-		private Brush _forgroundDisabeled;
+		private Brush _foreground;
+		private Brush _foregroundDisabled;
 
 		private Pen _border;
-		private Pen _borderDisabeled;
+		private Pen _borderDisabled;
 		private Color _borderColor;
-		private Color _borderDisabeledColor;
+		private Color _borderDisabledColor;
 	}
 }
